@@ -1,0 +1,74 @@
+using System;
+using System.Text;
+using System.Windows.Controls;
+
+namespace LoginQueryStartUp
+{
+    public class Bootstrap
+    {
+    }
+}
+namespace Utilities
+{
+    class IniFile
+    {
+        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
+        private static extern long WritePrivateProfileString(string section, string key, string value, string filePath);
+        [System.Runtime.InteropServices.DllImport("kernel32")]
+        private static extern int GetPrivateProfileString(string section, string key, string defaultValue, System.Text.StringBuilder result, int size, string filePath);
+        public string filePath;
+        public IniFile(string path)
+        {
+            this.filePath = "";
+            this.filePath = path;
+        }
+        public void WriteValue(string section, string key, string value)
+        {
+            WritePrivateProfileString(section, key, value, filePath);
+        }
+        public string ReadValue(string section, string key)
+        {
+            var result = new System.Text.StringBuilder(255);
+            int length = GetPrivateProfileString(section, key, "", result, 255, filePath);
+            return result.ToString();
+        }
+    }
+    class Base64Codec
+    {
+        public string Encode(string text)
+        {
+            string encoded = "";
+            var bytes = System.Text.Encoding.Default.GetBytes(text);
+            encoded = Convert.ToBase64String(bytes);
+            return encoded;
+        }
+        public string Decode(string text)
+        {
+            string decoded = "";
+            byte[] bytes = Convert.FromBase64String(text);
+            decoded = System.Text.Encoding.Default.GetString(bytes);
+            return decoded;
+        }
+    }
+}
+namespace LoginQueryStartUp
+{
+    public class LoginStartUp
+    {
+        public static bool _isLoginSuccess;
+
+        public static void StartLoginMain()
+        {
+            //运行登录窗口
+            BaseForm.MainWindow _mainLogin = new BaseForm.MainWindow(StringTable.Get(228));
+            Grid _grid = _mainLogin.GetGrid();
+            MainWindow _mainLoginWindow = new MainWindow(_mainLogin);
+            _grid.Children.Add(_mainLoginWindow);
+            _mainLogin.Height = 250;
+            _mainLogin.Width = 400;
+            _mainLogin.ShowDialog();            
+            _isLoginSuccess = _mainLoginWindow.isLoginSuccess;
+        }
+
+    }
+}
