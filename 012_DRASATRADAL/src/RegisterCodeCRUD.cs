@@ -138,7 +138,7 @@ namespace DRASATRA.DAL
                 regCodeMod.RegisterVersion = dr.IsDBNull(5) ? "" : dr.GetString("registerVersion");
                 regCodeMod.ValidStartDate = dr.IsDBNull(6) ? "" : dr.GetString("validStartDate");
                 regCodeMod.ValidEndDate = dr.IsDBNull(7) ? "" : dr.GetString("validEndDate");
-                regCodeMod.EndDate = dr.IsDBNull(9) ? "" : regCodeMod.ValidEndDate.ToString();
+                regCodeMod.EndDate = dr.IsDBNull(7) ? "" : regCodeMod.ValidEndDate.ToString();
                 regCodeMod.CreateDate = dr.IsDBNull(8) ? "" : dr.GetString("createDate");
                 regCodeMod.OperatorID = dr.IsDBNull(9) ? "" : dr.GetString("operatorID");
                 regCodeMod.ModifyTime = dr.IsDBNull(10) ? "" : dr.GetString("modifyTime");
@@ -215,7 +215,7 @@ namespace DRASATRA.DAL
                 regCodeMod.RegisterVersion = dr.IsDBNull(5) ? "" : dr.GetString("registerVersion");
                 regCodeMod.ValidStartDate = dr.IsDBNull(6) ? "" : dr.GetString("validStartDate");
                 regCodeMod.ValidEndDate = dr.IsDBNull(7) ? "" : dr.GetString("validEndDate");
-                regCodeMod.EndDate = dr.IsDBNull(9) ? "" : regCodeMod.ValidEndDate.ToString();
+                regCodeMod.EndDate = dr.IsDBNull(7) ? "" : regCodeMod.ValidEndDate.ToString();
                 regCodeMod.CreateDate = dr.IsDBNull(8) ? "" : dr.GetString("createDate");
                 regCodeMod.OperatorID = dr.IsDBNull(9) ? "" : dr.GetString("operatorID");
                 regCodeMod.ModifyTime = dr.IsDBNull(10) ? "" : dr.GetString("modifyTime");

@@ -37,10 +37,7 @@ namespace DRASATRA.DAL
                     ServiceWebsite service = new ServiceWebsite();
                     service.ServiceId = (int)dt.Rows[i]["serviceId"];
                     service.WebsiteName = dt.Rows[i]["website_name"].ToString();
-                    // This reads column "website_ulr", while GetServiceWebsiteByUser reads
-                    // "website_url". The column name must match the table exactly, or the lookup
-                    // throws.
-                    service.Website = dt.Rows[i]["website_ulr"].ToString();
+                    service.Website = dt.Rows[i]["website_url"].ToString();
                     list.Add(service);
                 }
             }
