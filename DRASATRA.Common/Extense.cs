@@ -14,5 +14,14 @@ namespace DRASATRA.Common
         {
             MyLog.WriteLog(ex);
         }
+
+        /// <summary>
+        /// The text as a number; 0 when it is empty or not a number.
+        /// </summary>
+        public static int ConvertToInt(this string value)
+        {
+            int result;
+            return int.TryParse(value, out result) ? result : 0;
+        }
     }
 }

@@ -276,7 +276,7 @@ namespace DRASATRA.RegCodeClassLibrary
             }
             else
             {
-                startTime = Convert.ToDateTime(regCodeMod.CreatedDate);
+                startTime = Convert.ToDateTime(regCodeMod.CreateDate);
                 // For other versions, day 362 is still Normal and day 363 is Invalid.
                 regCodeStatus = DateTime.Now.Subtract(startTime).Days > 362 ? "Invalid" : "Normal";
             }
