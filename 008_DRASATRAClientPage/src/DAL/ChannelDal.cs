@@ -6,6 +6,8 @@ using DRASATRA.Client.Page.Model;
 
 namespace DRASATRA.Client.Page.DAL
 {
+    using Channel = DRASATRA.Client.Page.Model.Channel;
+
     /// <summary>
     /// 栏目DAL
     /// </summary>
