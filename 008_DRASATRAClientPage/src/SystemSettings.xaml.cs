@@ -193,7 +193,7 @@ namespace DRASATRA.Client.Page
                 string strIp = null;
                 string strPort = null;
 
-                if (Toolkit.NetProxyHelper.NetProxyHelper.DidBrowserSetNetProxy(out strIp, out strPort))
+                if (Toolkit.NetProxyHelper.NetProxyHelper.DidBrowserSetNetProxy(ref strIp, ref strPort))
                 {
                     WebBrowserAgentLibrary.WebBrowserProxy.SetProxy(strIp + ":" + strPort);
                 }

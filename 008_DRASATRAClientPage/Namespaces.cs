@@ -1,0 +1,24 @@
+// Named only in usings of 008's dialogs and MaskBLL; none of their types is used.
+namespace DRASATRA.Client.Page.ViewModel
+{
+}
+
+namespace DRASATRA.Client.Provider
+{
+}
+
+namespace DRASATRA.Client.Channel.Manager
+{
+}
+
+namespace DRASATRA.Common.Constant
+{
+}
+
+namespace DRASATRA.Common.Service
+{
+}
+
+namespace DRASATRA.Common.Interface
+{
+}
