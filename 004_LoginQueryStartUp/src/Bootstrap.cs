@@ -6,6 +6,14 @@ namespace LoginQueryStartUp
 {
     public class Bootstrap
     {
+        [STAThread]
+        public static void Main()
+        {
+            // DealData.InitializeLog appends to log\log_yyyyMMdd.txt under the current directory.
+            System.IO.Directory.CreateDirectory("log");
+            new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+            LoginStartUp.StartLoginMain();
+        }
     }
 }
 namespace Utilities

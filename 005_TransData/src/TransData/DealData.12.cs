@@ -44,12 +44,11 @@ namespace TransData
                 //发票数记录条数
                 int iInvoiceCount = mySBInvoice.Count;
 
-                // An empty month still has its invoice file deleted, and it leaves isWriteSucceed
-                // unchanged.
+                // An empty month is only logged, and it leaves isWriteSucceed unchanged.
                 if (iInvoiceCount == 0)
                 {
                     //----------------------------------
-                    DeleteInvoiceFile(i,isWriteFormerYears);
+                    WriteNoDataLog(i,isWriteFormerYears);
                     continue;
                 }
 
@@ -66,19 +65,18 @@ namespace TransData
                 {
                     // Characters 4 and 5 of the data set's current date are read as a month
                     // number.
-                    if (i < Convert.ToInt16(GetDataSetCurrentDate().Substring(4, 2)) && i > Convert.ToInt16(System.DateTime.Now.ToString("MM")))
+                    if (i < Convert.ToInt16(GetStartDate().Substring(4, 2)) && i > Convert.ToInt16(System.DateTime.Now.ToString("MM")))
                     {
                         continue;
                     }
                 }
-                string xmlFile1 = CreateNewFileName(i, isFirstTimeEnterSystem, isWriteFormerYears, directory);
+                string xmlFile1 = GetMonthKey(i, isFirstTimeEnterSystem, isWriteFormerYears, directory);
                 if (iInvoiceCount != 0 && !isWriteFormerYears)
                 {
 
-                    // The copy is attempted only if deleting the temporary file succeeded. Either
-                    // failure aborts the whole export, not just this month.
-                    if (!DeleteInvoiceFileTmep(GetInvoiceFileTmepName(i, xmlFile1, isFirstTimeEnterSystem,isWriteFormerYears), i)
-                    || !CopyNewFile(GetInvoiceFileTmepName(i, xmlFile1, isFirstTimeEnterSystem, isWriteFormerYears), i))
+                    // A failure to delete the month's old records aborts the whole export, not just
+                    // this month.
+                    if (!DeleteMonthData(GetDeleteString(i, xmlFile1, isFirstTimeEnterSystem,isWriteFormerYears), i))
                     {
 
                         return false;
@@ -101,7 +99,7 @@ namespace TransData
                     mySBInvoice.MoveToPos(j);
                     //------------------------------------
                     //写发票
-                    if (!CallSaveToXmlFile(CreateInvoiceXml(mySBInvoice, xmlFile1, i, j, isFirstTimeEnterSystem, isWriteFormerYears, directory),
+                    if (!WriteFile(GetData(mySBInvoice, xmlFile1, i, j, isFirstTimeEnterSystem, isWriteFormerYears, directory),
                                            mySBInvoice.TypeCode, mySBInvoice.InvNo, j))
                     {
                         // Returning here keeps the invoices and details already stored for earlier

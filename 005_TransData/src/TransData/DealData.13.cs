@@ -60,7 +60,7 @@ namespace TransData
                 dataString = Account.MFGetErrorMessage.GetErrorString(9212) + formerString + Account.MFGetErrorMessage.GetErrorString(3660) + month.ToString();
             }
 
-            DataTable myData = GetListDataFromParadoxTable(dataString, GetFileNameByDirectory(isWriteFormerYears, directory));
+            DataTable myData = GetListDataFromParadoxTable(dataString, GetSkpConnectionString(isWriteFormerYears, directory));
 
             string invKindCode = "";
             string invName = "";
@@ -201,7 +201,7 @@ namespace TransData
             if (isWriteFormerYears)
             {
                 mySBInvoice.XMLFilePath = directory;
-                if (!CheckDirectory(directory))
+                if (!CreateDirectory(directory))
                 {
                     return false;
                 }
@@ -235,7 +235,7 @@ namespace TransData
                     }
                 }
 
-                socialCredit = GetSocialCredit(month, isFirstTimeEnterSystem, isWriteFormerYears, directory);
+                socialCredit = GetMonthKey(month, isFirstTimeEnterSystem, isWriteFormerYears, directory);
                 if (!isWriteFormerYears)
                 {
                     if (!DeleteMonthData(GetDeleteString(month, socialCredit, isFirstTimeEnterSystem, isWriteFormerYears), month))

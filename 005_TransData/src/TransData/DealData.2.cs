@@ -37,7 +37,7 @@ namespace TransData
             IniFile inifile = new IniFile(strFilePath);
             string sqlstr = "";
             sqlstr = "select FDescribe from system where FMacName='FTaskname'";
-            DataTable dt = GetListDataFromParadoxTable(sqlstr, GetDataConnectionString());
+            DataTable dt = GetListDataFromParadoxTable(sqlstr, GetEtaxConnectionString());
             // TaskName and FTaskName always receive the same value.
             inifile.IniWriteValue("BaseData", "TaskName", dt.Rows[0][0].ToString());
             inifile.IniWriteValue("BaseData", "FTaskName", dt.Rows[0][0].ToString());

@@ -101,13 +101,6 @@ namespace TransData
             myStreamWriter.Flush();
             return boo;
         }
-
-        private static string EscapeSqlValue(string value)
-        {
-            // Doubling quotes keeps a value inside its literal. A null comes back as null, and
-            // concatenation turns that into empty text, so it is stored as ''.
-            return value == null ? null : value.Replace("'", "''");
-        }
         #endregion
     }
 }

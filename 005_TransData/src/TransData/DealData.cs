@@ -21,7 +21,7 @@ using GoldTaxCard;
 
 namespace TransData
 {
-    public class DealData
+    public partial class DealData
     {
         
         public static object lockObj;
