@@ -32,10 +32,20 @@ namespace Utilities
         }
         public void WriteValue(string section, string key, string value)
         {
+            // kernel32 is on Windows only: elsewhere the client's INIHelper keeps the same file.
+            if (!OperatingSystem.IsWindows())
+            {
+                DRASATRA.Client.Page.Common.INIHelper.Write(section, key, value, filePath);
+                return;
+            }
             WritePrivateProfileString(section, key, value, filePath);
         }
         public string ReadValue(string section, string key)
         {
+            if (!OperatingSystem.IsWindows())
+            {
+                return DRASATRA.Client.Page.Common.INIHelper.Read(section, key, filePath);
+            }
             var result = new System.Text.StringBuilder(255);
             int length = GetPrivateProfileString(section, key, "", result, 255, filePath);
             return result.ToString();
