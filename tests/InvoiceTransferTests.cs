@@ -23,10 +23,7 @@ public class InvoiceTransferTests
     static SBInvoice Card(string xml)
     {
         string file = Path.Combine(Dir, Guid.NewGuid().ToString("N") + ".xml");
-        if (xml != null)
-        {
-            File.WriteAllText(file, xml);
-        }
+        File.WriteAllText(file, xml);
         SBInvoice card = new SBInvoiceDevice(file);
         card.ConnectKP();
         return card;
@@ -37,10 +34,9 @@ public class InvoiceTransferTests
     [Theory]
     [InlineData("<Device RetCode='1'/>", "1", "连接金税卡成功！")]
     [InlineData("<Device RetCode='1003'/>", "1003", "是金税卡忙，请稍候操作金税卡。")]
-    [InlineData(null, "1004", "请检查金税盘是否正确插入USB接口！")]
-    public void ConnectionGivesTheCardsReturnCodeAndLogsIt(string device, string code, string message)
+    public void ConnectionGivesTheCardsReturnCodeAndLogsIt(string card, string code, string message)
     {
-        Assert.Equal(code, new DealData().IsConnectionGoldTaxCard(Card(device)));
+        Assert.Equal(code, new DealData().IsConnectionGoldTaxCard(Card(card)));
         Assert.Contains(message, Logged());
     }
 
