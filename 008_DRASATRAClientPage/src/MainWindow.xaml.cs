@@ -283,7 +283,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         private IChannelCore CreateWebChannel(TabItemCtl tab)
         {
-            return null;
+            return new WebPageTemplate.WebPageTemplate();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace WebPageTemplate
                 return new WebPageTemplateControl();
             }
         }
-        public UserControl GetChannelWindow(object[] param)
+        public UserControl GetChannelWindow(params object[] param)
         {
             url = (string)param[1];
             window = (System.Windows.Window)param[2];

@@ -288,11 +288,11 @@ namespace WebPageTemplate
                         {
                             if (isMax == "3")
                             {
-                                System.Diagnostics.Process.Start("iexplore.exe", openUrl);
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("iexplore.exe", openUrl) { UseShellExecute = true });
                             }
                             else
                             {
-                                System.Diagnostics.Process.Start(openUrl);
+                                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(openUrl) { UseShellExecute = true });
                             }
                         }
                         catch (Exception)
