@@ -15,3 +15,4 @@ CREATE TABLE Appstore (userId TEXT, id INTEGER, serviceId INTEGER, category INTE
 CREATE TABLE SysLog (id INTEGER PRIMARY KEY AUTOINCREMENT, userId TEXT, logName TEXT, value TEXT);
 CREATE TABLE Mask (userId TEXT, id INTEGER, sequence INTEGER, startTime DATETIME, endTime DATETIME, triggerEvent INTEGER, triggerParam TEXT, triggerDelay INTEGER, functionType INTEGER, functionParam1 TEXT, functionParam2 TEXT, showCount INTEGER);
 CREATE TABLE MaskDetail (id INTEGER, sequence INTEGER, url TEXT, showClose INTEGER);
+CREATE TABLE User (id TEXT, UserName TEXT, Password TEXT, CompanyFullName TEXT, CompanyShortName TEXT, TaxCode TEXT);

@@ -53,7 +53,7 @@ namespace DRASATRA.Client.Page
         private void fzjg_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             TextBlock tbx = (TextBlock)sender;
-            System.Diagnostics.Process.Start(tbx.Tag.ToString());
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(tbx.Tag.ToString()) { UseShellExecute = true });
         }
     }
 }

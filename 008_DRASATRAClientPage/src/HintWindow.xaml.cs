@@ -49,7 +49,7 @@ namespace DRASATRA.Client.Page
         /// <param name="e"></param>
         private void lblHelp_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            System.Diagnostics.Process.Start("IEXPLORE.EXE", OnlineHelpURL);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("IEXPLORE.EXE", OnlineHelpURL) { UseShellExecute = true });
             lblSkip_MouseDown(this, null);
         }
 
