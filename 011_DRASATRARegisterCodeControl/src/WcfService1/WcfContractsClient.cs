@@ -14,6 +14,7 @@ namespace DRASATRA.RegisterCodeControl.WcfService1 {
         public WcfContractsClient() {
         }
         
+#if NETFRAMEWORK // .NET's ClientBase has no endpoint configuration (no app.config client section)
         /// <remarks/>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WcfContractsClient(string endpointConfigurationName) : 
@@ -32,6 +33,7 @@ namespace DRASATRA.RegisterCodeControl.WcfService1 {
                 base(endpointConfigurationName, remoteAddress) {
         }
         
+#endif
         /// <remarks/>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public WcfContractsClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
