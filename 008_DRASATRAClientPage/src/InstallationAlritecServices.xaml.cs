@@ -78,6 +78,7 @@ namespace DRASATRA.Client.Page
             }
             localFile = parentDirectoryPaths + "Download\\App\\" + tempServerFileName;
             localFileTemp = localFile + ".tmp";
+            Directory.CreateDirectory(parentDirectoryPaths + "Download\\App\\");
             //鍒犻櫎宸蹭笅杞芥枃浠?
             DeleteLocalFile();
             if (this.progressBar.Value > 0)

@@ -162,7 +162,13 @@ namespace DRASATRA.Client.Page
         /// </summary>
         private void menuChangePassword_Click(object sender, RoutedEventArgs e)
         {
-            // ChangePasswordDialog / ChangePasswordDialogForJSPUser: with the Linker stand-in
+            if (userId == "0" && !UserLogin())
+            {
+                return;
+            }
+            BaseForm win = new BaseForm("密码修改");
+            UIElement page = userName.Contains("(金税盘)") ? (UIElement)new ChangePasswordDialogForJSPUser(userName) : new ChangePasswordDialog(userName);
+            ShowDialogForm(win, page, 400, 240);
         }
 
         private void menuAbout_Click(object sender, RoutedEventArgs e)
@@ -174,7 +180,7 @@ namespace DRASATRA.Client.Page
         /// <summary>
         /// 当前用户的税务网站
         /// </summary>
-        private void menuTaxWeb_SubmenuOpened(object sender, RoutedEventArgs e)
+        private void LoadTaxWebMenu()
         {
             menuTaxWeb.Items.Clear();
             foreach (var site in new TaxWebURLDAL().GetSystemParameters(userId).OrderBy(o => o.sequence))
@@ -189,6 +195,22 @@ namespace DRASATRA.Client.Page
         {
             popupFreeCalls.Child = new FreeCallsUserCtl(userId, popupFreeCalls);
             popupFreeCalls.IsOpen = true;
+        }
+
+        /// <summary>
+        /// 自动注册后显示账号密码：金税盘账号可在提示框中修改密码，其他账号10秒后自动关闭
+        /// </summary>
+        public void ShowAutomaticRegistration(string registeredUserName, string passWord)
+        {
+            BaseForm win = new BaseForm("自动注册");
+            if (registeredUserName.Contains("(金税盘)"))
+            {
+                ShowDialogForm(win, new AutomaticRegistrationPrompt(win, this, registeredUserName, passWord), 400, 200);
+            }
+            else
+            {
+                ShowDialogForm(win, new PasswordView(win, registeredUserName, passWord), 400, 200);
+            }
         }
 
         #endregion
@@ -350,7 +372,14 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToPurchase(int commodityId, int childrenId)
         {
-            // PayCtl with Linker.CommodityBuyAddress: with the Linker stand-in
+            string url = Linker.Linker.Instance.CommodityBuyAddress;
+            if (string.IsNullOrEmpty(url))
+            {
+                return;
+            }
+            url = url.Replace("{commodityid}", commodityId.ToString());
+            url = url.Replace("{childrenId}", commodityId.Equals(childrenId) || childrenId == 0 ? "" : childrenId.ToString());
+            new PayCtl(url) { Owner = this }.Show();
         }
 
         /// <summary>
@@ -442,7 +471,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void ShowMask(int trigger, string triggerParam)
         {
-            // MaskBLL.Show: with the Linker stand-in
+            MaskBLL.Instance.Show(userId, trigger, triggerParam);
         }
 
         #endregion
@@ -474,12 +503,14 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 登录、注销后：同步用户数据（issue 11），重建频道，准备并显示蒙版
+        /// 登录、注销后：同步用户数据（issue 11），重建频道和税务网站菜单，准备并显示蒙版
         /// </summary>
         public void UpdateUserData()
         {
             LoadChannels();
-            // MaskBLL.Prepare and Show(1): with the Linker stand-in
+            LoadTaxWebMenu();
+            MaskBLL.Instance.Prepare(gridMain, this, userId);
+            MaskBLL.Instance.Show(userId, 1);
         }
 
         #endregion
