@@ -16,3 +16,6 @@ CREATE TABLE SysLog (id INTEGER PRIMARY KEY AUTOINCREMENT, userId TEXT, logName 
 CREATE TABLE Mask (userId TEXT, id INTEGER, sequence INTEGER, startTime DATETIME, endTime DATETIME, triggerEvent INTEGER, triggerParam TEXT, triggerDelay INTEGER, functionType INTEGER, functionParam1 TEXT, functionParam2 TEXT, showCount INTEGER);
 CREATE TABLE MaskDetail (id INTEGER, sequence INTEGER, url TEXT, showClose INTEGER);
 CREATE TABLE User (id TEXT, UserName TEXT, Password TEXT, CompanyFullName TEXT, CompanyShortName TEXT, TaxCode TEXT);
+-- The general adverts (user "0") of the side panel's two places, which it shows without a check; 007 ships their pictures.
+INSERT INTO Advertisement VALUES ('0', 1, NULL, NULL, NULL, 'AD_A_001.gif', 1, '2000-01-01 00:00:00', 1);
+INSERT INTO Advertisement VALUES ('0', 2, NULL, NULL, NULL, 'AD_B_001.gif', 1, '2000-01-01 00:00:00', 2);

@@ -25,5 +25,13 @@ namespace DRASATRA.Common.Model
         public int UserType { get; set; }
         public int ServiceId { get; set; }
         public int Sex { get; set; }
+        /// <summary>
+        /// 1 金税盘登录，0 账号登录（客户端）
+        /// </summary>
+        public int IstaxCard { get; set; }
+        /// <summary>
+        /// 服务单位名称（客户端）
+        /// </summary>
+        public string ServiceCompany { get; set; }
     }
 }

@@ -425,7 +425,7 @@ namespace LoginInformation
             {
                 string addr = "";
                 string port = "";
-                if (NetProxyHelper.NetProxyHelper.DidBrowserSetNetProxy(ref addr, ref port))
+                if (DRASATRA.Toolkit.NetProxyHelper.NetProxyHelper.DidBrowserSetNetProxy(ref addr, ref port))
                 {
                     try
                     {
@@ -510,7 +510,7 @@ namespace LoginInformation
             {
                 string addr = "";
                 string port = "";
-                if (NetProxyHelper.NetProxyHelper.DidBrowserSetNetProxy(ref addr, ref port))
+                if (DRASATRA.Toolkit.NetProxyHelper.NetProxyHelper.DidBrowserSetNetProxy(ref addr, ref port))
                 {
                     try
                     {
@@ -609,7 +609,7 @@ namespace LoginInformation
                 Uri uri;
                 if (TryGetWebUri(url, out uri))
                 {
-                    System.Diagnostics.Process.Start(uri.AbsoluteUri);
+                    System.Diagnostics.Process.Start(new ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true });
                 }
             }
             catch (Exception)
@@ -632,7 +632,7 @@ namespace LoginInformation
                 Uri uri;
                 if (TryGetWebUri(item.link.ToString(), out uri))
                 {
-                    Process.Start(uri.AbsoluteUri);
+                    Process.Start(new ProcessStartInfo(uri.AbsoluteUri) { UseShellExecute = true });
                 }
             }
             catch (Exception)
