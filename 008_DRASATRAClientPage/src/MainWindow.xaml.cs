@@ -482,7 +482,11 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public bool LoginTax()
         {
-            return false;
+            if (loginInformationPage._user.IstaxCard != 1 && new MISDA.InvoiceSystem.GoldTax.GoldTaxDisk().GetInfo())
+            {
+                loginInformationPage.isoutoLogin();
+            }
+            return loginInformationPage._user.IstaxCard == 1;
         }
 
         /// <summary>
@@ -490,7 +494,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public bool ShowLoginWindow()
         {
-            return false;
+            return UserLogin();
         }
 
         /// <summary>
@@ -498,7 +502,8 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public bool UserLogin()
         {
-            return false;
+            loginInformationPage.UserLogin();
+            return userId != "0";
         }
 
         /// <summary>
@@ -506,6 +511,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void UpdateUserData()
         {
+            SyncUserData();
             LoadChannels();
             LoadTaxWebMenu();
             MaskBLL.Instance.Prepare(gridMain, this, userId);

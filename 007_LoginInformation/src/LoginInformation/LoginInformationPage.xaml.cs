@@ -675,7 +675,7 @@ namespace LoginInformation
         /// <summary>
         /// 系统登陆判断
         /// </summary>
-        private void isoutoLogin()
+        internal void isoutoLogin()
         {
             string ForgotPassword = INIHelper.Read("ForgotPassword", "Value", sysConfigpath);
             string incoming = INIHelper.Read("IsAutoLogin", "Value", sysConfigpath);
