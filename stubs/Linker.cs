@@ -1,8 +1,8 @@
 // Stand-in for the client's link to the maker's servers (Linker), which can't be had. Accounts and
 // the server data of the logged-in user go through 012's CRUD classes (DRASATRA.DAL) on MariaDB;
 // the session (user, token, encrypted password) is kept in this class. What 012 does not serve
-// (masks, recommended goods, news, app icons, app tokens, the default cache, the buy address) is
-// what LinkerData.json beside the program holds (empty as shipped). Networked (SaaS) apps answer
+// (masks, recommended goods, news, app icons, advert pages, customer service, app tokens, the default
+// cache, the buy address) is what LinkerData.json beside the program holds (empty as shipped). Networked (SaaS) apps answer
 // "not ready" and the licence error is never empty, unless a test's own call sets them.
 using System;
 using System.Collections.Generic;
@@ -179,6 +179,7 @@ namespace Linker
         {
             user = JsonConvert.DeserializeObject<List<User>>(JsonConvert.SerializeObject(dt), jsonSettings)[0];
             user.Password = GetEncryptedPassword(clearPwd);
+            user.ServiceCompany = UserCRUD.GetServiceCompanyByServiceID(user.ServiceId.ToString()).Data as string;
             token = Guid.NewGuid().ToString("N");
             lastError = string.Empty;
             UserCRUD.UpdateLastLoginTime(user.UserName);
@@ -288,6 +289,16 @@ namespace Linker
             return Data.AppIcons;
         }
 
+        public List<AdvertisementPage> GetAdvertisementPage()
+        {
+            return Data.AdvertisementPages;
+        }
+
+        public List<QQServiceModel> GetCustomerService()
+        {
+            return Data.CustomerService;
+        }
+
         public void GetDefaultInfo(out CacheDataModel defaultData, out string licError)
         {
             defaultData = Data.DefaultInfo;
@@ -327,6 +338,8 @@ namespace Linker
             public List<RecommendCommodity> RecommendCommodity = new List<RecommendCommodity>();
             public List<ComprehensiveNews> ComprehensiveNews = new List<ComprehensiveNews>();
             public List<AppIcon> AppIcons = new List<AppIcon>();
+            public List<AdvertisementPage> AdvertisementPages = new List<AdvertisementPage>();
+            public List<QQServiceModel> CustomerService = new List<QQServiceModel>();
             public CacheDataModel DefaultInfo = new CacheDataModel { RecommendCommodity = new List<RecommendCommodity>(), ComprehensiveNews = new List<ComprehensiveNews>() };
             public Dictionary<int, string> AppTokens = new Dictionary<int, string>();
             public string CommodityBuyAddress = string.Empty;

@@ -50,6 +50,8 @@ namespace DRASATRA.Client.Page
             new ChannelBLL().UpdateChannel(userId, linker.GetBusinessChannel(), iconPositions);
             new DesktopCategoryBll().UpdateAppObj(userId, linker.GetDesktopIconCategory(), iconPositions, linker.GetAppObj(), null, linker.GetAppIcon());
             new AdvertisementBLL().UpdateAdvertisement(userId, linker.GetAdvertisement());
+            new AdvertisementPageBLL().UpdateAdvertisementPage(userId, linker.GetAdvertisementPage());
+            new CustomerServiceBLL().UpdateCustomerService(userId, linker.GetCustomerService());
             new NotificationInfoBLL().UpdateImportantNotice(userId, linker.GetNotifications());
             new InstantMsgBLL().UpdateSystemBroadcast(userId, linker.GetSystemInstantMsg());
             new SrvCardInfoBLL().UpdateEnterpriseCard(userId, linker.GetEnterpriseCard());

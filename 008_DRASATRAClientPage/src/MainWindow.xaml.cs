@@ -252,7 +252,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 在grid1中显示频道页（首次显示时创建），关闭已打开的应用
+        /// 在grid1中显示频道页（首次显示时创建），关闭已打开的应用和信息页
         /// </summary>
         private void ShowChannel(TabItemCtl tab)
         {
@@ -267,6 +267,7 @@ namespace DRASATRA.Client.Page
             }
             grid1.Visibility = Visibility.Visible;
             grid2.Visibility = Visibility.Hidden;
+            grid3.Visibility = Visibility.Hidden;
             UpdateMaxButtonVisibility(tab.IsMax);
             ShowMask(2, tab.Id.ToString());
         }
