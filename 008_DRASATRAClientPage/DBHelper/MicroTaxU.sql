@@ -15,3 +15,5 @@ CREATE TABLE Appstore (userId TEXT, id INTEGER, serviceId INTEGER, category INTE
 CREATE TABLE SysLog (id INTEGER PRIMARY KEY AUTOINCREMENT, userId TEXT, logName TEXT, value TEXT);
 CREATE TABLE Mask (userId TEXT, id INTEGER, sequence INTEGER, startTime DATETIME, endTime DATETIME, triggerEvent INTEGER, triggerParam TEXT, triggerDelay INTEGER, functionType INTEGER, functionParam1 TEXT, functionParam2 TEXT, showCount INTEGER);
 CREATE TABLE MaskDetail (id INTEGER, sequence INTEGER, url TEXT, showClose INTEGER);
+CREATE TABLE Commodity (UserId TEXT, id INTEGER, materialId INTEGER, isSupportTrial INTEGER, isPurchased INTEGER, useOutStartDate DATETIME, useOutEndDate DATETIME, overdueDay INTEGER);
+CREATE TABLE BuyContactInformation (UserId TEXT, id INTEGER, address TEXT, email TEXT, linkman TEXT, mobile TEXT, otherWay TEXT, qq TEXT, tel TEXT, weChat TEXT);

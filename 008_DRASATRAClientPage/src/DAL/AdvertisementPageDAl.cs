@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Data.SQLite;
 using DBHelper;
+using DRASATRA.Client.Page.Common;
 using DRASATRA.Client.Page.Model;
 
 namespace DRASATRA.Client.Page.DAL
@@ -10,6 +11,14 @@ namespace DRASATRA.Client.Page.DAL
     /// </summary>
     public class AdvertisementPageDAl
     {
+        /// <summary>
+        /// 该用户的广告页，按顺序号排列
+        /// </summary>
+        public List<T> GetAdvertisementPageInfo<T>(string userId) where T : AdvertisementPageInfo, new()
+        {
+            return (List<T>)ReflectionClass<T>.ConverToModel(DataHelper.Instance.GetDataTable("select * from AdvertisementPage where userId=? order by sequence", "MicroTaxU", new SQLiteParameter("@userId", userId)));
+        }
+
         /// <summary>
         /// 删除该用户的广告页后重新写入
         /// </summary>

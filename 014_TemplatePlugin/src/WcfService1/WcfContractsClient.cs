@@ -3,11 +3,12 @@ namespace TemplatePlugin.WcfService1 {
     
     [System.Diagnostics.DebuggerStepThrough()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    internal class WcfContractsClient : System.ServiceModel.ClientBase<TemplatePlugin.WcfService1.WcfContracts>, TemplatePlugin.WcfService1.WcfContracts {
+    internal class WcfContractsClient : System.ServiceModel.ClientBase<global::TemplatePlugin.WcfService1.WcfContracts>, global::TemplatePlugin.WcfService1.WcfContracts {
         
         public WcfContractsClient() {
         }
         
+#if NETFRAMEWORK // .NET's ClientBase has no endpoint configuration (no app.config client section)
         public WcfContractsClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -19,6 +20,7 @@ namespace TemplatePlugin.WcfService1 {
         public WcfContractsClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(endpointConfigurationName, remoteAddress) {
         }
+#endif
         
         public WcfContractsClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
