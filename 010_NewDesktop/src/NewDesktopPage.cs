@@ -145,7 +145,7 @@ namespace NewDesktop
             iconPositionData = IconPositionList;
             appObjData = AppObjList;
 
-            template = new TemplatePlugin.TemplatePluginPage(_window, _userId, _userInfo, null, null, iconPositionData, appObjData, 1, "首页", _grid1, _grid2, _grid3);
+            template = new TemplatePlugin.TemplatePluginPage(_window, _userId, _userInfo, null, new List<DesktopCategory>(), iconPositionData, appObjData, 1, "首页", _grid1, _grid2, _grid3);
 
             initdata();
             LoadPageAdInfo();
@@ -1376,7 +1376,7 @@ namespace NewDesktop
                 homePageAd.curPageIndex++;
             CurPageNumber();
             // keepTime is in seconds. For example, keepTime 5 shows the next ad for 5 seconds.
-            tmrAdvertisementPage.Interval = new TimeSpan(0, 0, pageAdPluginList[homePageAd.curPageIndex].keepTime);
+            tmrAdvertisementPage.Interval = new TimeSpan(0, 0, ((PageAdPlugin)homePageAd.homePageAdList[homePageAd.curPageIndex].Tag).keepTime);
             try
             {
                 homePageAd.ShowPageAd(homePageAd.curPageIndex);
@@ -1441,7 +1441,7 @@ namespace NewDesktop
                 {
                     Uri linkUri;
                     if (Uri.TryCreate(linkUrl, UriKind.Absolute, out linkUri) && (linkUri.Scheme == Uri.UriSchemeHttp || linkUri.Scheme == Uri.UriSchemeHttps))
-                        System.Diagnostics.Process.Start(linkUrl);
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(linkUrl) { UseShellExecute = true });
                 }
             }
             catch

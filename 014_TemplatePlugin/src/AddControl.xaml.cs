@@ -23,7 +23,7 @@ namespace TemplatePlugin
         /// <summary>
         /// 插件类型 0其它，1：本地应用程序 2：网页链接
         /// </summary>
-        private string PlugInTypeStr = "0";
+        public string PlugInTypeStr = "0";
 
         /// <summary>
         /// 业务操作类
@@ -122,7 +122,13 @@ namespace TemplatePlugin
             }
             else
             {
-                
+                // 首页的自定义添加（AddControl(Window)）加入用户的桌面工具列表
+                if (!isformPlugin)
+                {
+                    AddPlugIn();
+                    return;
+                }
+
                 // Saved for the user and component ids passed to the full-window constructor; the
                 // parameterless constructor leaves both null.
                 bool result = this.desktopCategoryBLL.updateAppOBj(txtboxaddress.Text.Trim(), _userId, _objId);

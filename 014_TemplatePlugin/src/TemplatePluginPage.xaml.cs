@@ -32,6 +32,7 @@ using IWshRuntimeLibrary;
 using DRASATRA.Client.Plugin.Core;
 using DRASATRA.Client.Plugin.Manager;
 using DRASATRA.Toolkit;
+using DRASATRA.Common;
 using TemplatePlugin;
 using TemplatePlugin.BLL;
 using TemplatePlugin.Common;
@@ -1563,7 +1564,7 @@ namespace TemplatePlugin
                 {
                     try
                     {
-                        Process.Start(url);
+                        Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                     }
                     catch (Exception)
                     {
@@ -1574,7 +1575,7 @@ namespace TemplatePlugin
                 {
                     try
                     {
-                        Process.Start("iexplore.exe", url);
+                        Process.Start(new ProcessStartInfo("iexplore.exe", url) { UseShellExecute = true });
                     }
                     catch (Exception)
                     {

@@ -20,6 +20,9 @@ using System.Runtime.InteropServices;
 
 namespace TemplatePlugin.BLL
 {
+    using ButtonControl = ControlLibrary.ButtonControl;
+    using SystemParametersBLL = DRASATRA.Client.Page.BLL.SystemParametersBLL;
+
     class ButtonInfoBLL
     {
         static string parentDirectoryPaths = new DirectoryInfo("../").FullName;
@@ -386,6 +389,7 @@ namespace TemplatePlugin.BLL
                 {
                     Process p = new Process();
                     p.StartInfo.FileName = targetpath;
+                    p.StartInfo.UseShellExecute = true;
 
                     try
                     {
@@ -407,6 +411,7 @@ namespace TemplatePlugin.BLL
                         Process p = new Process();
                         p.StartInfo.FileName = targetpath;
                         p.StartInfo.Arguments = "/s";
+                        p.StartInfo.UseShellExecute = true;
                         p.Start();
                         p.WaitForExit();
                     }

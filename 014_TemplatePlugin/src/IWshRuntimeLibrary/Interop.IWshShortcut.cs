@@ -8,6 +8,7 @@ namespace IWshRuntimeLibrary
     [global::System.Reflection.DefaultMemberAttribute("FullName")]
     [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     [global::System.Runtime.InteropServices.ComImport()]
+    [global::System.Runtime.InteropServices.InterfaceType(global::System.Runtime.InteropServices.ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWshShortcut
     {
         string TargetPath
