@@ -17,3 +17,4 @@ CREATE TABLE Mask (userId TEXT, id INTEGER, sequence INTEGER, startTime DATETIME
 CREATE TABLE MaskDetail (id INTEGER, sequence INTEGER, url TEXT, showClose INTEGER);
 CREATE TABLE Commodity (UserId TEXT, id INTEGER, materialId INTEGER, isSupportTrial INTEGER, isPurchased INTEGER, useOutStartDate DATETIME, useOutEndDate DATETIME, overdueDay INTEGER);
 CREATE TABLE BuyContactInformation (UserId TEXT, id INTEGER, address TEXT, email TEXT, linkman TEXT, mobile TEXT, otherWay TEXT, qq TEXT, tel TEXT, weChat TEXT);
+CREATE TABLE User (id TEXT, UserName TEXT, Password TEXT, CompanyFullName TEXT, CompanyShortName TEXT, TaxCode TEXT);
