@@ -9,10 +9,15 @@ namespace DRASATRA.Common
         /// <summary>
         /// 从注册表取应用程序路径。regEntry为“根键\子键\值名”（如
         /// HKEY_LOCAL_MACHINE\SOFTWARE\X\InstallPath），先查32位、再查64位视图；值为文件夹时，
-        /// parameters为其中的程序文件名。取不到时返回空串。
+        /// parameters为其中的程序文件名。regEntry本身是程序文件（用户添加的本地应用）时即返回它。
+        /// 取不到时返回空串。
         /// </summary>
         public static string GetRegistry(string regEntry, string parameters)
         {
+            if (File.Exists(regEntry))
+            {
+                return regEntry;
+            }
             int first = regEntry.IndexOf('\\');
             int last = regEntry.LastIndexOf('\\');
             if (!OperatingSystem.IsWindows() || first <= 0 || last <= first)

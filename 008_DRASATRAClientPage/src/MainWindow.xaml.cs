@@ -296,7 +296,9 @@ namespace DRASATRA.Client.Page
         /// </summary>
         private UserControl CreateHomePage(TabItemCtl tab)
         {
-            return null;
+            object[] param = { grid1, grid2, grid3, this, userId, userInfo, null, null, userPwd };
+            homePage = new NewDesktop.NewDesktopPage(this, userId, grid1, grid2, grid3, userInfo, iconPositionBLL.GetIconPositionList(userId), iconPositionBLL.GetAppObjList(userId), param);
+            return homePage;
         }
 
         /// <summary>
@@ -312,7 +314,16 @@ namespace DRASATRA.Client.Page
         /// </summary>
         private IChannelCore CreateTemplateChannel(TabItemCtl tab)
         {
-            return null;
+            return templateChannels[tab.Id] = new TemplatePlugin.TemplatePlugin
+            {
+                id = tab.Id,
+                title = tab.PluginName,
+                ChannelId = tab.Id,
+                channeName = tab.PluginName,
+                IconPositionList = iconPositionBLL.GetIconPositionList(userId),
+                AppObjList = iconPositionBLL.GetAppObjList(userId),
+                DesktopCategoryList = new DesktopCategoryBll().GetDesktopCategoryById(tab.Id, userId)
+            };
         }
 
         public void ClickTab(int channelId)
@@ -386,6 +397,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToCourse(int commodityId, int childrenId)
         {
+            JumpPage.JumpToCourse(commodityId, childrenId, userId, userInfo, grid1, grid2, this);
         }
 
         /// <summary>
@@ -393,6 +405,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToChannel(int[] materialIds)
         {
+            ShowChannelGuide(materialIds);
         }
 
         /// <summary>
@@ -400,7 +413,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public bool JumpToPluginById(int objId, bool isAuto)
         {
-            return false;
+            return JumpPage.OpenPlugin(userId, objId, grid1, grid2, this, userInfo) >= 0;
         }
 
         /// <summary>
@@ -408,6 +421,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToInfoCenter(int typeId, int id)
         {
+            JumpToWebPage(GetInfoCenterUrl(typeId, id), 1, "信息中心");
         }
 
         /// <summary>
@@ -415,6 +429,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToWebPage(string url, int isMax, string title)
         {
+            JumpPage.JumpToWeb(url, isMax, title, userId, userInfo, grid1, grid2, this);
         }
 
         /// <summary>
@@ -422,6 +437,10 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void AddShortcutToDesktop(int objId)
         {
+            if (homePage != null)
+            {
+                homePage.AddShortcutToDesktop(objId);
+            }
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Data.SQLite;
 using System.Linq;
 using DBHelper;
 using DRASATRA.Client.Page.BLL;
@@ -74,6 +75,26 @@ namespace Tests.ClientPage
             Assert.True(dal.UpdateAppObjCommodityId(U, new Dictionary<int, int> { { 103, 55 }, { 101, 56 } }));
             Assert.Equal(55, App(103).CommodityId);
             Assert.Equal(56, App(101).CommodityId);
+        }
+
+        [Fact]
+        public void Purchase_records_are_found_by_material_or_commodity_and_usable_only_in_their_period()
+        {
+            // Nothing syncs these records yet (see README); the page reads them as stored here.
+            Action<string, int, int, DateTime, DateTime> store = (user, id, material, start, end) => DataHelper.Instance.Update(
+                "insert into Commodity (UserId, id, materialId, isSupportTrial, isPurchased, useOutStartDate, useOutEndDate, overdueDay) values (?,?,?,0,0,?,?,3)", "MicroTaxU",
+                new SQLiteParameter("@u", user), new SQLiteParameter("@id", id), new SQLiteParameter("@m", material), new SQLiteParameter("@s", start), new SQLiteParameter("@e", end));
+            store(U, 55, 7, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
+            store(U, 60, 8, DateTime.Now.AddDays(-10), DateTime.Now.AddDays(-1));
+            store("u2", 61, 7, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
+
+            var bll = new TemplateBLL.CommodityBLL();
+            var trial = bll.GetMaterialidList(U, 0, 7).Single();
+            Assert.Equal(55, trial.id);
+            Assert.True(bll.CommodityCanUse(trial));
+            var expired = bll.GetMaterialidList(U, 60, 0).Single();
+            Assert.False(bll.CommodityCanUse(expired));
+            Assert.Empty(bll.GetMaterialidList(U, 0, 0));
         }
 
         [Fact]
