@@ -15,6 +15,8 @@ CREATE TABLE Appstore (userId TEXT, id INTEGER, serviceId INTEGER, category INTE
 CREATE TABLE SysLog (id INTEGER PRIMARY KEY AUTOINCREMENT, userId TEXT, logName TEXT, value TEXT);
 CREATE TABLE Mask (userId TEXT, id INTEGER, sequence INTEGER, startTime DATETIME, endTime DATETIME, triggerEvent INTEGER, triggerParam TEXT, triggerDelay INTEGER, functionType INTEGER, functionParam1 TEXT, functionParam2 TEXT, showCount INTEGER);
 CREATE TABLE MaskDetail (id INTEGER, sequence INTEGER, url TEXT, showClose INTEGER);
+CREATE TABLE Commodity (UserId TEXT, id INTEGER, materialId INTEGER, isSupportTrial INTEGER, isPurchased INTEGER, useOutStartDate DATETIME, useOutEndDate DATETIME, overdueDay INTEGER);
+CREATE TABLE BuyContactInformation (UserId TEXT, id INTEGER, address TEXT, email TEXT, linkman TEXT, mobile TEXT, otherWay TEXT, qq TEXT, tel TEXT, weChat TEXT);
 CREATE TABLE User (id TEXT, UserName TEXT, Password TEXT, CompanyFullName TEXT, CompanyShortName TEXT, TaxCode TEXT);
 -- The general adverts (user "0") of the side panel's two places, which it shows without a check; 007 ships their pictures.
 INSERT INTO Advertisement VALUES ('0', 1, NULL, NULL, NULL, 'AD_A_001.gif', 1, '2000-01-01 00:00:00', 1);

@@ -297,7 +297,9 @@ namespace DRASATRA.Client.Page
         /// </summary>
         private UserControl CreateHomePage(TabItemCtl tab)
         {
-            return null;
+            object[] param = { grid1, grid2, grid3, this, userId, userInfo, null, null, userPwd };
+            homePage = new NewDesktop.NewDesktopPage(this, userId, grid1, grid2, grid3, userInfo, iconPositionBLL.GetIconPositionList(userId), iconPositionBLL.GetAppObjList(userId), param);
+            return homePage;
         }
 
         /// <summary>
@@ -313,7 +315,16 @@ namespace DRASATRA.Client.Page
         /// </summary>
         private IChannelCore CreateTemplateChannel(TabItemCtl tab)
         {
-            return null;
+            return templateChannels[tab.Id] = new TemplatePlugin.TemplatePlugin
+            {
+                id = tab.Id,
+                title = tab.PluginName,
+                ChannelId = tab.Id,
+                channeName = tab.PluginName,
+                IconPositionList = iconPositionBLL.GetIconPositionList(userId),
+                AppObjList = iconPositionBLL.GetAppObjList(userId),
+                DesktopCategoryList = new DesktopCategoryBll().GetDesktopCategoryById(tab.Id, userId)
+            };
         }
 
         public void ClickTab(int channelId)
@@ -387,6 +398,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToCourse(int commodityId, int childrenId)
         {
+            JumpPage.JumpToCourse(commodityId, childrenId, userId, userInfo, grid1, grid2, this);
         }
 
         /// <summary>
@@ -394,6 +406,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToChannel(int[] materialIds)
         {
+            ShowChannelGuide(materialIds);
         }
 
         /// <summary>
@@ -401,7 +414,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public bool JumpToPluginById(int objId, bool isAuto)
         {
-            return false;
+            return JumpPage.OpenPlugin(userId, objId, grid1, grid2, this, userInfo) >= 0;
         }
 
         /// <summary>
@@ -409,6 +422,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToInfoCenter(int typeId, int id)
         {
+            JumpToWebPage(GetInfoCenterUrl(typeId, id), 1, "信息中心");
         }
 
         /// <summary>
@@ -416,6 +430,7 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void JumpToWebPage(string url, int isMax, string title)
         {
+            JumpPage.JumpToWeb(url, isMax, title, userId, userInfo, grid1, grid2, this);
         }
 
         /// <summary>
@@ -423,6 +438,10 @@ namespace DRASATRA.Client.Page
         /// </summary>
         public void AddShortcutToDesktop(int objId)
         {
+            if (homePage != null)
+            {
+                homePage.AddShortcutToDesktop(objId);
+            }
         }
 
         /// <summary>
