@@ -1,27 +1,14 @@
 using System;
-using System.IO;
+using DRASATRA.Common;
 
 /// <summary>
-/// 日志：追加写入程序目录 Log\yyyyMMdd.log
+/// 日志：追加写入程序目录 Log\yyyyMMdd.log（与 DRASATRA.Common.MyLog 同一文件）
 /// </summary>
 public static class LogHelper
 {
-    private static readonly object logLock = new object();
-
     public static void WriteLog(string message)
     {
-        lock (logLock)
-        {
-            try
-            {
-                string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
-                Directory.CreateDirectory(folder);
-                File.AppendAllText(Path.Combine(folder, DateTime.Now.ToString("yyyyMMdd") + ".log"), DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + message + Environment.NewLine);
-            }
-            catch (Exception)
-            {
-            }
-        }
+        MyLog.WriteLog(MyLog.LogType.Info, message);
     }
 
     /// <summary>
@@ -29,6 +16,6 @@ public static class LogHelper
     /// </summary>
     public static void ErrorLog(object source, Exception ex)
     {
-        WriteLog("ERROR " + source + " " + ex);
+        MyLog.WriteLog(MyLog.LogType.Error, source + " " + ex);
     }
 }
