@@ -8,7 +8,7 @@ using Xunit;
 
 // The invoice transfer tool (004 + 005): DealData as the launcher and the former-years window call
 // it, with the tax card stand-in. A method that names a WPF type (MessageBox) does not load here, so
-// these tests stop before the database writes and isFirstTimeEnterSystem (README).
+// these tests stop before the database writes and isFirstTimeEnterSystem.
 public class InvoiceTransferTests
 {
     static readonly string Dir = Path.Combine(Path.GetTempPath(), "transfer" + Guid.NewGuid().ToString("N"));
