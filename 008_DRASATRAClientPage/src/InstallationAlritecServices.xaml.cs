@@ -168,7 +168,7 @@ namespace DRASATRA.Client.Page
                     try
                     {
                         File.Move(localFileTemp, localFile);
-                        Process.Start(localFile); //鍚姩缁勪欢瀹夎绋嬪簭
+                        Process.Start(new ProcessStartInfo(localFile) { UseShellExecute = true }); //鍚姩缁勪欢瀹夎绋嬪簭
                     }
                     catch
                     {
