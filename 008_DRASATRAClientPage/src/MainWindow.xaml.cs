@@ -394,11 +394,12 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 财税培训课程页（issue 9/8）
+        /// 财税培训课程页（issue 9/8），在应用区打开，盖在其上的信息页（grid3）隐藏
         /// </summary>
         public void JumpToCourse(int commodityId, int childrenId)
         {
             JumpPage.JumpToCourse(commodityId, childrenId, userId, userInfo, grid1, grid2, this);
+            grid3.Visibility = Visibility.Hidden;
         }
 
         /// <summary>
@@ -410,11 +411,16 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 打开指定应用，没有该应用时返回false（issue 9/8）
+        /// 打开指定应用，没有该应用时返回false（issue 9/8）；打开后隐藏信息页（grid3），如首页打开广告应用时
         /// </summary>
         public bool JumpToPluginById(int objId, bool isAuto)
         {
-            return JumpPage.OpenPlugin(userId, objId, grid1, grid2, this, userInfo) >= 0;
+            int pluginType = JumpPage.OpenPlugin(userId, objId, grid1, grid2, this, userInfo);
+            if (pluginType > 0)
+            {
+                grid3.Visibility = Visibility.Hidden;
+            }
+            return pluginType >= 0;
         }
 
         /// <summary>
