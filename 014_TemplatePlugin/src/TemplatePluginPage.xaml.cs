@@ -1338,6 +1338,7 @@ namespace TemplatePlugin
                     info.WorkingDirectory = workingDirectory;
                 }
                 info.FileName = appPath;
+                info.UseShellExecute = true;
                 // A failed start ends silently, and the window is not brought to front.
                 try
                 {
