@@ -376,8 +376,8 @@ namespace NewDesktop
             main.Closing += main_Closing;
             main.ShowDialog();
 
-            // AddControl.Item is static and survives across dialogs. Comparing it with the last
-            // added item keeps a cancelled dialog from adding the previous item a second time.
+            // AddControl.Item is static; each dialog clears it, so after Cancel it is null. Comparing
+            // it with the last added item also keeps the previous item from being added twice.
             if (AddControl.Item != null && ItemTemp != AddControl.Item)
             {
                 //数据采集

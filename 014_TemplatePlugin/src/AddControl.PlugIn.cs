@@ -13,7 +13,7 @@ namespace TemplatePlugin
     public partial class AddControl
     {
         /// <summary>
-        /// 最近一次添加的桌面工具
+        /// 本对话框添加的桌面工具（取消时为null）
         /// </summary>
         public static PlugIn Item;
 
@@ -22,6 +22,7 @@ namespace TemplatePlugin
         public AddControl(Window win)
         {
             InitializeComponent();
+            Item = null;
             winctl = win;
             category.Visibility = Visibility.Collapsed;
             categoryName.Visibility = Visibility.Collapsed;
