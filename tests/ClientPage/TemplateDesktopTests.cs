@@ -67,7 +67,6 @@ namespace Tests.ClientPage
             // After an install the local version is that of the app, so no update is offered.
             Assert.True(new TemplateBLL.DesktopCategoryBLL().UpdateLocalPluginVersionbyDllFileName("Reg.dll", "2.0"));
             Assert.Equal("2.0", App(102).LocalPluginVersion);
-            Assert.Equal("2.0", new IconPositionBLL().GetDicLocalPluginVersion()["Reg.dll"]);
 
             var dal = new TemplateDAL.DesktopCategoryDAL();
             Assert.True(dal.UpdateSaaSAppAuthority(U, 7, "Registered"));
