@@ -33,14 +33,14 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 显示放有这些物料的应用的模板频道，并在其中显示这些应用的使用教程
+        /// 显示放有这些物料的应用的模板频道（首页没有使用教程），并在其中显示这些应用的使用教程
         /// </summary>
         private void ShowChannelGuide(int[] materialIds)
         {
             List<TemplatePlugin.Model.AppObj> apps = iconPositionBLL.GetAppObjList(userId);
             List<TemplatePlugin.Model.IconPosition> icons = iconPositionBLL.GetIconPositionList(userId);
             List<int> objIds = apps.Where(o => materialIds.Contains(o.fk_material)).Select(o => o.ObjId).ToList();
-            TemplatePlugin.Model.IconPosition icon = icons.FirstOrDefault(o => objIds.Contains(o.ObjID));
+            TemplatePlugin.Model.IconPosition icon = icons.FirstOrDefault(o => o.ChannelId != 1 && objIds.Contains(o.ObjID));
             TemplatePlugin.TemplatePlugin channel;
             if (icon != null && JumpToChannelById(icon.ChannelId) && templateChannels.TryGetValue(icon.ChannelId, out channel))
             {
