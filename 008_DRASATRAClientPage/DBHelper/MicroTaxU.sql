@@ -21,3 +21,5 @@ CREATE TABLE User (id TEXT, UserName TEXT, Password TEXT, CompanyFullName TEXT, 
 -- The general adverts (user "0") of the side panel's two places, which it shows without a check; 007 ships their pictures.
 INSERT INTO Advertisement VALUES ('0', 1, NULL, NULL, NULL, 'AD_A_001.gif', 1, '2000-01-01 00:00:00', 1);
 INSERT INTO Advertisement VALUES ('0', 2, NULL, NULL, NULL, 'AD_B_001.gif', 1, '2000-01-01 00:00:00', 2);
+-- The home page (channel 1) of a user who has not logged in: the main window's only tab until a login.
+INSERT INTO Channel VALUES ('0', 1, 1, '首页', NULL, NULL, 0, 1, 0, NULL, 0);
