@@ -28,6 +28,7 @@ namespace Linker
         private static readonly JsonSerializerSettings jsonSettings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
 
         private User user;
+        private string userName = string.Empty;
         private string token = string.Empty;
         private string lastError = string.Empty;
         private LinkerData data;
@@ -122,6 +123,7 @@ namespace Linker
         public void Logout()
         {
             user = null;
+            userName = string.Empty;
             token = string.Empty;
         }
 
@@ -137,7 +139,7 @@ namespace Linker
 
         public string GetClientUserName()
         {
-            return user == null ? string.Empty : user.UserName;
+            return userName;
         }
 
         public string GetToken()
@@ -180,6 +182,7 @@ namespace Linker
             user = JsonConvert.DeserializeObject<List<User>>(JsonConvert.SerializeObject(dt), jsonSettings)[0];
             user.Password = GetEncryptedPassword(clearPwd);
             user.ServiceCompany = UserCRUD.GetServiceCompanyByServiceID(user.ServiceId.ToString()).Data as string;
+            userName = user.UserName;
             token = Guid.NewGuid().ToString("N");
             lastError = string.Empty;
             UserCRUD.UpdateLastLoginTime(user.UserName);
