@@ -54,7 +54,7 @@ CREATE TABLE p_cuser (
     username VARCHAR(100) NOT NULL UNIQUE,
     companyFullName VARCHAR(200),
     companyShortName VARCHAR(100),
-    password VARCHAR(100),
+    password VARCHAR(100) COLLATE utf8mb4_bin,
     realName VARCHAR(100),
     email VARCHAR(100),
     phoneNo VARCHAR(20),
@@ -69,7 +69,7 @@ CREATE TABLE p_cuser (
     createTime DATETIME,
     serviceID INT,
     lastLoginTime DATETIME,
-    tempPassword VARCHAR(100)
+    tempPassword VARCHAR(100) COLLATE utf8mb4_bin
 ) DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE p_cuser_extend (

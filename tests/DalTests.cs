@@ -31,6 +31,7 @@ public class DalTests
     {
         Assert.Single(UserCRUD.GetUser(Name, Pwd, true).Rows);
         Assert.Empty(UserCRUD.GetUser(Name, "wrong", true).Rows);
+        Assert.Empty(UserCRUD.GetUser(Name, Pwd.ToUpperInvariant(), true).Rows);   // passwords compare exactly
 
         var taxUser = new User { id = Guid.NewGuid().ToString(), UserName = Tax, TaxCode = Tax, Password = "p" };
         Assert.Equal(1, UserCRUD.AddUser(taxUser).RetCode);
