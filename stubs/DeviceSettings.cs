@@ -1,8 +1,8 @@
 // Stand-in support: reads TaxDevice.ini, the settings file that describes the tax devices of this
-// machine for the GoldTaxDisk, FwkpSys and WsptSdkA stand-ins. The file is not shipped: put one in
+// machine for the GoldTaxDisk and FwkpSys stand-ins. The file is not shipped: put one in
 // stubs/ (it is copied beside the program) to describe a disk; without it there is no disk.
 // One "Key=Value" a line: TaxCode, CompanyName, MachineNO, RegionZone, OldTaxCode, DiskNO
-// (the tax disk), FwkpInstalled (1 when the invoicing software is installed), SysVersion.
+// (the tax disk), FwkpInstalled (1 when the invoicing software is installed).
 using System;
 using System.Collections.Generic;
 using System.IO;
