@@ -155,9 +155,9 @@ namespace NewDesktop
             BackgroundWorker worker = new BackgroundWorker();
             worker.DoWork += new DoWorkEventHandler(delegate(object o, DoWorkEventArgs args)
             {
-                // Rotation starts only with two or more ads. initdata always leaves at least one
-                // entry, so a single ad or the placeholder stays still.
-                if (pageAdPluginList.Count > 1)
+                // Rotation starts only with two or more picture ads (the ones shown); a single one
+                // stays still.
+                if (homePageAd.homePageAdList.Count > 1)
                 {
                     // A zero interval makes the first tick fire at once; tmr_Elapsed then sets
                     // each following interval from the shown ad's keepTime.
@@ -1042,7 +1042,7 @@ namespace NewDesktop
             if (tempAdPage.Count == 0)
             {
                 // With no ads from the service, a single empty entry is added so the list is never
-                // empty and one page dot is created.
+                // empty; it is no picture ad, so it gets no page dot.
                 pageAdPluginList.Add(new Model.PageAdPlugin());
                 return;
             }
@@ -1108,7 +1108,7 @@ namespace NewDesktop
         /// </summary>
         private void LoadPageNumber()
         {
-            for (int i = 0; i < pageAdPluginList.Count; i++)
+            for (int i = 0; i < homePageAd.homePageAdList.Count; i++)
             {
                 Ellipse ell = new Ellipse();
                 ell.Style = (Style)FindResource("ADPageNumber");
