@@ -238,6 +238,7 @@ namespace WebPageTemplate
                     {
                         MethodInfo m = window.GetType().GetMethod("UserLogin");
                         m.Invoke(window, null);
+                        token = Linker.Linker.Instance.GetToken();
                     }
                     if (string.IsNullOrEmpty(token))
                     {
