@@ -177,8 +177,7 @@ namespace DRASATRA.Client.Page.Common
                 // means success and the CONNECT request follows.
                 if (recData[1] == 0x00)
                 {
-                    // Reuses bProxyCmd, which must be at least 10 bytes here. After authentication
-                    // it is only 3 + name + password bytes long, so short credentials overflow it.
+                    bProxyCmd = new byte[10];
                     bProxyCmd[0] = 0x05;   //VER  版本号
                     bProxyCmd[1] = 0x01;   //CMD 连接方式
                     bProxyCmd[2] = 0x00;   //RSV  保留
