@@ -196,22 +196,6 @@ namespace DRASATRA.Client.Page
             popupFreeCalls.IsOpen = true;
         }
 
-        /// <summary>
-        /// 自动注册后显示账号密码：金税盘账号可在提示框中修改密码，其他账号10秒后自动关闭
-        /// </summary>
-        public void ShowAutomaticRegistration(string registeredUserName, string passWord)
-        {
-            BaseForm win = new BaseForm("自动注册");
-            if (registeredUserName.Contains("(金税盘)"))
-            {
-                ShowDialogForm(win, new AutomaticRegistrationPrompt(win, this, registeredUserName, passWord), 400, 200);
-            }
-            else
-            {
-                ShowDialogForm(win, new PasswordView(win, registeredUserName, passWord), 400, 200);
-            }
-        }
-
         #endregion
 
         #region 频道
@@ -293,7 +277,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 首页（issue 10：NewDesktopPage）
+        /// 首页（NewDesktopPage）
         /// </summary>
         private UserControl CreateHomePage(TabItemCtl tab)
         {
@@ -303,7 +287,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 网页频道（issue 8：WebPageTemplate）
+        /// 网页频道（WebPageTemplate）
         /// </summary>
         private IChannelCore CreateWebChannel(TabItemCtl tab)
         {
@@ -311,7 +295,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 模板频道（issue 9：TemplatePlugin，先设置它读取的列表、频道ID和名称）
+        /// 模板频道（TemplatePlugin，先设置它读取的列表、频道ID和名称）
         /// </summary>
         private IChannelCore CreateTemplateChannel(TabItemCtl tab)
         {
@@ -394,7 +378,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 财税培训课程页（issue 9/8），在应用区打开，盖在其上的信息页（grid3）隐藏
+        /// 财税培训课程页，在应用区打开，盖在其上的信息页（grid3）隐藏
         /// </summary>
         public void JumpToCourse(int commodityId, int childrenId)
         {
@@ -403,7 +387,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 按物料显示频道的用户指南（issue 9/8）
+        /// 按物料显示频道的用户指南
         /// </summary>
         public void JumpToChannel(int[] materialIds)
         {
@@ -411,7 +395,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 打开指定应用，没有该应用时返回false（issue 9/8）；打开后隐藏信息页（grid3），如首页打开广告应用时
+        /// 打开指定应用，没有该应用时返回false；打开后隐藏信息页（grid3），如首页打开广告应用时
         /// </summary>
         public bool JumpToPluginById(int objId, bool isAuto)
         {
@@ -424,7 +408,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 信息中心（issue 10）
+        /// 信息中心
         /// </summary>
         public void JumpToInfoCenter(int typeId, int id)
         {
@@ -432,7 +416,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 在应用区打开网页（issue 10）
+        /// 在应用区打开网页
         /// </summary>
         public void JumpToWebPage(string url, int isMax, string title)
         {
@@ -440,7 +424,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 添加桌面快捷方式，转给首页（issue 10）
+        /// 添加桌面快捷方式，转给首页
         /// </summary>
         public void AddShortcutToDesktop(int objId)
         {
@@ -501,7 +485,7 @@ namespace DRASATRA.Client.Page
 
         #endregion
 
-        #region 登录（issue 11）
+        #region 登录
 
         /// <summary>
         /// 金税盘登录，成功返回true
@@ -533,7 +517,7 @@ namespace DRASATRA.Client.Page
         }
 
         /// <summary>
-        /// 登录、注销后：同步用户数据（issue 11），重建频道和税务网站菜单，准备并显示蒙版
+        /// 登录、注销后：同步用户数据，重建频道和税务网站菜单，准备并显示蒙版
         /// </summary>
         public void UpdateUserData()
         {
