@@ -1,9 +1,10 @@
 // Stand-in for the client's link to the maker's servers (Linker), which can't be had. Accounts and
 // the server data of the logged-in user go through 012's CRUD classes (DRASATRA.DAL) on MariaDB;
 // the session (user, token, encrypted password) is kept in this class. What 012 does not serve
-// (masks, recommended goods, news, app icons, advert pages, customer service, app tokens, the default
-// cache, the buy address) is what LinkerData.json beside the program holds (empty as shipped). Networked (SaaS) apps answer
-// "not ready" and the licence error is never empty, unless a test's own call sets them.
+// (masks, recommended goods, news, app icons, advert pages, customer service, service contacts, app
+// tokens, the default cache, the buy address) is what LinkerData.json beside the program holds (empty
+// lists as shipped; the buy address points at this machine). Networked (SaaS) apps answer "not ready", the licence error is never empty and a
+// commodity is not purchased and offers no trial, unless a test's own call sets them.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -14,6 +15,7 @@ using System.Security.Cryptography;
 using System.Text;
 using DRASATRA.Common;
 using DRASATRA.Common.Model;
+using DRASATRA.Common.Model.RelatedWithCommodity;
 using DRASATRA.DAL;
 using Linker.Models;
 using Newtonsoft.Json;
@@ -42,6 +44,11 @@ namespace Linker
         /// 已开通的联网应用的物料ID，默认为空
         /// </summary>
         public List<int> SaaSReadyMaterials { get; } = new List<int>();
+
+        /// <summary>
+        /// 已购买或试用的商品订购记录，默认为空（未购买）
+        /// </summary>
+        public List<CommodityPurchaseRecord> CommodityPurchases { get; } = new List<CommodityPurchaseRecord>();
 
         /// <summary>
         /// 授权错误信息，默认未注册
@@ -302,6 +309,20 @@ namespace Linker
             return Data.CustomerService;
         }
 
+        public List<BuyContactInformationModel> GetServiceContact()
+        {
+            return Data.ServiceContact;
+        }
+
+        /// <summary>
+        /// 该税号对所问商品的订购记录：未购买、不提供试用，除非 CommodityPurchases 中有该商品
+        /// </summary>
+        public List<CommodityPurchaseRecord> GetCommodityPurchase(string taxCode, int commodityId, int materialId, DateTime time)
+        {
+            List<CommodityPurchaseRecord> records = CommodityPurchases.Where(o => o.commodityId == commodityId).ToList();
+            return records.Count > 0 ? records : new List<CommodityPurchaseRecord> { new CommodityPurchaseRecord { commodityId = commodityId, materialId = materialId, isSupportTrial = 1 } };
+        }
+
         public void GetDefaultInfo(out CacheDataModel defaultData, out string licError)
         {
             defaultData = Data.DefaultInfo;
@@ -343,6 +364,7 @@ namespace Linker
             public List<AppIcon> AppIcons = new List<AppIcon>();
             public List<AdvertisementPage> AdvertisementPages = new List<AdvertisementPage>();
             public List<QQServiceModel> CustomerService = new List<QQServiceModel>();
+            public List<BuyContactInformationModel> ServiceContact = new List<BuyContactInformationModel>();
             public CacheDataModel DefaultInfo = new CacheDataModel { RecommendCommodity = new List<RecommendCommodity>(), ComprehensiveNews = new List<ComprehensiveNews>() };
             public Dictionary<int, string> AppTokens = new Dictionary<int, string>();
             public string CommodityBuyAddress = string.Empty;

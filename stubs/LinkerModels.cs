@@ -1,5 +1,5 @@
 // Stand-in for the data the client's server link (Linker) hands out for adverts, sales and
-// sign-in: the masks, recommended goods, news, app icons and the default cache.
+// sign-in: the masks, recommended goods, news, app icons, purchase records and the default cache.
 using System;
 using System.Collections.Generic;
 
@@ -85,5 +85,19 @@ namespace Linker.Models
     {
         public List<RecommendCommodity> RecommendCommodity { get; set; }
         public List<ComprehensiveNews> ComprehensiveNews { get; set; }
+    }
+
+    /// <summary>
+    /// 用户对某商品的订购记录（销售服务）：是否购买、是否提供试用及使用期
+    /// </summary>
+    public class CommodityPurchaseRecord
+    {
+        public int commodityId { get; set; }
+        public int materialId { get; set; }
+        public int isSupportTrial { get; set; }
+        public int isPurchased { get; set; }
+        public DateTime useOutStartDate { get; set; }
+        public DateTime useOutEndDate { get; set; }
+        public int overdueDay { get; set; }
     }
 }

@@ -52,6 +52,7 @@ namespace DRASATRA.Client.Page
             new AdvertisementBLL().UpdateAdvertisement(userId, linker.GetAdvertisement());
             new AdvertisementPageBLL().UpdateAdvertisementPage(userId, linker.GetAdvertisementPage());
             new CustomerServiceBLL().UpdateCustomerService(userId, linker.GetCustomerService());
+            new TemplatePlugin.BLL.BuyContactInformationBLL().UpdateServiceContact(userId, linker.GetServiceContact());
             new NotificationInfoBLL().UpdateImportantNotice(userId, linker.GetNotifications());
             new InstantMsgBLL().UpdateSystemBroadcast(userId, linker.GetSystemInstantMsg());
             new SrvCardInfoBLL().UpdateEnterpriseCard(userId, linker.GetEnterpriseCard());

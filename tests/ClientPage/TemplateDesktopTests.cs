@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Data.SQLite;
 using System.Linq;
 using DBHelper;
 using DRASATRA.Client.Page.BLL;
@@ -77,23 +76,30 @@ namespace Tests.ClientPage
         }
 
         [Fact]
-        public void Purchase_records_are_found_by_material_or_commodity_and_usable_only_in_their_period()
+        public void Purchase_records_come_unpaid_unless_bought_and_are_usable_only_in_their_period()
         {
-            // Nothing syncs these records yet (see README); the page reads them as stored here.
-            Action<string, int, int, DateTime, DateTime> store = (user, id, material, start, end) => DataHelper.Instance.Update(
-                "insert into Commodity (UserId, id, materialId, isSupportTrial, isPurchased, useOutStartDate, useOutEndDate, overdueDay) values (?,?,?,0,0,?,?,3)", "MicroTaxU",
-                new SQLiteParameter("@u", user), new SQLiteParameter("@id", id), new SQLiteParameter("@m", material), new SQLiteParameter("@s", start), new SQLiteParameter("@e", end));
-            store(U, 55, 7, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
-            store(U, 60, 8, DateTime.Now.AddDays(-10), DateTime.Now.AddDays(-1));
-            store("u2", 61, 7, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1));
-
             var bll = new TemplateBLL.CommodityBLL();
-            var trial = bll.GetMaterialidList(U, 0, 7).Single();
-            Assert.Equal(55, trial.id);
-            Assert.True(bll.CommodityCanUse(trial));
-            var expired = bll.GetMaterialidList(U, 60, 0).Single();
-            Assert.False(bll.CommodityCanUse(expired));
-            Assert.Empty(bll.GetMaterialidList(U, 0, 0));
+            var purchases = Linker.Linker.Instance.CommodityPurchases;
+            try
+            {
+                // The page asks the sales side for each app's commodity: not bought, no trial.
+                Assert.True(bll.UpdateCommodity(U, "tax", 55, 7, DateTime.Now));
+                var unpaid = bll.GetMaterialidList(U, 0, 7).Single();
+                Assert.Equal(new[] { 55, 0, 1 }, new[] { unpaid.id, unpaid.isPurchased, unpaid.isSupportTrial });
+                Assert.False(bll.CommodityCanUse(unpaid));
+
+                purchases.Add(new Linker.Models.CommodityPurchaseRecord { commodityId = 55, materialId = 7, isPurchased = 1, useOutStartDate = DateTime.Now.AddDays(-1), useOutEndDate = DateTime.Now.AddDays(30) });
+                purchases.Add(new Linker.Models.CommodityPurchaseRecord { commodityId = 60, materialId = 8, isPurchased = 1, useOutStartDate = DateTime.Now.AddDays(-10), useOutEndDate = DateTime.Now.AddDays(-1) });
+                Assert.True(bll.UpdateCommodity(U, "tax", 55, 7, DateTime.Now));
+                Assert.True(bll.UpdateCommodity(U, "tax", 60, 8, DateTime.Now));
+                Assert.True(bll.CommodityCanUse(bll.GetMaterialidList(U, 55, 0).Single()));
+                Assert.False(bll.CommodityCanUse(bll.GetMaterialidList(U, 60, 0).Single()));
+                Assert.Empty(bll.GetMaterialidList("u2", 55, 7));
+            }
+            finally
+            {
+                purchases.Clear();
+            }
         }
 
         [Fact]

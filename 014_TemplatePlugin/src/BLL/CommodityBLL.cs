@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using TemplatePlugin.DAL;
 using TemplatePlugin.Model;
@@ -22,6 +23,24 @@ namespace TemplatePlugin.BLL
         }
 
         /// <summary>
+        /// 从销售服务取该税号对此商品的订购记录，存入本地
+        /// </summary>
+        public bool UpdateCommodity(string userId, string taxCode, int commodityId, int materialId, DateTime specifiedTime)
+        {
+            List<Linker.Models.CommodityPurchaseRecord> records = Linker.Linker.Instance.GetCommodityPurchase(taxCode, commodityId, materialId, specifiedTime);
+            return records != null && commodityDAL.UpdateCommodity(userId, commodityId, records.Select(o => new Commodity
+            {
+                id = o.commodityId,
+                materialId = o.materialId,
+                isSupportTrial = o.isSupportTrial,
+                isPurchased = o.isPurchased,
+                useOutStartDate = o.useOutStartDate,
+                useOutEndDate = o.useOutEndDate,
+                overdueDay = o.overdueDay
+            }).ToList());
+        }
+
+        /// <summary>
         /// 服务器时间在使用期内
         /// </summary>
         public bool CommodityCanUse(Commodity commodity)
@@ -38,6 +57,7 @@ namespace TemplatePlugin.BLL
             bool isTrial = false;
             if (buttonInfo.commodityId != 0)
             {
+                UpdateCommodity(userId, taxCode, buttonInfo.commodityId, buttonInfo.materialId, specifiedTime);
                 List<Commodity> list = GetMaterialidList(userId, buttonInfo.commodityId, buttonInfo.materialId);
                 isTrial = !list.Exists(o => o.id == buttonInfo.commodityId && o.isPurchased == 1);
             }
