@@ -18,6 +18,17 @@ namespace GeneralInfo
         public static string DetailInfoFile = "DetailInfo.xml";
     }
 }
+namespace TransData
+{
+    public static class PubVariable
+    {
+        /// <summary>
+        /// The characters placed before and after a field name in the Paradox queries.
+        /// </summary>
+        public const string CONSTANT_FIRST_FINGER = "[";
+        public const string CONSTANT_AFTER_FINGER = "]";
+    }
+}
 // Namespaces that the files name in using lines only; no type of theirs is used.
 namespace XMLInvoice { }
 namespace TaxUSBKey { }

@@ -28,6 +28,20 @@ namespace TransData
     }
 }
 
+namespace StringResources
+{
+    /// <summary>
+    /// The same table under the name DealData.11 uses.
+    /// </summary>
+    public static class StringTable
+    {
+        public static string Get(int id)
+        {
+            return StringStore.StringTable.Get(id);
+        }
+    }
+}
+
 namespace Account
 {
     /// <summary>

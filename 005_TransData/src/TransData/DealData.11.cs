@@ -9,7 +9,7 @@ namespace TransData
 {
     public partial class DealData
     {
-        private string BuildInvoiceInsertText(RepInterFace.SBInvoice piSBInvoice, string piFilter, short TableNo, int prRow, bool bIsHZ, bool IsFiterKind, string ArrangeMent)
+        private string CreateInvoiceXml(RepInterFace.SBInvoice piSBInvoice, string piFilter, short TableNo, int prRow, bool bIsHZ, bool IsFiterKind, string ArrangeMent)
         {
             string myInsertText = "";
             string mySQLText = "";
@@ -83,7 +83,7 @@ namespace TransData
                 mySQLText = StringTable.Get(6864) + myTableName + StringTable.Get(3660) + TableNo.ToString();
             }
 
-            System.Data.DataTable myTable = GetListDataFromParadoxTable(mySQLText, GetDRelationTableFilter(IsFiterKind, ArrangeMent));
+            System.Data.DataTable myTable = GetListDataFromParadoxTable(mySQLText, GetSkpConnectionString(IsFiterKind, ArrangeMent));
 
             CompanyName = myTable.Rows[prRow - 1][0].ToString();
             cField1 = myTable.Rows[prRow - 1][1].ToString();
@@ -138,7 +138,7 @@ namespace TransData
             return myInsertText;
         }
 
-        private bool WriteInsertData(string piSQLText, string piName, string piCode, int prRow)
+        private bool CallSaveToXmlFile(string piSQLText, string piName, string piCode, int prRow)
         {
             bool ret = false;
             string cDebug = "";

@@ -99,7 +99,7 @@ namespace TransData
                     mySBInvoice.MoveToPos(j);
                     //------------------------------------
                     //写发票
-                    if (!WriteFile(GetData(mySBInvoice, xmlFile1, i, j, isFirstTimeEnterSystem, isWriteFormerYears, directory),
+                    if (!CallSaveToXmlFile(CreateInvoiceXml(mySBInvoice, xmlFile1, i, j, isFirstTimeEnterSystem, isWriteFormerYears, directory),
                                            mySBInvoice.TypeCode, mySBInvoice.InvNo, j))
                     {
                         // Returning here keeps the invoices and details already stored for earlier

@@ -13,7 +13,7 @@ namespace TransData
         /// Builds one record for a single invoice line: invoice header fields from sbInv, line
         /// fields from the row picked by iColumn.
         /// </summary>
-        private string GenerateXMLData(SBInvoice sbInv, string strTableName, short nErrorMaxLine, int iColumn, bool bTestPrint, bool bTestPrintDetail, string strBlankTicketMemo)
+        private string GetInvoiceHeaderSql(SBInvoice sbInv, string strTableName, short nErrorMaxLine, int iColumn, bool bTestPrint, bool bTestPrintDetail, string strBlankTicketMemo)
         {
             string fileContent;
             string fkzysj;
@@ -81,7 +81,7 @@ namespace TransData
 
             // The source comes from bTestPrintDetail and strBlankTicketMemo. Only rows whose line
             // number equals nErrorMaxLine are returned.
-            DataTable dt = GetListDataFromParadoxTable(querysql, GetDataSource(bTestPrintDetail, strBlankTicketMemo));
+            DataTable dt = GetListDataFromParadoxTable(querysql, GetSkpConnectionString(bTestPrintDetail, strBlankTicketMemo));
             // iColumn is 1-based: iColumn 3 reads dt.Rows[2]. A value of 0, or one above the row
             // count, throws before any record is built.
             wareline = dt.Rows[iColumn - 1][0].ToString();
@@ -132,7 +132,7 @@ namespace TransData
         }
 
         //写日志表
-        private bool WriteLogTable(String szLogFileName, Int32 iOption, string szRunStyle, string strTableName, int nNewMaxLine)
+        private bool SaveInvoiceHeader(String szLogFileName, Int32 iOption, string szRunStyle, string strTableName, int nNewMaxLine)
         {
             bool bret = false;
             string logtext = "";

@@ -160,7 +160,7 @@ namespace TransData
                                 // Invoice positions are 1-based, matching n from 1 to count.
                                 mySBInvoice.MoveToPos(n);
 
-                                WriteFile(GetData(mySBInvoice, monthKey, m, n, isFirstTimeEnterSystem, isWriteFormerYears, directory), mySBInvoice.TypeCode, mySBInvoice.InvNo, n);
+                                SaveInvoiceHeader(GetInvoiceHeaderSql(mySBInvoice, monthKey, m, n, isFirstTimeEnterSystem, isWriteFormerYears, directory), k, mySBInvoice.TypeCode, mySBInvoice.InvNo, n);
 
                                 int detailCount = mySBInvoice.DetailCount;
 

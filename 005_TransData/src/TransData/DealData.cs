@@ -39,7 +39,7 @@ namespace TransData
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string DoubleFirstQuote(string value)
+        private string GetFPFLCode(string value)
         {
             string str1 = value;
             // Only the first quote is doubled. a"b"c becomes a""b"c.
@@ -88,7 +88,7 @@ namespace TransData
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string ToMonthDayYear(string date)
+        private string FormatDateTransL(string date)
         {
             // This expects "yyyy-MM-dd" and returns "MM-dd-yyyy". Input shorter than 10 characters
             // throws ArgumentOutOfRangeException.
