@@ -48,7 +48,7 @@ namespace TransData
                 if (iInvoiceCount == 0)
                 {
                     //----------------------------------
-                    WriteNoDataLog(i,isWriteFormerYears);
+                    DeleteInvoiceFile(i,isWriteFormerYears);
                     continue;
                 }
 
@@ -65,18 +65,18 @@ namespace TransData
                 {
                     // Characters 4 and 5 of the data set's current date are read as a month
                     // number.
-                    if (i < Convert.ToInt16(GetStartDate().Substring(4, 2)) && i > Convert.ToInt16(System.DateTime.Now.ToString("MM")))
+                    if (i < Convert.ToInt16(GetDataSetCurrentDate().Substring(4, 2)) && i > Convert.ToInt16(System.DateTime.Now.ToString("MM")))
                     {
                         continue;
                     }
                 }
-                string xmlFile1 = GetMonthKey(i, isFirstTimeEnterSystem, isWriteFormerYears, directory);
+                string xmlFile1 = CreateNewFileName(i, isFirstTimeEnterSystem, isWriteFormerYears, directory);
                 if (iInvoiceCount != 0 && !isWriteFormerYears)
                 {
 
                     // A failure to delete the month's old records aborts the whole export, not just
                     // this month.
-                    if (!DeleteMonthData(GetDeleteString(i, xmlFile1, isFirstTimeEnterSystem,isWriteFormerYears), i))
+                    if (!DeleteMonthData(GetInvoiceFileTmepName(i, xmlFile1, isFirstTimeEnterSystem,isWriteFormerYears), i))
                     {
 
                         return false;

@@ -201,7 +201,7 @@ namespace TransData
             if (isWriteFormerYears)
             {
                 mySBInvoice.XMLFilePath = directory;
-                if (!CreateDirectory(directory))
+                if (!CheckDirectory(directory))
                 {
                     return false;
                 }
@@ -235,7 +235,7 @@ namespace TransData
                     }
                 }
 
-                socialCredit = GetMonthKey(month, isFirstTimeEnterSystem, isWriteFormerYears, directory);
+                socialCredit = GetSocialCredit(month, isFirstTimeEnterSystem, isWriteFormerYears, directory);
                 if (!isWriteFormerYears)
                 {
                     if (!DeleteMonthData(GetDeleteString(month, socialCredit, isFirstTimeEnterSystem, isWriteFormerYears), month))

@@ -72,6 +72,18 @@ namespace TransData
             }
         }
 
+        // The special, freight and motor-vehicle writers call the same steps by names of their own.
+        private bool PrepareOutputFile(string directory) => CreateDirectory(directory);
+        private bool CheckDirectory(string directory) => CreateDirectory(directory);
+        private void WriteEmptyMonth(short month, bool isWriteFormerYears) => WriteNoDataLog(month, isWriteFormerYears);
+        private void DeleteInvoiceFile(short month, bool isWriteFormerYears) => WriteNoDataLog(month, isWriteFormerYears);
+        private string GetPeriod() => GetStartDate();
+        private string GetDataSetCurrentDate() => GetStartDate();
+        private string CreateNewFileName(short month, bool isFirstTimeEnterSystem, bool isWriteFormerYears, string directory) => GetMonthKey(month, isFirstTimeEnterSystem, isWriteFormerYears, directory);
+        private string GetSocialCredit(short month, bool isFirstTimeEnterSystem, bool isWriteFormerYears, string directory) => GetMonthKey(month, isFirstTimeEnterSystem, isWriteFormerYears, directory);
+        private string GetMonthCondition(short month, string monthKey, bool isFirstTimeEnterSystem, bool isWriteFormerYears) => GetDeleteString(month, monthKey, isFirstTimeEnterSystem, isWriteFormerYears);
+        private string GetInvoiceFileTmepName(short month, string monthKey, bool isFirstTimeEnterSystem, bool isWriteFormerYears) => GetDeleteString(month, monthKey, isFirstTimeEnterSystem, isWriteFormerYears);
+
         private string GetMD5HashFromKeyWords(string keyWords)
         {
             return Convert.ToHexStringLower(MD5.HashData(Encoding.Default.GetBytes(keyWords)));

@@ -77,7 +77,7 @@ namespace TransData
                 mySBInvoice.XMLFilePath = directory;
                 // For former years the output file is prepared first. If that fails, nothing is
                 // exported.
-                if (!CreateDirectory(directory))
+                if (!PrepareOutputFile(directory))
                 {
                     return false;
                 }
@@ -97,7 +97,7 @@ namespace TransData
 
                         if (count == 0)//由于当map对象没有发票数据时，CurrentInvInfo()会错误，所以当没有数据时跳过
                         {
-                            WriteNoDataLog(m, isWriteFormerYears);
+                            WriteEmptyMonth(m, isWriteFormerYears);
                             continue;
                         }
 
@@ -112,7 +112,7 @@ namespace TransData
                         {
                             if (!isWriteFormerYears)//如果是历年数据，当前他月，跳过,如果期间数据大于系统月，跳过
                             {
-                                if (m < Convert.ToInt16(GetStartDate().Substring(4, 2)))
+                                if (m < Convert.ToInt16(GetPeriod().Substring(4, 2)))
                                 {
                                     if (m > Convert.ToInt16(DateTime.Now.ToString(EncodedStrings.Get(6460))))
                                     {
@@ -133,7 +133,7 @@ namespace TransData
                                     // The month's old records are deleted only for k 0 outside
                                     // former-year runs, before any row of the month is written. A
                                     // failure ends the export.
-                                    if (!DeleteMonthData(GetDeleteString(m, monthKey, isFirstTimeEnterSystem, isWriteFormerYears), m))
+                                    if (!DeleteMonthData(GetMonthCondition(m, monthKey, isFirstTimeEnterSystem, isWriteFormerYears), m))
                                     {
                                         return false;
                                     }
