@@ -3,12 +3,14 @@
 // (RepInterFace\SBInvoice.xml beside the program unless a path is given): ConnectKP answers the
 // file's RetCode (1004, no disk, when the file is absent); Count, MoveToPos and GetDetails walk the
 // invoices of the kind and month set; WriteSInvXML writes the month's invoices (0: the year's) into
-// the folder XMLFilePath and answers 5001.
+// the folder XMLFilePath and answers 5001. The program reaches it through Create where no COM class
+// stands behind the card's CLSID.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Xml.Linq;
 
 namespace RepInterFace
@@ -27,6 +29,22 @@ namespace RepInterFace
         public SBInvoiceDevice(string dataFile)
         {
             this.dataFile = dataFile;
+        }
+
+        /// <summary>
+        /// The card of the COM class that Type.GetTypeFromCLSID gave; this stand-in when there is
+        /// none (null off Windows, or a class that is not registered).
+        /// </summary>
+        public static SBInvoice Create(Type comClass)
+        {
+            try
+            {
+                return (SBInvoice)Activator.CreateInstance(comClass);
+            }
+            catch (Exception e) when (e is ArgumentNullException || e is COMException)
+            {
+                return new SBInvoiceDevice();
+            }
         }
 
         public int RetCode { get; private set; }

@@ -47,7 +47,7 @@ namespace MainForm
             dealdata.WriteSystemInformationToINI();
             SBInvoice myinterface;
             Type objType = Type.GetTypeFromCLSID(new Guid("1E3231BC-8201-4AC3-984C-5826C88FCCC5"));
-            myinterface = (SBInvoice)Activator.CreateInstance(objType);
+            myinterface = SBInvoiceDevice.Create(objType);
             myinterface.ConnectKP();
             // && stops at the first failing call, so later invoice kinds are not written once one
             // fails, and the date is recorded only when all three succeed.
@@ -97,7 +97,7 @@ namespace MainForm
                 SBInvoice myinterface;
 
                 Type objType = Type.GetTypeFromCLSID(new Guid("1E3231BC-8201-4AC3-984C-5826C88FCCC5"));
-                myinterface = (SBInvoice)Activator.CreateInstance(objType);
+                myinterface = SBInvoiceDevice.Create(objType);
                 myinterface.ConnectKP();
                 // The flags go in the reverse order from the Update handler: the value from
                 // isFirstTimeEnterSystem is passed first and true second.

@@ -85,7 +85,7 @@ namespace MainForm
             else
             {
                 // A new SBInvoice COM object is created from its CLSID on every export click.
-                var interface1 = (RepInterFace.SBInvoice)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));
+                var interface1 = RepInterFace.SBInvoiceDevice.Create(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));
                 // RetCode 1 means connected. ConnectKP is called only when that is not already the
                 // state.
                 if (!(interface1.RetCode == 1))
@@ -170,7 +170,7 @@ namespace MainForm
     /// </summary>
     public class KK
     {
-        private static RepInterFace.SBInvoice interfice1 = (RepInterFace.SBInvoice)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));
+        private static RepInterFace.SBInvoice interfice1 = RepInterFace.SBInvoiceDevice.Create(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));
         private KK()
         {
         }

@@ -30,7 +30,7 @@ namespace MainForm
             //判断是否选择了在线开票
             if (OpenCardWriteData.IsChecked.Value)
             {
-                var interface1 = (RepInterFace.SBInvoice)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));                              
+                var interface1 = RepInterFace.SBInvoiceDevice.Create(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));                              
                 BaseForm.MainWindow window = new BaseForm.MainWindow("单据冲红与作废");
                 FormerYearsInvoiceManagement formeryearinvoicemanagement = new FormerYearsInvoiceManagement();
                 Grid gridMain = window.GetGrid();

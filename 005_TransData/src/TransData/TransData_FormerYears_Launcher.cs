@@ -57,7 +57,7 @@ namespace TransData
             dealData.WriteSystemInformationToINI();
             try
             {
-                RepInterFace.SBInvoice invoice = (RepInterFace.SBInvoice)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("{0E5AA65F-F214-41E9-A934-6B00A0C25C40}")));
+                RepInterFace.SBInvoice invoice = SBInvoiceDevice.Create(Type.GetTypeFromCLSID(new Guid("{0E5AA65F-F214-41E9-A934-6B00A0C25C40}")));
                 // If creation throws, step is still 0 and the catch reports a missing service; any
                 // later throw is reported as a connection fault.
                 step++;
