@@ -20,13 +20,14 @@ namespace Tests.ClientPage
     {
     }
 
-    [Collection("DataHelper")]
-    public class ClientDataTests : IDisposable
+    /// <summary>
+    /// Gives each test of a class in that collection its own program folder, removed after it.
+    /// </summary>
+    public abstract class DataHelperTest : IDisposable
     {
-        private const string U = "u1";
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "clientdata-" + Guid.NewGuid().ToString("N"));
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "clientpage-" + Guid.NewGuid().ToString("N"));
 
-        public ClientDataTests()
+        protected DataHelperTest()
         {
             DataHelper.DataFolder = folder;
         }
@@ -35,6 +36,12 @@ namespace Tests.ClientPage
         {
             Directory.Delete(folder, true);
         }
+    }
+
+    [Collection("DataHelper")]
+    public class ClientDataTests : DataHelperTest
+    {
+        private const string U = "u1";
 
         private static List<IconPosition> Icons(int channelId, int count)
         {

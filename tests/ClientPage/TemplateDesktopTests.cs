@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using DBHelper;
 using DRASATRA.Client.Page.BLL;
 using DRASATRA.Common.Model;
 using NewDesktopPage.BLL;
@@ -16,14 +14,12 @@ namespace Tests.ClientPage
     /// The template channel's (014) and the home desktop's (010) local data as their pages use it.
     /// </summary>
     [Collection("DataHelper")]
-    public class TemplateDesktopTests : IDisposable
+    public class TemplateDesktopTests : DataHelperTest
     {
         private const string U = "u1";
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "templatedesktop-" + Guid.NewGuid().ToString("N"));
 
         public TemplateDesktopTests()
         {
-            DataHelper.DataFolder = folder;
             // The login sync stores the user's desktop: a web page without address, a plug-in, a SaaS page.
             var apps = new List<AppObj>
             {
@@ -34,11 +30,6 @@ namespace Tests.ClientPage
             var icons = apps.Select((o, i) => new IconPosition { Id = i, ChannelId = 2, CategoryId = 1, ObjId = o.ObjId, Sequence = i }).ToList();
             var categories = new List<DesktopIconCategory> { new DesktopIconCategory { ChannelId = 2, CategoryId = 1, Category = "常用" } };
             Assert.True(new DesktopCategoryBll().UpdateAppObj(U, categories, icons, apps));
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
         }
 
         private static TemplatePlugin.Model.AppObj App(int objId)

@@ -1,7 +1,4 @@
-using System;
-using System.IO;
 using System.Linq;
-using DBHelper;
 using DRASATRA.Common.Model;
 using LoginInformation.BLL;
 using Xunit;
@@ -9,19 +6,8 @@ using Xunit;
 namespace Tests.ClientPage
 {
     [Collection("DataHelper")]
-    public class UserTableTests : IDisposable
+    public class UserTableTests : DataHelperTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "usertable-" + Guid.NewGuid().ToString("N"));
-
-        public UserTableTests()
-        {
-            DataHelper.DataFolder = folder;
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
 
         /// <summary>
         /// Login stores the user once by id and updates it later; a password change by the

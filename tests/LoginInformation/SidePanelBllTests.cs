@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using DBHelper;
 using DRASATRA.Common.Model;
 using LoginInformation.BLL;
+using Tests.ClientPage;
 using Xunit;
 
 namespace Tests.LoginInformation
@@ -14,20 +13,9 @@ namespace Tests.LoginInformation
     /// stored as the sync after login stores it.
     /// </summary>
     [Collection("DataHelper")]
-    public class SidePanelBllTests : IDisposable
+    public class SidePanelBllTests : DataHelperTest
     {
         private const string U = "u1";
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "sidepanel-" + Guid.NewGuid().ToString("N"));
-
-        public SidePanelBllTests()
-        {
-            DataHelper.DataFolder = folder;
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
 
         [Fact]
         public void Notices_are_read_and_marked_read_by_id_and_by_user_and_the_info_centre_title_comes_from_channel_9000()
