@@ -3,8 +3,9 @@
 // the session (user, token, encrypted password) is kept in this class. What 012 does not serve
 // (masks, recommended goods, news, app icons, advert pages, customer service, service contacts, app
 // tokens, the default cache, the buy address) is what LinkerData.json beside the program holds (empty
-// lists as shipped; the buy address points at this machine). Networked (SaaS) apps answer "not ready", the licence error is never empty and a
-// commodity is not purchased and offers no trial, unless a test's own call sets them.
+// lists as shipped; the buy address points at this machine). Networked (SaaS) apps answer "not
+// ready", the licence error is never empty and a commodity is not purchased and offers no trial,
+// unless a test's own call sets them.
 using System;
 using System.Collections.Generic;
 using System.Data;
