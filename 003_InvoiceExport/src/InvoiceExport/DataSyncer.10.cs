@@ -237,7 +237,7 @@ namespace InvoiceExport {
             {
                 return true;
             }
-            WriteInvoiceRows(invoice, debugMode, dataSource);
+            bReturn = WriteInvoiceRows(invoice, debugMode, dataSource);
 			return bReturn;
 		}
 	}
