@@ -156,6 +156,7 @@ namespace InvoiceExport
                     }
                     catch (Exception ex3)
                     {
+                        flag = false;
                         string text11 = e.TypeCode + StringTable.GetString(22874) + e.InvNo + StringTable.GetString(22874) + ex3.Message;
                         MessageBox.Show(text11);
                         InvoiceLogWriter.WriteLog(text11);
