@@ -195,7 +195,7 @@ namespace InvoiceExport
                             {
                                 fontEnabled = dt.Rows[i][34].ToString();
                             }
-                            approval = dt.Rows[i][35].ToString();
+                            approval = dt.Rows[i]["approval"].ToString();
 
                             // The insert names no columns, so these 36 values must stay in the
                             // column order of exInfoA5; emptyField is always written as an empty
