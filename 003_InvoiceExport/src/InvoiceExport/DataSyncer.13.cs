@@ -150,6 +150,7 @@ namespace InvoiceExport
                     }
                     catch (Exception ex)
                     {
+                        success = false;
                         string message = invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex.Message;
                         MessageBox.Show(message);
                         InvoiceLogWriter.WriteLog(message);
