@@ -311,6 +311,7 @@ namespace InvoiceExport
             {
                 connection.Open();
             }
+            using (connection)
             using (SQLiteCommand command = connection.CreateCommand())
             {
                 try
@@ -343,6 +344,7 @@ namespace InvoiceExport
             {
                 connection.Open();
             }
+            using (connection)
             using (SQLiteCommand command = connection.CreateCommand())
             {
                 try
