@@ -82,7 +82,7 @@ namespace InvoiceExport
                     {
                         previousBalance = (rows[i][9].ToString().Trim().Equals(string.Empty) ? 0.0 : Convert.ToDouble(rows[i][9]));
                     }
-                    else if ((rows.Length == 1 && string.IsNullOrEmpty(rows[i][9].ToString())) || (i != 0 && !rows.Length.Equals(1) && previousBalance != Convert.ToDouble(rows[i][9]) && !balanceUpdated))
+                    else if ((rows.Length == 1 && string.IsNullOrEmpty(rows[i][9].ToString())) || (i != 0 && !rows.Length.Equals(1) && previousBalance != (rows[i][9].ToString().Trim().Equals(string.Empty) ? 0.0 : Convert.ToDouble(rows[i][9])) && !balanceUpdated))
                     {
                         try
                         {
@@ -110,6 +110,7 @@ namespace InvoiceExport
                             if (j == 4)
                             {
                                 templateSql.Append(CleanCode(rows[i][j].ToString().Trim()) + "','");
+                                detailSql.Append(CleanCode(rows[i][j].ToString().Trim()) + "','");
                             }
                             else if (j == 12 && code.Equals("期初余额"))
                             {
@@ -302,8 +303,8 @@ namespace InvoiceExport
                             else
                             {
                                 string direction = (rows[i][j].ToString().Trim().Equals("借方余额") ? "1" : "2");
-                                templateSql.AppendFormat("'{0}','{1}','{2}'+单位,Convert.ToInt32(年度){3}", direction, recordDate.ToLongDateString(), taxCode, year.ToString());
-                                stagingSql.AppendFormat("'{0}','{1}','{2}'+单位,Convert.ToInt32(年度){3}", direction, recordDate.ToLongDateString(), taxCode, year.ToString());
+                                templateSql.AppendFormat("{0}','{1}','{2}','{3}')", direction, recordDate.ToLongDateString(), taxCode, year.ToString());
+                                stagingSql.AppendFormat("{0}','{1}','{2}','{3}')", direction, recordDate.ToLongDateString(), taxCode, year.ToString());
                             }
                         }
                     }
