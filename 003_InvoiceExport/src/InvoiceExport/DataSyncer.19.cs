@@ -373,7 +373,7 @@ namespace InvoiceExport
                                 str_split_sql = "";
                                 split_flag = false;
                             }
-                            else
+                            else if (!(split_flag && str_invoice_type == "购进"))
                             {
                                 // Rows that are neither held nor closing a split are written here
                                 // and numbered by int_PICI. This includes purchase rows outside a
