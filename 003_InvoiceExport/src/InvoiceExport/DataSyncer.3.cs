@@ -31,7 +31,7 @@ namespace InvoiceExport
             for (short y = startYear; y <= endYear; y++)
             {
                 invoice.Year = y;
-                for (short m = 0; m <= 12; m++)
+                for (short m = 1; m <= 12; m++)
                 {
                     if (currentMonthOnly)
                     {
