@@ -83,6 +83,7 @@ namespace InvoiceExport {
                                     // Row i is named here even though it was never imported,
                                     // because it was the current row when the stop came.
                                     string message = mainTable.Rows[i][1] + ResourceStrings.StringTable.GetString(22874) + mainTable.Rows[i][2] + ResourceStrings.StringTable.GetString(22874) + commitError.Message;
+                                    success = false;
                                     System.Windows.Forms.MessageBox.Show(message);
                                     global::InvoiceExport2.InvoiceLogWriter.WriteLog(message);
                                     global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit = 0L;
@@ -98,7 +99,7 @@ namespace InvoiceExport {
                                 }
                                 // Row i is logged as the point where the run stopped.
                                 global::InvoiceExport2.InvoiceLogWriter.WriteLog(ResourceStrings.StringTable.GetString(42030) + mainTable.Rows[i][1] + ResourceStrings.StringTable.GetString(22874) + mainTable.Rows[i][2] + ResourceStrings.StringTable.GetString(26500));
-                                return true;
+                                return success;
                             }
                             // This counts rows attempted, including any whose insert later fails.
                             global::InvoiceExport2.InvoiceLogWriter.LastAmount = global::InvoiceExport2.InvoiceLogWriter.LastAmount + 1d;
@@ -133,6 +134,7 @@ namespace InvoiceExport {
                             field10 = mainTable.Rows[i][10].ToString();
                             field11 = mainTable.Rows[i][11].ToString();
                             field12 = mainTable.Rows[i][12].ToString();
+                            field13 = mainTable.Rows[i][13].ToString();
                             // A date that cannot be parsed also ends in the outer catch and a full
                             // rollback.
                             invoiceDate = Convert.ToDateTime(mainTable.Rows[i][14].ToString());
