@@ -49,8 +49,8 @@ namespace InvoiceExport
 						taxSum += (Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, itemIndex)));
 						if (i != int.Parse(periodCount))
 						{
-							priceValue = (Convert.ToDouble(this.GetDiscountPrice(discountNumber, discountPrice, discountTax, itemIndex)) - Convert.ToDouble(this.GetDiscountPrice(discountNumber, discountPrice, discountTax, itemIndex)) * (rate / 100.0)).ToString();
-							taxValue = (Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, itemIndex)) - Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, itemIndex)) * (rate / 100.0)).ToString();
+							priceValue = (Convert.ToDouble(this.GetDiscountPrice(discountNumber, discountPrice, discountTax, itemIndex)) - Convert.ToDouble(this.GetDiscountPrice(discountNumber, discountPrice, discountTax, itemIndex)) * rate).ToString();
+							taxValue = (Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, itemIndex)) - Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, itemIndex)) * rate).ToString();
 							discountedPriceSum += Convert.ToDouble(priceValue);
 							discountedTaxSum += Convert.ToDouble(taxValue);
 						}
@@ -134,8 +134,8 @@ namespace InvoiceExport
 				itemIndex--;
 				periodCount = StringTable.GetString(5262);
 				lineNo = (lineNumber - 1).ToString();
-				priceValue = (Convert.ToDouble(this.GetDiscountPrice(discountNumber, discountPrice, discountTax, 0)) - System.Math.Abs(amount)).ToString();
-				taxValue = (Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, 0)) - System.Math.Abs(taxAmount)).ToString();
+				priceValue = (Convert.ToDouble(this.GetDiscountPrice(discountNumber, discountPrice, discountTax, discountPrice.Count - 1)) - System.Math.Abs(amount)).ToString();
+				taxValue = (Convert.ToDouble(this.GetDiscountTax(discountNumber, discountPrice, discountTax, discountTax.Count - 1)) - System.Math.Abs(taxAmount)).ToString();
 				try
 				{
 						if (writeLog)
