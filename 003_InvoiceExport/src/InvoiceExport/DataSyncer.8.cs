@@ -5,7 +5,7 @@ namespace InvoiceExport {
 		public bool WriteInvoices(RepInterFace.SBInvoice invoice, bool checkMode, bool fromFile, string filePath) {
 			bool success = true;
 			bool strictCheck = false;
-			filePath = string.Empty;
+			filePath = filePath ?? string.Empty;
 			InvoiceExport2.InvoiceLogWriter logWriter = new InvoiceExport2.InvoiceLogWriter();
 			FormerYearsInvoiceManagement.DealINI ini = new FormerYearsInvoiceManagement.DealINI(FormerYearsInvoiceManagement.ConstDefinition.configdateINIDirectory);
 			if (fromFile) {
@@ -218,6 +218,7 @@ namespace InvoiceExport {
 						transaction.Commit();
 					}
 					catch (System.Exception error) {
+						success=false;
 						string message=invoice.TypeCode+ResourceStrings.StringTable.GetString(22874)+invoice.InvNo+ResourceStrings.StringTable.GetString(22874)+error.Message;
 						System.Windows.Forms.MessageBox.Show(message);
 						InvoiceExport2.InvoiceLogWriter.WriteLog(message);
