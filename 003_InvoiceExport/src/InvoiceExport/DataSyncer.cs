@@ -128,6 +128,10 @@ namespace InvoiceExport
         {
           string sql = ResourceStrings.StringTable.P2jajGuC7a(26800);
           DataTable table = QueryOleDb(sql, connectionString);
+          if (table == null || table.Rows.Count == 0)
+          {
+            return false;
+          }
           string taxCode = table.Rows[0][1].ToString();
           if (taxCode.Equals(string.Empty))
           {
