@@ -50,7 +50,7 @@ namespace InvoiceExport2
             {
                 if (!FormerYearsInvoiceManagement.Global.IsNewVer)
                 {
-                    return string.Format("将删除“{0}-{1}”下不属于“{2}”的税控信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), dateRange[1], FormerYearsInvoiceManagement.StartForm.DataImportTaxCode);
+                    return string.Format("将删除“{0}-{1}”下不属于“{2}”的税控信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), dateRange[1], taxCode);
                 }
                 if (FormerYearsInvoiceManagement.StartForm.DataImportTaxCode.Count >= 2)
                 {
@@ -145,7 +145,7 @@ namespace InvoiceExport2
             {
                 if (!FormerYearsInvoiceManagement.Global.IsNewVer)
                 {
-                    return string.Format("将删除“{0}-{1}”下不属于“{2}”的段红信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), dateRange[1], FormerYearsInvoiceManagement.StartForm.DataImportTaxCode);
+                    return string.Format("将删除“{0}-{1}”下不属于“{2}”的段红信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), dateRange[1], taxCode);
                 }
                 if (FormerYearsInvoiceManagement.StartForm.DataImportTaxCode.Count >= 2)
                 {
@@ -187,7 +187,7 @@ namespace InvoiceExport2
             {
                 if (!FormerYearsInvoiceManagement.Global.IsNewVer)
                 {
-                    return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”的发票领用信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), dateRange[1], FormerYearsInvoiceManagement.StartForm.DataImportTaxCode);
+                    return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”的发票领用信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), dateRange[1], taxCode);
                 }
                 if (FormerYearsInvoiceManagement.StartForm.DataImportTaxCode.Count >= 2)
                 {
