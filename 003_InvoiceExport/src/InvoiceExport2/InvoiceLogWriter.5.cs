@@ -160,7 +160,7 @@ namespace InvoiceExport2
                             {
                                 begindateInputTime = FormatDateParts(Convert.ToInt16(YearData), Convert.ToInt16(monthData), Convert.ToInt16(dayData), MonthRemarkBool);
                             }
-                            if (selTimeMonth == Convert.ToInt16(System.DateTime.Now.ToString("yyyyMMddHHmm").Substring(4, 2)))
+                            if (selTimeMonth == Convert.ToInt16(System.DateTime.Now.ToString("yyyyMMddHHmm").Substring(4, 2)) && Convert.ToInt16(iniYear) == Convert.ToInt16(System.DateTime.Now.ToString("yyyyMMddHHmm").Substring(0, 4)))
                             {
                                 enddateInputTime = FormatExpiryDate(Convert.ToInt16(System.DateTime.Now.ToString("yyyyMMddHHmm").Substring(0, 4)), Convert.ToInt16(System.DateTime.Now.ToString("yyyyMMddHHmm").Substring(4, 2)), Convert.ToInt16(System.DateTime.Now.ToString("yyyyMMddHHmm").Substring(6, 2)), MonthRemarkBool);
                             }
