@@ -87,7 +87,7 @@ namespace InvoiceExport2
             bool flag = false;
             string logRecord = "";
             logRecord = logRecord + "Time:" + System.DateTime.Now.ToString() + ";";
-            string convertStr = @"UPDATE T_MsgTemplate SET content = '" + EscapeSql(retStr) + @"'";
+            string convertStr = @"UPDATE T_MsgTemplate SET content = '" + EscapeSql(retStr) + @"' where modelType = '" + EscapeSql(strMessage) + @"'";
 
             try
             {
