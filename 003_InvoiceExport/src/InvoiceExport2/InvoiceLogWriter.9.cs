@@ -255,8 +255,12 @@ namespace InvoiceExport2
 				{
 					string cmdText = StringTable.P2jajGuC7a(26800);
 					DataTable dataTable = RunOleDbQuery(cmdText, text);
-					dataTable.Rows[0][0].ToString();
-					string text2 = dataTable.Rows[0][1].ToString();
+					bool hasRow = dataTable != null && dataTable.Rows.Count > 0;
+					if (hasRow)
+					{
+						dataTable.Rows[0][0].ToString();
+					}
+					string text2 = hasRow ? dataTable.Rows[0][1].ToString() : string.Empty;
 					if (text2.Equals(string.Empty))
 					{
 						System.Windows.MessageBox.Show(StringTable.P2jajGuC7a(26932));
