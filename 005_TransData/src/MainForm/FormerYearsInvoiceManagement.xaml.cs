@@ -137,11 +137,15 @@ namespace MainForm
             string tableName = "Invoice";
             dt1 = DataHelper.GetListDataTable(sql29U, tableName);//t29u
             dt2 = DataHelper.GetListDataTable(sqlT32U, tableName);//t32u
-            // Rows are appended in the order t29u, t32u, t37 as each query returns them, and the
-            // range grouping below walks them in that order.
+            // Rows are appended in the order t29u, t32u, t37 as each query returns them, then
+            // ordered by issue date so the range grouping below walks them chronologically.
             dt1.Merge(dt2); 
             dt2 = DataHelper.GetListDataTable(sqlT37, tableName);//t37
             dt1.Merge(dt2); 
+            DataTable sorted = dt1.Clone();
+            foreach (DataRow row in dt1.Rows.Cast<DataRow>().OrderBy(r => Convert.ToDateTime(r[0])))
+                sorted.ImportRow(row);
+            dt1 = sorted;
             countTemp = dt1.Rows.Count;
             // With no rows the list simply stays empty.
             if (countTemp != 0)
@@ -339,10 +343,10 @@ namespace MainForm
                     // RefreshListViewDateRecord.
                     string startDate = Convert.ToDateTime(
                         dataContent.Date.Substring(0, 8)).ToString("yyyy-MM");
-                    // The end bound is the month after the range: 201104 + 1 = 201105, which
-                    // becomes "2011-05".
-                    string endDate = (Convert.ToInt32(Convert.ToDateTime(
-                        dataContent.Date.Substring(9, 8)).ToString("yyyyMM"))+1).ToString();
+                    // The end bound is the month after the range: 2011年04月 becomes "2011-05",
+                    // and 2011年12月 becomes "2012-01".
+                    string endDate = Convert.ToDateTime(
+                        dataContent.Date.Substring(9, 8)).AddMonths(1).ToString("yyyyMM");
                     endDate = endDate.Insert(4,"-");
                     DeleteInvoiceRecord(startDate, endDate);
                 }
