@@ -25,7 +25,7 @@ namespace MainForm
         }
         public void WriteLogFile(string log)
         {
-            string logText = "";
+            string logText = log;
             using (StreamWriter writer = CreateLogFile())
             {
                 writer.Write(logText);
