@@ -53,7 +53,7 @@ namespace TransData
 
             // Only rows whose PLCTime equals that exact last-second value match. The table is the
             // first four characters of tableName plus "-" and the month, for example "PLCD-6".
-            deletecmd = "delete from " + tableName.Substring(0, 4) + "-" + month.ToString() + " where PLCTime='" + cmd + "'";
+            deletecmd = "delete from [" + tableName.Substring(0, 4) + "-" + month.ToString() + "] where PLCTime='" + cmd + "'";
             string logText = "";
             logText = logText + "\r\n" + DateTime.Now.ToString() + " ";
             // Any exception from the delete is caught. The message box blocks until the operator
@@ -112,7 +112,7 @@ namespace TransData
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-30 23:59:59.000";
             }
 
-            deletecmd = "delete from " + tableName.Substring(0, 4) + "-" + month.ToString() + " where PLCTime='" + cmd + "'";
+            deletecmd = "delete from [" + tableName.Substring(0, 4) + "-" + month.ToString() + "] where PLCTime='" + cmd + "'";
             string logText = "";
             logText = logText + "\r\n" + DateTime.Now.ToString() + " ";
             try
