@@ -31,21 +31,21 @@ namespace TransData
             string TransportType = "";
             string MemMO2 = "";
 
-            TypeCode = piSBInvoice.TypeCode;
-            InvNo = piSBInvoice.InvNo;
-            Buyer = piSBInvoice.Buyer;
-            BuyerTaxCode = piSBInvoice.BuyTaxCode;
-            BuyerAddress = piSBInvoice.BuyerAddress;
-            BuyerBankAccounts = piSBInvoice.BuyerAccounts;
-            Seller = piSBInvoice.Seller;
-            SellerTaxCode = piSBInvoice.SellerTaxCode;
-            SellerAddress = piSBInvoice.SellerAddress;
-            SellerBankAccounts = piSBInvoice.SellerAccounts;
+            TypeCode = (piSBInvoice.TypeCode ?? "").Replace("'", "''");
+            InvNo = (piSBInvoice.InvNo ?? "").Replace("'", "''");
+            Buyer = (piSBInvoice.Buyer ?? "").Replace("'", "''");
+            BuyerTaxCode = (piSBInvoice.BuyTaxCode ?? "").Replace("'", "''");
+            BuyerAddress = (piSBInvoice.BuyerAddress ?? "").Replace("'", "''");
+            BuyerBankAccounts = (piSBInvoice.BuyerAccounts ?? "").Replace("'", "''");
+            Seller = (piSBInvoice.Seller ?? "").Replace("'", "''");
+            SellerTaxCode = (piSBInvoice.SellerTaxCode ?? "").Replace("'", "''");
+            SellerAddress = (piSBInvoice.SellerAddress ?? "").Replace("'", "''");
+            SellerBankAccounts = (piSBInvoice.SellerAccounts ?? "").Replace("'", "''");
             myBillDate = piSBInvoice.InvDate;
             cAmount = piSBInvoice.Amount.ToString();
             cTaxRate = piSBInvoice.TaxRate.ToString();
             cTax = piSBInvoice.Tax.ToString();
-            TransportType = piSBInvoice.Memo;
+            TransportType = (piSBInvoice.Memo ?? "").Replace("'", "''");
             MemMO2 = piSBInvoice.MemoText.ToString();
             if (MemMO2 == "")
             {
