@@ -64,9 +64,11 @@ namespace TransData
                 else if (!isWriteFormerYears)
                 {
                     // Characters 4 and 5 of the data set's current date are read as a month
-                    // number.
-                    if (i < Convert.ToInt16(GetDataSetCurrentDate().Substring(4, 2)) && i > Convert.ToInt16(System.DateTime.Now.ToString("MM")))
+                    // number; a month before it counts only when that date is in this year. A
+                    // skipped month holds invoices that were already written.
+                    if ((GetDataSetCurrentDate().Substring(0, 4) == System.DateTime.Now.ToString("yyyy") && i < Convert.ToInt16(GetDataSetCurrentDate().Substring(4, 2))) || i > Convert.ToInt16(System.DateTime.Now.ToString("MM")))
                     {
+                        isWriteSucceed = true;
                         continue;
                     }
                 }
@@ -266,7 +268,7 @@ namespace TransData
                 strFile = strFile.Substring(0, 4) + "-" + iMonth.ToString() + "-30";
             }
             sql = "delete invoicefilelog where LastOperationTime between '" + QuoteSql(strFolder.Substring(0, 4)) + "-" + iMonth.ToString() +
-                  "-01' and '" + QuoteSql(strFile) + "'";
+                  "-01' and '" + QuoteSql(strFile) + " 23:59:59.997'";
             string strLine = "";
             strLine = strLine + "BEGIN:" + DateTime.Now.ToString() + "\r\n";
             try
