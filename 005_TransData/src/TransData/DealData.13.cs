@@ -228,9 +228,10 @@ namespace TransData
                 else
                 {
                     if (!isWriteFormerYears
-                        && month < Convert.ToInt16(GetStartDate().Substring(4, 2))
-                        && month > Convert.ToInt16(DateTime.Now.ToString(Account.MFGetErrorMessage.GetErrorString(6460))))
+                        && ((GetStartDate().Substring(0, 4) == DateTime.Now.ToString("yyyy") && month < Convert.ToInt16(GetStartDate().Substring(4, 2)))
+                        || month > Convert.ToInt16(DateTime.Now.ToString(Account.MFGetErrorMessage.GetErrorString(6460)))))
                     {
+                        result = true;
                         continue;
                     }
                 }
