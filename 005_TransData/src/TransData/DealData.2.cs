@@ -41,14 +41,20 @@ namespace TransData
             // TaskName and FTaskName always receive the same value.
             inifile.IniWriteValue("BaseData", "TaskName", dt.Rows[0][0].ToString());
             inifile.IniWriteValue("BaseData", "FTaskName", dt.Rows[0][0].ToString());
-            inifile.IniWriteValue("BaseData", "TaskID", dt.Rows[0][2].ToString());
-            inifile.IniWriteValue("BaseData", "Address", dt.Rows[0][3].ToString());
+            if (dt.Columns.Count > 3)
+            {
+                inifile.IniWriteValue("BaseData", "TaskID", dt.Rows[0][2].ToString());
+                inifile.IniWriteValue("BaseData", "Address", dt.Rows[0][3].ToString());
+            }
             sqlstr = "select FDescribe from system where FMacName='FMainAuthority'";
             // The second query uses the registry-based connection, not the data connection used
             // above.
             dt = GetListDataFromParadoxTable(sqlstr, GetRegistryConnectionString());
             inifile.IniWriteValue("BaseData", "SHOWterminalINFO", dt.Rows[0][0].ToString());
-            inifile.IniWriteValue("BaseData", "FShowTerSoftVer", dt.Rows[0][1].ToString());
+            if (dt.Columns.Count > 1)
+            {
+                inifile.IniWriteValue("BaseData", "FShowTerSoftVer", dt.Rows[0][1].ToString());
+            }
         }
 
         /// <summary>
