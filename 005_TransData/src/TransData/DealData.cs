@@ -70,18 +70,18 @@ namespace TransData
             string s1 = date.Substring(0, 4);
             string s2 = date.Substring(5, 2);
             string s3 = "";
-            if (s2.IndexOf("0") > -1)
+            if (s2.IndexOf("0") == 0)
             {
-                s2 = s2.Substring(0, 1);
-                s3 = date.Substring(7, 2);
+                s2 = s2.Substring(1, 1);
+                s3 = date.Substring(8, 2);
             }
             else
             {
                 s3 = date.Substring(8, 2);
             }
-            if (s3.IndexOf("0") > -1)
+            if (s3.IndexOf("0") == 0)
             {
-                s3 = s3.Substring(0, 1);
+                s3 = s3.Substring(1, 1);
             }
             date = s1 + "-" + s2 + "-" + s3;
             return date;
