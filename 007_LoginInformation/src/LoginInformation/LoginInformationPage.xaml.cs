@@ -966,6 +966,7 @@ namespace LoginInformation
                 else if (error.Contains("需升级"))
                 {
                     OnlineUpgrade(); //升级软件
+                    return false;
                 }
                 else
                 {
@@ -984,7 +985,7 @@ namespace LoginInformation
                                                             1,
                                                             new[] { Linker.Linker.Instance.LocalMACAddress });
 
-            // true is also returned after starting an upgrade, not only after a login.
+            // true is returned only after a login.
             return true;
 
         }
