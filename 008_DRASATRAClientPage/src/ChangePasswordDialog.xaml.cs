@@ -75,7 +75,7 @@ namespace DRASATRA.Client.Page
             {
 
                 // Only a failure whose message holds "Unauthorized" leads to the proxy prompt; any
-                // other exception from changePassword is swallowed with no message shown.
+                // other exception from changePassword is shown as a warning.
                 if (ex.Message.IndexOf("Unauthorized") != -1)
                 {
                     // The path is built from the current working directory, not the application
@@ -106,6 +106,14 @@ namespace DRASATRA.Client.Page
                             System.Windows.Forms.MessageBox.Show(exp.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                         }
                     }
+                    else
+                    {
+                        System.Windows.Forms.MessageBox.Show(ex.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                    }
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 }
             }
         }
