@@ -155,7 +155,7 @@ namespace DRASATRA.Client.Page
             {
 
                 // Only "Unauthorized" failures lead to the proxy prompt and one retry; other
-                // exceptions are swallowed with no message.
+                // exceptions are shown to the user.
                 if (ex.Message.IndexOf("Unauthorized") != -1)
                 {
                     // Built from the working directory, not the base directory used for the other
@@ -182,6 +182,14 @@ namespace DRASATRA.Client.Page
                             System.Windows.Forms.MessageBox.Show(exp.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                         }
                     }
+                    else
+                    {
+                        System.Windows.Forms.MessageBox.Show(ex.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+                    }
+                }
+                else
+                {
+                    System.Windows.Forms.MessageBox.Show(ex.Message, "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
                 }
             }
         }
