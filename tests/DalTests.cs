@@ -107,7 +107,8 @@ public class DalTests
         Sql("replace into p_system_parameters (paramId,Value) values (1003,'http://info.local/')");
         Sql($@"insert into p_notification (primaryType,title,notiType,richFileName,invaildTime,status,pubScope) values
                ('20','gov{S}',1,'a.html','2099-01-01',1,'{P}'), ('20','expired{S}',1,'b.html','2000-01-01',1,'{P}'),
-               ('20','other{S}',1,'c.html','2099-01-01',1,'{S + 1}'), ('10','sys{S}',1,'d.html','2099-01-01',1,'{S}')");
+               ('20','other{S}',1,'c.html','2099-01-01',1,'{S + 1}'), ('20','wider{S}',1,'e.html','2099-01-01',1,'{S}0'),
+               ('10','sys{S}',1,'d.html','2099-01-01',1,'{S}')");
         var gov = Table(MsgCRUD.GetGovNotification(DateTime.Now, Name)).Rows.Cast<DataRow>().Where(r => r["title"].ToString().EndsWith(S.ToString()));
         Assert.Equal("http://info.local/a.html", gov.Single()["content"]);
         Assert.Contains(Table(MsgCRUD.GetSysInstantMsg(DateTime.Now, Name)).Rows.Cast<DataRow>(), r => (string)r["content"] == "sys" + S);

@@ -55,7 +55,7 @@ namespace DRASATRA.DAL
                 {
                     // With no branches only the everyone scope is matched. Ids are ints, so
                     // nothing else from the user reaches the SQL here.
-                    strBud.AppendFormat(" OR pubScope LIKE '%{0}%'", serviceIdTemp);
+                    strBud.AppendFormat(" OR pubScope REGEXP '(^|[^0-9]){0}([^0-9]|$)'", serviceIdTemp);
                 }
                 strBud.Append(")");
                 DataTable dt = MysqlHelper.Query(strBud.ToString());
