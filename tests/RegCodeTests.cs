@@ -31,6 +31,8 @@ public class RegCodeTests
         Put("RF_HX\\5.k.j", " HX9 \r\n");
         var sd = RegCodeClass.ParseRegisterFile(Put("KP60JS\\5.k.j", "sd_number=1\r\n"));
         Assert.Equal(("5", "HX9"), (sd.FileVersionNumber, sd.FileVersionHXNumber));
+        Put("RF_HX.txt", " HX8 \r\n");
+        Assert.Equal("HX8", RegCodeClass.ParseRegisterFile(Put("6.k.j", "sd_number=1\r\n")).FileVersionHXNumber);
     }
 
     [Fact]

@@ -156,8 +156,8 @@ namespace DRASATRA.RegCodeClassLibrary
             if (firstLine.Contains("sd_number"))
             {
                 // In the sd_number format the HX number comes from the companion file whose path
-                // has KP60JS replaced with RF_HX.
-                string rfhxFilePath = regFilePath.Replace("KP60JS", "RF_HX");
+                // has KP60JS replaced with RF_HX, else from RF_HX.txt beside the registration file.
+                string rfhxFilePath = regFilePath.Contains("KP60JS") ? regFilePath.Replace("KP60JS", "RF_HX") : regFilePath.Substring(0, regFilePath.LastIndexOf(@"\") + 1) + "RF_HX.txt";
                 string hxNumber = FileOperationClass.ReadFile(rfhxFilePath).Trim();
                 regCodeMod.FileVersionHXNumber = hxNumber;
             }
