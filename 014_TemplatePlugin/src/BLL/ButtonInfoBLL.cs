@@ -319,6 +319,7 @@ namespace TemplatePlugin.BLL
                     File.Delete(dllpath);
                     FileStream fs = new FileStream(dllpath, FileMode.CreateNew);
                     fs.Close();
+                    File.Delete(dllpath);
                 }
                 catch (UnauthorizedAccessException)
                 {
@@ -397,6 +398,10 @@ namespace TemplatePlugin.BLL
                     }
                     catch
                     {
+                        buttonInfo.Style = page.GetStyle("normalStyle");
+                        buttonInfo.progressBar.Visibility = Visibility.Hidden;
+                        if (buttonInfo.DownloadProcessMask != null)
+                            buttonInfo.DownloadProcessMask.Visibility = Visibility.Collapsed;
                         retMsg = "启动应用程序失败，请稍后重试";
                         return false;
                     }
@@ -417,6 +422,10 @@ namespace TemplatePlugin.BLL
                     }
                     catch
                     {
+                        buttonInfo.Style = page.GetStyle("normalStyle");
+                        buttonInfo.progressBar.Visibility = Visibility.Hidden;
+                        if (buttonInfo.DownloadProcessMask != null)
+                            buttonInfo.DownloadProcessMask.Visibility = Visibility.Collapsed;
                         retMsg = "安装插件失败，请稍后重试";
                         return false;
                     }
