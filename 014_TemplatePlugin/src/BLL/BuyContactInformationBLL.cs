@@ -45,7 +45,7 @@ namespace TemplatePlugin.BLL
                         weChat = item.WeChat
                     });
                 }
-                AddBuyContactInformation(userId, lstBuyContactInformation);
+                result = AddBuyContactInformation(userId, lstBuyContactInformation);
             }
             return result;
         }
