@@ -61,13 +61,13 @@ namespace DRASATRA.Client.Page.BLL
                     }
                 }
 
-                // Any failure is logged and swallowed, so the result stays true unless the store
-                // itself returns false.
+                // Any failure is logged and false is returned.
                 rs = AddAdvertisementInfo(userId, lstItem);
             }
             catch (Exception ex)
             {
                 LogHelper.ErrorLog(null, ex);
+                rs = false;
             }
 
             return rs;

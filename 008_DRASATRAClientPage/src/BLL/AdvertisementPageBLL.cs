@@ -54,12 +54,13 @@ namespace DRASATRA.Client.Page.BLL
                     }
                 }
 
-                // Exceptions are logged only; the method then still returns true.
+                // Exceptions are logged and false is returned.
                 rs = AddAdvertisementPageInfo(userId, lstItem);
             }
             catch (Exception ex)
             {
                 LogHelper.ErrorLog(null, ex);
+                rs = false;
             }
 
             return rs;

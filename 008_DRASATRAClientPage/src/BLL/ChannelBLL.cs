@@ -141,6 +141,7 @@ namespace DRASATRA.Client.Page.BLL
             catch (Exception ex)
             {
                 LogHelper.ErrorLog(null, ex);
+                rs = false;
             }
 
             return rs;

@@ -63,13 +63,14 @@ namespace DRASATRA.Client.Page.BLL
                         });
                     }
 
-                    // Exceptions are logged and true is returned.
+                    // Exceptions are logged and false is returned.
                     rs = AddCustomerService(userId, lstItem);
                 }
             }
             catch (Exception ex)
             {
                 LogHelper.ErrorLog(null, ex);
+                rs = false;
             }
 
             return rs;
