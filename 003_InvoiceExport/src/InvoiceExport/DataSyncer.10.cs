@@ -99,6 +99,7 @@ namespace InvoiceExport {
                                 catch (Exception ex)
                                 {
                                     string sMessage = dtHead.Rows[i][1].ToString() + StringTable.Get(22874) + dtHead.Rows[i][2].ToString() + StringTable.Get(22874) + ex.Message;
+                                    bSuccess = false;
                                     MessageBox.Show(sMessage);
                                     InvoiceLogWriter.WriteLog(sMessage);
                                     InvoiceLogWriter.fileSizeLimit = 0;
@@ -111,7 +112,7 @@ namespace InvoiceExport {
                                     connCache.Close();
                                 }
                                 InvoiceLogWriter.WriteLog(StringTable.Get(42030) + dtHead.Rows[i][1].ToString() + StringTable.Get(22874) + dtHead.Rows[i][2].ToString() + StringTable.Get(26500));
-                                return true;
+                                return bSuccess;
                             }
 
                             InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1d;

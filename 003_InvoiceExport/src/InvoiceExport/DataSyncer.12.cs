@@ -100,6 +100,7 @@ namespace InvoiceExport
                                 tr.Commit();
 								}catch (Exception E ) {
 									string Msg = dt.Rows[i][1] + "-" + dt.Rows[i][2] + "-" + E.Message;
+									success = false;
                                     MessageBox.Show(Msg);
                                     InvoiceLogWriter.WriteLog(Msg);
                                     // Both counters are reset because the rollback discards every
@@ -112,7 +113,7 @@ namespace InvoiceExport
                                 sqliteCmd.Dispose();
                                 if (conn.State != ConnectionState.Closed) { conn.Close(); }        //关闭连接
                                 InvoiceLogWriter.WriteLog("用户中断发票："+dt.Rows[i][1].ToString()+"-"+dt.Rows[i][2].ToString()+" 传输！");
-                                return true;
+                                return success;
                             }
                             InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1d;
                             // Lets the UI handle pending input, so a stop request can be seen by
@@ -277,9 +278,7 @@ namespace InvoiceExport
 			if(!HasActivationRecord(true,option)){
 				return result;
 			}
-			// The transfer's own result does not change the return value; failures surface only
-			// through message boxes and the log.
-			ExportInvoiceRows(invoiceService,showDetails ,option);
+			result = ExportInvoiceRows(invoiceService,showDetails ,option);
 			string exportDir = System.AppDomain.CurrentDomain.BaseDirectory + @"传输表结构导出";
 			// The transfer file folder is cleared whether or not the transfer succeeded or was
 			// stopped.

@@ -262,7 +262,7 @@ namespace InvoiceExport
                     {
                         previousBalance = (rows[i][9].ToString().Trim().Equals(string.Empty) ? 0.0 : Convert.ToDouble(rows[i][9]));
                     }
-                    else if ((rows.Length == 1 && string.IsNullOrEmpty(rows[i][9].ToString())) || (i != 0 && !rows.Length.Equals(1) && previousBalance != Convert.ToDouble(rows[i][9]) && !balanceUpdated))
+                    else if ((rows.Length == 1 && string.IsNullOrEmpty(rows[i][9].ToString())) || (i != 0 && !rows.Length.Equals(1) && previousBalance != (rows[i][9].ToString().Trim().Equals(string.Empty) ? 0.0 : Convert.ToDouble(rows[i][9])) && !balanceUpdated))
                     {
                         try
                         {

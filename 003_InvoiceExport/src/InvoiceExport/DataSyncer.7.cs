@@ -225,7 +225,7 @@ namespace InvoiceExport
 			this.DeleteIfExists(dataFile);
 			try
 			{
-				this.ImportInvoices(invoice, flag, outputDir);
+				result = this.ImportInvoices(invoice, flag, outputDir);
 			}
 			catch (Exception ex2)
 			{

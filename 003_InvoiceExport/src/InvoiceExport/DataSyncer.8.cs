@@ -81,6 +81,7 @@ namespace InvoiceExport {
 														}
 														catch (System.Exception commitError) {
 															string commitMessage=invoice.TypeCode+ResourceStrings.StringTable.GetString(22874)+invoice.InvNo+ResourceStrings.StringTable.GetString(22874)+commitError.Message;
+															success=false;
 															System.Windows.Forms.MessageBox.Show(commitMessage);
 															InvoiceExport2.InvoiceLogWriter.WriteLog(commitMessage);
 															InvoiceExport2.InvoiceLogWriter.fileSizeLimit=0;
@@ -92,7 +93,7 @@ namespace InvoiceExport {
 															connection.Close();
 														}
 														InvoiceExport2.InvoiceLogWriter.WriteLog(ResourceStrings.StringTable.GetString(26478)+invoice.TypeCode+ResourceStrings.StringTable.GetString(22874)+invoice.InvNo+ResourceStrings.StringTable.GetString(26500));
-														return true;
+														return success;
 													}
 													InvoiceExport2.InvoiceLogWriter.LastAmount=InvoiceExport2.InvoiceLogWriter.LastAmount+1;
 													System.Windows.Forms.Application.DoEvents();
