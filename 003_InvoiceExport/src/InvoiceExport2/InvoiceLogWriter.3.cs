@@ -379,7 +379,7 @@ namespace InvoiceExport2
                 {
                     if (!Global.IsNewVer)
                     {
-                        text = string.Format(ResourceStrings.StringTable.GetString(0x26E2), sTime[0], sTime[1], FormerYearsInvoiceManagement.StartForm.DataImportTaxCode);
+                        text = string.Format(ResourceStrings.StringTable.GetString(0x26E2), sTime[0], sTime[1], batchNumber);
                     }
                     else if (StartForm.DataImportTaxCode.Count >= 2)
                     {
@@ -422,7 +422,7 @@ namespace InvoiceExport2
                 {
                     if (!Global.IsNewVer)
                     {
-                        text = string.Format(ResourceStrings.StringTable.GetString(0x2E50), sTime[0], sTime[1], StartForm.DataImportTaxCode);
+                        text = string.Format(ResourceStrings.StringTable.GetString(0x2E50), sTime[0], sTime[1], batchNumber);
                     }
                     else if (StartForm.DataImportTaxCode.Count >= 2)
                     {
