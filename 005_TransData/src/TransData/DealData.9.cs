@@ -112,12 +112,10 @@ namespace TransData
                         {
                             if (!isWriteFormerYears)//如果是历年数据，当前他月，跳过,如果期间数据大于系统月，跳过
                             {
-                                if (m < Convert.ToInt16(GetPeriod().Substring(4, 2)))
+                                if ((GetPeriod().Substring(0, 4) == DateTime.Now.ToString("yyyy") && m < Convert.ToInt16(GetPeriod().Substring(4, 2)))
+                                    || m > Convert.ToInt16(DateTime.Now.ToString(EncodedStrings.Get(6460))))
                                 {
-                                    if (m > Convert.ToInt16(DateTime.Now.ToString(EncodedStrings.Get(6460))))
-                                    {
-                                        continue;
-                                    }
+                                    continue;
                                 }
                             }
                         }
