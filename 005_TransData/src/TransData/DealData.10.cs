@@ -38,11 +38,11 @@ namespace TransData
             {
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-31 23:59:59.000";
             }
-            else if (month == 2 && Convert.ToInt32(DateTime.Now.ToString("yyyy")) % 4 == 0)
+            else if (month == 2 && Convert.ToInt32(cmd.Substring(0, 4)) % 4 == 0)
             {
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-29 23:59:59.000";
             }
-            else if (month == 2 && Convert.ToInt32(DateTime.Now.ToString("yyyy")) % 4 != 0)
+            else if (month == 2 && Convert.ToInt32(cmd.Substring(0, 4)) % 4 != 0)
             {
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-28 23:59:59.000";
             }
@@ -99,11 +99,11 @@ namespace TransData
             {
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-31 23:59:59.000";
             }
-            else if (month == 2 && Convert.ToInt32(DateTime.Now.ToString("yyyy")) % 4 == 0)
+            else if (month == 2 && Convert.ToInt32(cmd.Substring(0, 4)) % 4 == 0)
             {
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-29 23:59:59.000";
             }
-            else if (month == 2 && Convert.ToInt32(DateTime.Now.ToString("yyyy")) % 4 != 0)
+            else if (month == 2 && Convert.ToInt32(cmd.Substring(0, 4)) % 4 != 0)
             {
                 cmd = cmd.Substring(0, 4) + "-" + month.ToString() + "-28 23:59:59.000";
             }

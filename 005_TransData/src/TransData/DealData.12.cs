@@ -255,11 +255,11 @@ namespace TransData
             {
                 strFile = strFile.Substring(0, 4) + "-" + iMonth.ToString() + "-31";
             }
-            else if (iMonth == 2 && Convert.ToInt32(DateTime.Now.ToString("yyyy")) % 4 == 0)
+            else if (iMonth == 2 && Convert.ToInt32(strFile.Substring(0, 4)) % 4 == 0)
             {
                 strFile = strFile.Substring(0, 4) + "-" + iMonth.ToString() + "-29";
             }
-            else if (iMonth == 2 && Convert.ToInt32(DateTime.Now.ToString("yyyy")) % 4 != 0)
+            else if (iMonth == 2 && Convert.ToInt32(strFile.Substring(0, 4)) % 4 != 0)
             {
                 strFile = strFile.Substring(0, 4) + "-" + iMonth.ToString() + "-28";
             }

@@ -21,24 +21,24 @@ namespace TransData
 
 
             int iTypeString = mySBInvoice.InvKind;
-            typeString = mySBInvoice.TypeCode;
-            invNoString = mySBInvoice.InvNo;
+            typeString = (mySBInvoice.TypeCode ?? "").Replace("'", "''");
+            invNoString = (mySBInvoice.InvNo ?? "").Replace("'", "''");
 
-            string buyer = mySBInvoice.Buyer;
-            string buyerTaxCode = mySBInvoice.BuyTaxCode;
-            string buyerAddress = mySBInvoice.BuyerAddress;
-            string buyerAccounts = mySBInvoice.BuyerAccounts;
+            string buyer = (mySBInvoice.Buyer ?? "").Replace("'", "''");
+            string buyerTaxCode = (mySBInvoice.BuyTaxCode ?? "").Replace("'", "''");
+            string buyerAddress = (mySBInvoice.BuyerAddress ?? "").Replace("'", "''");
+            string buyerAccounts = (mySBInvoice.BuyerAccounts ?? "").Replace("'", "''");
 
             string seller = mySBInvoice.Seller;
             string sellerTaxCode = mySBInvoice.SellerTaxCode;
-            string sellerAddress = mySBInvoice.SellerAddress;
-            string sellerAccounts = mySBInvoice.SellerAccounts;
+            string sellerAddress = (mySBInvoice.SellerAddress ?? "").Replace("'", "''");
+            string sellerAccounts = (mySBInvoice.SellerAccounts ?? "").Replace("'", "''");
 
             DateTime dateTime = mySBInvoice.InvDate;
             string amount = mySBInvoice.Amount.ToString();
             string taxRate = mySBInvoice.TaxRate.ToString();
             string tax = mySBInvoice.Tax.ToString();
-            string memo = mySBInvoice.Memo;
+            string memo = (mySBInvoice.Memo ?? "").Replace("'", "''");
             string memoText = mySBInvoice.MemoText.ToString();
             if (memoText == "")
             {

@@ -92,13 +92,13 @@ namespace TransData
                             endTime = year + "-" + periodType.ToString() + "-31";
 
                         }
-                        else if (periodType == 2 && (Convert.ToInt32(System.DateTime.Now.ToString("yyyy")) % 4 == 0))
+                        else if (periodType == 2 && (Convert.ToInt32(year) % 4 == 0))
                         {
                             startTime = year + "-" + periodType.ToString() + "-01";
                             endTime = year + "-" + periodType.ToString() + "-29";
 
                         }
-                        else if (periodType == 2 && (Convert.ToInt32(System.DateTime.Now.ToString("yyyy")) % 4 != 0))
+                        else if (periodType == 2 && (Convert.ToInt32(year) % 4 != 0))
                         {
                             startTime = year + "-" + periodType.ToString() + "-01";
                             endTime = year + "-" + periodType.ToString() + "-28";
@@ -126,13 +126,13 @@ namespace TransData
                         endTime = year + "-" + periodType.ToString() + "-31";
 
                     }
-                    else if (periodType == 2 && (Convert.ToInt32(System.DateTime.Now.ToString("yyyy")) % 4 == 0))
+                    else if (periodType == 2 && (Convert.ToInt32(year) % 4 == 0))
                     {
                         startTime = year + "-" + periodType.ToString() + "-01";
                         endTime = year + "-" + periodType.ToString() +"-29";
 
                     }
-                    else if (periodType == 2 && (Convert.ToInt32(System.DateTime.Now.ToString("yyyy")) % 4 != 0))
+                    else if (periodType == 2 && (Convert.ToInt32(year) % 4 != 0))
                     {
                         startTime = year + "-" + periodType.ToString() + "-01";
                         endTime = year + "-" + periodType.ToString() + "-28";
