@@ -9,7 +9,7 @@ namespace InvoiceExport2
     /// Holds process-wide static state, including the single log stream shared by every caller of
     /// WriteLog.
     /// </summary>
-    internal class InvoiceLogWriter
+    internal partial class InvoiceLogWriter
     {
         /// <summary>
         /// The process needs msvcr120.dll loadable at the first call, or DllNotFoundException is

@@ -17,7 +17,7 @@ namespace StringStore
 namespace TransData
 {
     /// <summary>
-    /// The same table under the name DealData.9 uses.
+    /// The same table under the name the special-invoice writer uses.
     /// </summary>
     public static class EncodedStrings
     {
@@ -31,7 +31,7 @@ namespace TransData
 namespace StringResources
 {
     /// <summary>
-    /// The same table under the name DealData.11 uses.
+    /// The same table under the name the invoice XML writer uses.
     /// </summary>
     public static class StringTable
     {
@@ -45,7 +45,7 @@ namespace StringResources
 namespace Account
 {
     /// <summary>
-    /// The same table under the name DealData.13 uses.
+    /// The same table under the name the motor-vehicle writer uses.
     /// </summary>
     public static class MFGetErrorMessage
     {

@@ -8,7 +8,7 @@ using InvoiceExport2;
 
 namespace InvoiceExport
 {
-	class DataSyncer
+	partial class DataSyncer
 	{
 		#region 无税金额调整
 		/// <summary>
