@@ -18,15 +18,9 @@ namespace TransData.Runtime
         internal static void BindDelegates(int typemdt)
         {
             Type delegateType = CurrentModule.ResolveType(33554432 + typemdt);
-            FieldInfo[] fields = delegateType.GetFields();
-            FieldInfo[] fieldList = fields;
-            FieldInfo[] fieldArray = fieldList;
-            FieldInfo field;
-            MethodInfo method;
-            foreach (FieldInfo current in fieldArray)
+            foreach (FieldInfo field in delegateType.GetFields())
             {
-                field = current;
-                method = (MethodInfo)CurrentModule.ResolveMethod(100663296 + field.MetadataToken);
+                MethodInfo method = (MethodInfo)CurrentModule.ResolveMethod(100663296 + field.MetadataToken);
                 // A null target works only for static fields.
                 field.SetValue(null, Delegate.CreateDelegate(delegateType, method));
             }
