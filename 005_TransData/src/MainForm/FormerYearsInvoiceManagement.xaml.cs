@@ -134,13 +134,13 @@ namespace MainForm
             string sql29U = "select ide_issudate,ide_setno from t29u";
             string sqlT32U = "select ide_issudate,ide_setno from t32u";
             string sqlT37 = "select ide_issudate,ide_setno from t37";
-            string tableName = "Invoice";
-            dt1 = DataHelper.GetListDataTable(sql29U, tableName);//t29u
-            dt2 = DataHelper.GetListDataTable(sqlT32U, tableName);//t32u
+            string databaseName = "Invoice";
+            dt1 = DataHelper.GetListDataTable(sql29U, databaseName);//t29u
+            dt2 = DataHelper.GetListDataTable(sqlT32U, databaseName);//t32u
             // Rows are appended in the order t29u, t32u, t37 as each query returns them, then
             // ordered by issue date so the range grouping below walks them chronologically.
             dt1.Merge(dt2); 
-            dt2 = DataHelper.GetListDataTable(sqlT37, tableName);//t37
+            dt2 = DataHelper.GetListDataTable(sqlT37, databaseName);//t37
             dt1.Merge(dt2); 
             DataTable sorted = dt1.Clone();
             foreach (DataRow row in dt1.Rows.Cast<DataRow>().OrderBy(r => Convert.ToDateTime(r[0])))
@@ -225,106 +225,106 @@ namespace MainForm
         public void DeleteInvoiceRecord(string startDate,string endDate)
         {
             string str = "";
-            string tableName = "Invoice";
-            string dbName = "t29u";
+            string databaseName = "Invoice";
+            string t29uTable = "t29u";
             // Six tables are cleared here, while the list is built from only t29u, t32u and t37.
-            string sqlext = "delete from " + dbName + " where ide_issudate between " + "'" + startDate + "'"
+            string sqlext = "delete from " + t29uTable + " where ide_issudate between " + "'" + startDate + "'"
                 + " and " + "'" + endDate + "'";
-            string dbName2 = "t32u";
-            string sqlext2 = "delete from " + dbName2 + " where ide_issudate between " + "'" + startDate + "'"
+            string t32uTable = "t32u";
+            string sqlext2 = "delete from " + t32uTable + " where ide_issudate between " + "'" + startDate + "'"
                 + " and " + "'" + endDate + "'";
-            string dbName3 = "t37";
-            string sqlext3 = "delete from " + dbName3 + " where ide_issudate between " + "'" + startDate + "'"
+            string t37Table = "t37";
+            string sqlext3 = "delete from " + t37Table + " where ide_issudate between " + "'" + startDate + "'"
                 + " and " + "'" + endDate + "'";
-            string dbName4 = "us33";
-            string sqlext4 = "delete from " + dbName4 + " where ide_issudate between " + "'" + startDate + "'"
+            string us33Table = "us33";
+            string sqlext4 = "delete from " + us33Table + " where ide_issudate between " + "'" + startDate + "'"
                 + " and " + "'" + endDate + "'";
-            string dbName5 = "info2011";
-            string sqlext5 = "delete from " + dbName5 + " where ide_issudate between " + "'" + startDate + "'"
+            string info2011Table = "info2011";
+            string sqlext5 = "delete from " + info2011Table + " where ide_issudate between " + "'" + startDate + "'"
                 + " and " + "'" + endDate + "'";
-            string dbName6 = "t33u";
-            string sqlext6 = "delete from " + dbName6 + " where ide_issudate between " + "'" + startDate + "'"
+            string t33uTable = "t33u";
+            string sqlext6 = "delete from " + t33uTable + " where ide_issudate between " + "'" + startDate + "'"
                 + " and " + "'" + endDate + "'";
             // Each table is deleted in its own try so a failure on one table still lets the
             // remaining tables be processed. Only successful deletes are written to the log.
             try
             {
-                DataHelper.DeleteInfo(sqlext, tableName);
+                DataHelper.DeleteInfo(sqlext, databaseName);
                 str = "";
-                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + dbName + " " + startDate + "~" + endDate + "\r";
+                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + t29uTable + " " + startDate + "~" + endDate + "\r";
                 DealData.myStreamWriter.Write(str); 
                 DealData.myStreamWriter.Flush();
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Delete" + " " + dbName + " " + startDate + "~" + endDate +
+                System.Windows.MessageBox.Show("Delete" + " " + t29uTable + " " + startDate + "~" + endDate +
                     " "+ "no data exist!");
             }
 
             try
             {
-                DataHelper.DeleteInfo(sqlext2, tableName);
+                DataHelper.DeleteInfo(sqlext2, databaseName);
                 str = "";
-                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + dbName2 + " " + startDate + "~" + endDate + "\r";
+                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + t32uTable + " " + startDate + "~" + endDate + "\r";
                 DealData.myStreamWriter.Write(str); 
                 DealData.myStreamWriter.Flush();
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Delete" + " " + dbName2 + " " + startDate + "~" + endDate +
+                System.Windows.MessageBox.Show("Delete" + " " + t32uTable + " " + startDate + "~" + endDate +
                     " " + "no data exist!");
             }
 
             try
             {
-                DataHelper.DeleteInfo(sqlext3, tableName);
+                DataHelper.DeleteInfo(sqlext3, databaseName);
                 str = "";
-                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + dbName3 + " " + startDate + "~" + endDate + "\r";
+                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + t37Table + " " + startDate + "~" + endDate + "\r";
                 DealData.myStreamWriter.Write(str); 
                 DealData.myStreamWriter.Flush();
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Delete" + " " + dbName3 + " " + startDate + "~" + endDate +
+                System.Windows.MessageBox.Show("Delete" + " " + t37Table + " " + startDate + "~" + endDate +
                     " " + "no data exist!");
             }
             try
             {
-                DataHelper.DeleteInfo(sqlext4, tableName);
+                DataHelper.DeleteInfo(sqlext4, databaseName);
                 str = "";
-                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + dbName4 + " " + startDate + "~" + endDate + "\r";
+                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + us33Table + " " + startDate + "~" + endDate + "\r";
                 DealData.myStreamWriter.Write(str); 
                 DealData.myStreamWriter.Flush();
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Delete" + " " + dbName4 + " " + startDate + "~" + endDate +
+                System.Windows.MessageBox.Show("Delete" + " " + us33Table + " " + startDate + "~" + endDate +
                     " " + "no data exist!");
             }
             try
             {
-                DataHelper.DeleteInfo(sqlext5, tableName);
+                DataHelper.DeleteInfo(sqlext5, databaseName);
                 str = "";
-                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + dbName5 + " " + startDate + "~" + endDate + "\r";
+                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + info2011Table + " " + startDate + "~" + endDate + "\r";
                 DealData.myStreamWriter.Write(str); 
                 DealData.myStreamWriter.Flush();
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Delete" + " " + dbName5 + " " + startDate + "~" + endDate +
+                System.Windows.MessageBox.Show("Delete" + " " + info2011Table + " " + startDate + "~" + endDate +
                     " " + "no data exist!");
             }
             try
             {
-                DataHelper.DeleteInfo(sqlext6, tableName);
+                DataHelper.DeleteInfo(sqlext6, databaseName);
                 str = "";
-                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + dbName6 + " " + startDate + "~" + endDate + "\r";
+                str = str + "[" + DateTime.Now.ToString() + "] " + "Delete" + " " + t33uTable + " " + startDate + "~" + endDate + "\r";
                 DealData.myStreamWriter.Write(str); 
                 DealData.myStreamWriter.Flush();
             }
             catch (Exception)
             {
-                System.Windows.MessageBox.Show("Delete" + " " + dbName6 + " " + startDate + "~" + endDate +
+                System.Windows.MessageBox.Show("Delete" + " " + t33uTable + " " + startDate + "~" + endDate +
                     " " + "no data exist!");
             }
         }
