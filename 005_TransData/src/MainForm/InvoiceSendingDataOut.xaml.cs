@@ -166,17 +166,17 @@ namespace MainForm
 
     /// <summary>
     /// One SBInvoice is created during type initialization and shared through getInstance. The
-    /// private constructor prevents instances of KK.
+    /// private constructor prevents instances of SharedSBInvoice.
     /// </summary>
-    public class KK
+    public class SharedSBInvoice
     {
-        private static RepInterFace.SBInvoice interfice1 = RepInterFace.SBInvoiceDevice.Create(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));
-        private KK()
+        private static RepInterFace.SBInvoice invoice = RepInterFace.SBInvoiceDevice.Create(Type.GetTypeFromCLSID(new Guid("F9DBB68C-05E2-40D0-91C8-A343714A934F")));
+        private SharedSBInvoice()
         {
         }
         public static RepInterFace.SBInvoice getInstance()
         {
-            return interfice1;
+            return invoice;
         }
     }
 }

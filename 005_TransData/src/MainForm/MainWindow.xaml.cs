@@ -55,8 +55,8 @@ namespace MainForm
         /// The signature matches DependencyObject.SetValue, so that method can be handed to
         /// Dispatcher.Invoke.
         /// </summary>
-        private delegate void DosomeWork(System.Windows.DependencyProperty dp, object value);
-        private void Startjdt(int max, int min)
+        private delegate void SetValueCallback(System.Windows.DependencyProperty dp, object value);
+        private void RunProgressBar(int max, int min)
         {
             //设置进度条初始值、最大值
             DataTransferringProgressBar.Minimum = 0;
@@ -65,27 +65,27 @@ namespace MainForm
 
 
             //用于记录当前进度值的变量
-            double temp = 0;
+            double progressValue = 0;
             //用于后台执行的委托
             
-            DosomeWork work = DataTransferringProgressBar.SetValue;
-            // The loop ends only when Value equals Maximum exactly. temp rises by 1 per pass, so
+            SetValueCallback work = DataTransferringProgressBar.SetValue;
+            // The loop ends only when Value equals Maximum exactly. progressValue rises by 1 per pass, so
             // with max 100 that is 100 passes of 50 ms, about 5 seconds. Each step is queued at
             // Background priority.
             do
             {
                 //为变量赋值
-                temp += 1;
+                progressValue += 1;
                 //为后台操作添加小小的延时
                 System.Threading.Thread.Sleep(50);
                 //执行后台任务
-                this.Dispatcher.Invoke(work, DispatcherPriority.Background, ProgressBar.ValueProperty, temp);                
+                this.Dispatcher.Invoke(work, DispatcherPriority.Background, ProgressBar.ValueProperty, progressValue);                
                 
             } while (DataTransferringProgressBar.Value != DataTransferringProgressBar.Maximum);
         }
         private void TestProgressBar_Click(object sender, RoutedEventArgs e)
         {
-            this.Startjdt(100, 0);
+            this.RunProgressBar(100, 0);
         }
 
         private void FormerYearsInvoiceManagement_Click(object sender, RoutedEventArgs e)
@@ -102,7 +102,7 @@ namespace MainForm
         /// </summary>
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            this.Startjdt(100, 0);            
+            this.RunProgressBar(100, 0);            
         }
     }
 }

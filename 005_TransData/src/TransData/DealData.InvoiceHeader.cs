@@ -86,7 +86,7 @@ namespace TransData
             // count, throws before any record is built.
             wareline = dt.Rows[iColumn - 1][0].ToString();
             waredate = dt.Rows[iColumn - 1][1].ToString();
-            waresname = GetFPFLCode(dt.Rows[iColumn - 1][2].ToString());
+            waresname = DoubleFirstQuote(dt.Rows[iColumn - 1][2].ToString());
             waresprice = dt.Rows[iColumn - 1][3].ToString();
             waresnum = dt.Rows[iColumn - 1][4].ToString();
             warerate = dt.Rows[iColumn - 1][5].ToString();

@@ -94,7 +94,7 @@ namespace TransData
             cField6 = myTable.Rows[prRow - 1][6].ToString();
             cField7 = myTable.Rows[prRow - 1][7].ToString();
             cField8 = myTable.Rows[prRow - 1][8].ToString();
-            myInputDate = FormatDateTransL(myTable.Rows[prRow - 1][9].ToString());
+            myInputDate = ToMonthDayYear(myTable.Rows[prRow - 1][9].ToString());
             cField10 = myTable.Rows[prRow - 1][10].ToString();
             cField11 = myTable.Rows[prRow - 1][11].ToString();
             cField12 = myTable.Rows[prRow - 1][12].ToString();

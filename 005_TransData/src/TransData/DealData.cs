@@ -32,23 +32,23 @@ namespace TransData
         public static FileStream myFileStream;
         public static StreamWriter myStreamWriter;
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public static void test(ProgressBar pb)
+        public static void StepProgressBar(ProgressBar pb)
         {
             // This must run on the UI thread that owns the bar. WPF limits Value to Maximum.
             pb.Value = pb.Value + 10;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string GetFPFLCode(string value)
+        private string DoubleFirstQuote(string value)
         {
-            string str1 = value;
+            string result = value;
             // Only the first quote is doubled. a"b"c becomes a""b"c.
             if (value.IndexOf("\"") > -1)
             {
-                int num = value.IndexOf("\"");
-                str1 = value.Insert(num + 1, "\"");
+                int quoteIndex = value.IndexOf("\"");
+                result = value.Insert(quoteIndex + 1, "\"");
             }
-            return str1;
+            return result;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitializeLog()
@@ -67,35 +67,35 @@ namespace TransData
         [MethodImpl(MethodImplOptions.NoInlining)]
         private string TrimDateZeros(string date)
         {
-            string s1 = date.Substring(0, 4);
-            string s2 = date.Substring(5, 2);
-            string s3 = "";
-            if (s2.IndexOf("0") == 0)
+            string year = date.Substring(0, 4);
+            string month = date.Substring(5, 2);
+            string day = "";
+            if (month.IndexOf("0") == 0)
             {
-                s2 = s2.Substring(1, 1);
-                s3 = date.Substring(8, 2);
+                month = month.Substring(1, 1);
+                day = date.Substring(8, 2);
             }
             else
             {
-                s3 = date.Substring(8, 2);
+                day = date.Substring(8, 2);
             }
-            if (s3.IndexOf("0") == 0)
+            if (day.IndexOf("0") == 0)
             {
-                s3 = s3.Substring(1, 1);
+                day = day.Substring(1, 1);
             }
-            date = s1 + "-" + s2 + "-" + s3;
+            date = year + "-" + month + "-" + day;
             return date;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private string FormatDateTransL(string date)
+        private string ToMonthDayYear(string date)
         {
             // This expects "yyyy-MM-dd" and returns "MM-dd-yyyy". Input shorter than 10 characters
             // throws ArgumentOutOfRangeException.
-            string ss1 = date.Substring(0, 4);
-            string ss2 = date.Substring(5, 2);
-            string ss3 = date.Substring(8, 2);
-            date = ss2 + "-" + ss3 + "-" + ss1;
+            string year = date.Substring(0, 4);
+            string month = date.Substring(5, 2);
+            string day = date.Substring(8, 2);
+            date = month + "-" + day + "-" + year;
             return date;
         }
 
