@@ -23,15 +23,15 @@ namespace LoginQueryStartUp
         {
             string strFilePath = AppDomain.CurrentDomain.BaseDirectory + StringTable.Get(0);
             IniFile iniqueryServer = new IniFile(strFilePath);
-            Base64Codec inipublic = new Base64Codec();
-            if (inipublic.Encode(pswdBoxOld.Password) == iniqueryServer.ReadValue(StringTable.Get(24), StringTable.Get(24))
+            Base64Codec codec = new Base64Codec();
+            if (codec.Encode(pswdBoxOld.Password) == iniqueryServer.ReadValue(StringTable.Get(24), StringTable.Get(24))
                 && pswdBoxNew1.Password == pswdBoxNew2.Password)
             {
-                iniqueryServer.WriteValue(StringTable.Get(24), StringTable.Get(24), inipublic.Encode(pswdBoxNew1.Password));
+                iniqueryServer.WriteValue(StringTable.Get(24), StringTable.Get(24), codec.Encode(pswdBoxNew1.Password));
                 MessageBox.Show(StringTable.Get(34));
                 _mainWindow.Close();                               
             }
-            else if(inipublic.Encode(pswdBoxOld.Password) != iniqueryServer.ReadValue(StringTable.Get(24), StringTable.Get(24)))
+            else if(codec.Encode(pswdBoxOld.Password) != iniqueryServer.ReadValue(StringTable.Get(24), StringTable.Get(24)))
             {
                 MessageBox.Show(StringTable.Get(52));
                 pswdBoxOld.Clear();

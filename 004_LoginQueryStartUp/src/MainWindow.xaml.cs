@@ -120,13 +120,13 @@ namespace LoginQueryStartUp
 
         private void btnChangePassword_Click(object sender, RoutedEventArgs e)
         {
-            BaseForm.MainWindow b = new BaseForm.MainWindow(StringTable.Get(562));
-            Grid c = b.GetGrid();
-            ChangePassword cp = new ChangePassword(b);
-            c.Children.Add(cp);
-            b.Height = 300;
-            b.Width = 300;
-            b.ShowDialog();
+            BaseForm.MainWindow dialog = new BaseForm.MainWindow(StringTable.Get(562));
+            Grid dialogGrid = dialog.GetGrid();
+            ChangePassword page = new ChangePassword(dialog);
+            dialogGrid.Children.Add(page);
+            dialog.Height = 300;
+            dialog.Width = 300;
+            dialog.ShowDialog();
         }
 
         private bool PasswordExistence()
@@ -164,24 +164,24 @@ namespace LoginQueryStartUp
 
         private void btnFormerData_Click(object sender, RoutedEventArgs e)
         {
-            BaseForm.MainWindow b = new BaseForm.MainWindow(StringTable.Get(796));
-            MainForm.FormerYearsInvoiceManagement cp = new MainForm.FormerYearsInvoiceManagement();
-            Grid c = b.GetGrid();
-            c.Children.Add(cp);
-            b.Height = 500;
-            b.Width = 750;
-            b.ShowDialog();
+            BaseForm.MainWindow dialog = new BaseForm.MainWindow(StringTable.Get(796));
+            MainForm.FormerYearsInvoiceManagement page = new MainForm.FormerYearsInvoiceManagement();
+            Grid dialogGrid = dialog.GetGrid();
+            dialogGrid.Children.Add(page);
+            dialog.Height = 500;
+            dialog.Width = 750;
+            dialog.ShowDialog();
         }
 
         private void btnSendingOut_Click(object sender, RoutedEventArgs e)
         {
-            BaseForm.MainWindow b = new BaseForm.MainWindow(StringTable.Get(812));
-            MainForm.InvoiceSendingDataOut cp = new MainForm.InvoiceSendingDataOut();
-            Grid c = b.GetGrid();
-            c.Children.Add(cp);
-            b.Height = 450;
-            b.Width = 650;
-            b.ShowDialog();
+            BaseForm.MainWindow dialog = new BaseForm.MainWindow(StringTable.Get(812));
+            MainForm.InvoiceSendingDataOut page = new MainForm.InvoiceSendingDataOut();
+            Grid dialogGrid = dialog.GetGrid();
+            dialogGrid.Children.Add(page);
+            dialog.Height = 450;
+            dialog.Width = 650;
+            dialog.ShowDialog();
         }
     }
 }
