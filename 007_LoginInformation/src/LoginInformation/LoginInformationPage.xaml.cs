@@ -142,10 +142,10 @@ namespace LoginInformation
             // detail link built below.
             string MoreInformationUrl = SystemParametersBLL.GetSystemParameters("InformationCenter")[0].Value;
 
-            TextBlockCtl textBlock1 = new TextBlockCtl();
-            textBlock1.Style = (Style)this.FindResource("titleTextBlock");
-            textBlock1.Text = "重要通知";
-            int a = 0;
+            TextBlockCtl noticeTitle = new TextBlockCtl();
+            noticeTitle.Style = (Style)this.FindResource("titleTextBlock");
+            noticeTitle.Text = "重要通知";
+            int unreadNoticeCount = 0;
             if (listNotificaTion != null)
             {
                 // The panel is cleared only when the list came back, so each call to load()
@@ -154,27 +154,27 @@ namespace LoginInformation
                 // IsRead equal to 0 marks an unread notice; the count goes on a badge shown only
                 // when it is above zero.
                 List<NotificaTion> listSend = listNotificaTion.Where(o => o.IsRead.Equals(0)).ToList();
-                a = listSend.Count;
-                if (a > 0)
+                unreadNoticeCount = listSend.Count;
+                if (unreadNoticeCount > 0)
                 {
-                    Button tip1 = new Button();
-                    tip1.Margin = new Thickness(74, 10, 0, 0);
-                    tip1.Content = a.ToString();
-                    tip1.Style = (Style)this.FindResource("tzTip");
-                    tip1.HorizontalAlignment = HorizontalAlignment.Left;
-                    ImportantNotice.Children.Add(tip1);
+                    Button noticeBadge = new Button();
+                    noticeBadge.Margin = new Thickness(74, 10, 0, 0);
+                    noticeBadge.Content = unreadNoticeCount.ToString();
+                    noticeBadge.Style = (Style)this.FindResource("tzTip");
+                    noticeBadge.HorizontalAlignment = HorizontalAlignment.Left;
+                    ImportantNotice.Children.Add(noticeBadge);
                 }
             }
 
-            textBlock1.Type = "重要通知";
+            noticeTitle.Type = "重要通知";
             // Row 0 holds the title; rows 1 and 2 hold the two newest notices.
-            textBlock1.SetValue(Grid.RowProperty, 0);
-            textBlock1.Margin = new Thickness(17, 0, 0, 0);
+            noticeTitle.SetValue(Grid.RowProperty, 0);
+            noticeTitle.Margin = new Thickness(17, 0, 0, 0);
             // The title link has no id, so the detail page opens on the whole notice list for this
             // user and tax code.
-            textBlock1.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=重要通知&typeId=1&taxCode=" + _user.TaxCode;
-            textBlock1.MouseLeftButtonDown += new MouseButtonEventHandler(lb_MouseLeftButtonDown);
-            ImportantNotice.Children.Add(textBlock1);
+            noticeTitle.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=重要通知&typeId=1&taxCode=" + _user.TaxCode;
+            noticeTitle.MouseLeftButtonDown += new MouseButtonEventHandler(noticeLink_MouseLeftButtonDown);
+            ImportantNotice.Children.Add(noticeTitle);
 
             Image image1 = new Image();
             image1.Style = (Style)this.FindResource("arrowImage");
@@ -189,19 +189,19 @@ namespace LoginInformation
                 // adding anything.
                 if (i <= 2)
                 {
-                    TextBlockCtl textBlock2 = new TextBlockCtl();
-                    textBlock2.Style = (Style)this.FindResource("msgTextBlock");
-                    textBlock2.Text = li.Title;
-                    textBlock2.Width = 182;
-                    textBlock2.ToolTip = li.Title;
-                    textBlock2.Id = li.Id;
-                    // An empty Type tells lb_MouseLeftButtonDown that this is a single notice, not
-                    // the title.
-                    textBlock2.Type = "";
-                    textBlock2.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=重要通知&typeId=1&id=" + li.Id + "&taxCode=" + _user.TaxCode;
-                    textBlock2.SetValue(Grid.RowProperty, i);
-                    textBlock2.MouseLeftButtonDown += new MouseButtonEventHandler(lb_MouseLeftButtonDown);
-                    ImportantNotice.Children.Add(textBlock2);
+                    TextBlockCtl noticeRow = new TextBlockCtl();
+                    noticeRow.Style = (Style)this.FindResource("msgTextBlock");
+                    noticeRow.Text = li.Title;
+                    noticeRow.Width = 182;
+                    noticeRow.ToolTip = li.Title;
+                    noticeRow.Id = li.Id;
+                    // An empty Type tells noticeLink_MouseLeftButtonDown that this is a single notice,
+                    // not the title.
+                    noticeRow.Type = "";
+                    noticeRow.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=重要通知&typeId=1&id=" + li.Id + "&taxCode=" + _user.TaxCode;
+                    noticeRow.SetValue(Grid.RowProperty, i);
+                    noticeRow.MouseLeftButtonDown += new MouseButtonEventHandler(noticeLink_MouseLeftButtonDown);
+                    ImportantNotice.Children.Add(noticeRow);
                     i++;
                 }
             }
@@ -210,35 +210,35 @@ namespace LoginInformation
             //短消息
             List<LoginInformation.Modle.InstantMsg> listInstantMsg = instantMsgBLL.GetInstantMsg(id);
 
-            TextBlockCtl textBlock3 = new TextBlockCtl();
-            textBlock3.Style = (Style)this.FindResource("titleTextBlock");
+            TextBlockCtl messageTitle = new TextBlockCtl();
+            messageTitle.Style = (Style)this.FindResource("titleTextBlock");
             // Type "短消息" marks this as the title, so a click marks all messages read rather than
             // one.
-            textBlock3.Type = "短消息";
-            textBlock3.Text = "短消息";
-            int c = 0;
+            messageTitle.Type = "短消息";
+            messageTitle.Text = "短消息";
+            int unreadMessageCount = 0;
             if (listInstantMsg != null)
             {
                 Message.Children.Clear();
                 List<LoginInformation.Modle.InstantMsg> listSend = listInstantMsg.Where(o => o.isRead.Equals(0)).ToList();
-                c = listSend.Count;
-                if (c > 0)
+                unreadMessageCount = listSend.Count;
+                if (unreadMessageCount > 0)
                 {
-                    Button tip2 = new Button();
-                    tip2.Margin = new Thickness(60, 10, 0, 0);
-                    tip2.HorizontalAlignment = HorizontalAlignment.Left;
-                    tip2.Content = c.ToString();
-                    tip2.Style = (Style)this.FindResource("msgTip");
-                    Message.Children.Add(tip2);
+                    Button messageBadge = new Button();
+                    messageBadge.Margin = new Thickness(60, 10, 0, 0);
+                    messageBadge.HorizontalAlignment = HorizontalAlignment.Left;
+                    messageBadge.Content = unreadMessageCount.ToString();
+                    messageBadge.Style = (Style)this.FindResource("msgTip");
+                    Message.Children.Add(messageBadge);
                 }
             }
-            textBlock3.SetValue(Grid.RowProperty, 0);
-            textBlock3.Margin = new Thickness(17, 0, 0, 0);
-            Message.Children.Add(textBlock3);
+            messageTitle.SetValue(Grid.RowProperty, 0);
+            messageTitle.Margin = new Thickness(17, 0, 0, 0);
+            Message.Children.Add(messageTitle);
             // Messages link to the same information centre with typeId 7 instead of the notices'
             // typeId 1.
-            textBlock3.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=微税平台&typeId=7&taxCode=" + _user.TaxCode;
-            textBlock3.MouseLeftButtonDown += new MouseButtonEventHandler(lb_MouseLeftButtonDown1);
+            messageTitle.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=微税平台&typeId=7&taxCode=" + _user.TaxCode;
+            messageTitle.MouseLeftButtonDown += new MouseButtonEventHandler(messageLink_MouseLeftButtonDown);
 
             Image image = new Image();
             image.Style = (Style)this.FindResource("arrowImage");
@@ -250,20 +250,20 @@ namespace LoginInformation
             {
                 if (j <= 2)
                 {
-                    TextBlockCtl textBlock4 = new TextBlockCtl();
-                    textBlock4.Style = (Style)this.FindResource("msgTextBlock");
-                    textBlock4.Text = li.content;
-                    textBlock4.Width = 182;
-                    textBlock4.ToolTip = li.content;
-                    textBlock4.Type = "";
-                    textBlock4.Id = li.id;
-                    textBlock4.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=微税平台&typeId=7&id=" + li.id + "&taxCode=" + _user.TaxCode;
+                    TextBlockCtl messageRow = new TextBlockCtl();
+                    messageRow.Style = (Style)this.FindResource("msgTextBlock");
+                    messageRow.Text = li.content;
+                    messageRow.Width = 182;
+                    messageRow.ToolTip = li.content;
+                    messageRow.Type = "";
+                    messageRow.Id = li.id;
+                    messageRow.Url = MoreInformationUrl + "?uid=" + uid + "&typeName=微税平台&typeId=7&id=" + li.id + "&taxCode=" + _user.TaxCode;
                     // The message object is kept on the control so the click handler and detail
                     // page can reach it.
-                    textBlock4.InstantMsg = li;
-                    textBlock4.SetValue(Grid.RowProperty, j);
-                    textBlock4.MouseLeftButtonDown += new MouseButtonEventHandler(lb_MouseLeftButtonDown1);
-                    Message.Children.Add(textBlock4);
+                    messageRow.InstantMsg = li;
+                    messageRow.SetValue(Grid.RowProperty, j);
+                    messageRow.MouseLeftButtonDown += new MouseButtonEventHandler(messageLink_MouseLeftButtonDown);
+                    Message.Children.Add(messageRow);
                     j++;
                 }
             }
@@ -327,7 +327,6 @@ namespace LoginInformation
             {
                 fileName = AppDomain.CurrentDomain.BaseDirectory + @"Resource\IMAGE\AD\AD_A_001.gif";
             }
-            string filepath = System.IO.Path.GetExtension(fileName);
 
             ImageSourceConverter imageSourceConverter = new System.Windows.Media.ImageSourceConverter();
             ImageSource imageSource = (ImageSource)imageSourceConverter.ConvertFrom(fileName);
@@ -344,7 +343,6 @@ namespace LoginInformation
             {
                 fileName2 = AppDomain.CurrentDomain.BaseDirectory + @"Resource\IMAGE\AD\AD_B_001.gif";
             }
-            string filepath2 = System.IO.Path.GetExtension(fileName2);
 
             ImageSourceConverter imageSourceConverter2 = new System.Windows.Media.ImageSourceConverter();
             ImageSource imageSource2 = (ImageSource)imageSourceConverter2.ConvertFrom(fileName2);
@@ -367,7 +365,7 @@ namespace LoginInformation
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void lb_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void noticeLink_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             TextBlockCtl textBlockCtl = (TextBlockCtl)sender;
             // The click is recorded before any read-state change, with an empty user name when
@@ -384,8 +382,8 @@ namespace LoginInformation
             // that notice read.
             if (textBlockCtl.Type.Equals("重要通知"))
             {
-                bool ss = importantInformationBll.UpdateNotificaTionIsRead(id);
-                if (ss)
+                bool marked = importantInformationBll.UpdateNotificaTionIsRead(id);
+                if (marked)
                 {
                     textBlockCtl.Text = "重要通知  ";
                     // load() rebuilds the panels so the unread badge reflects the new read state.
@@ -394,8 +392,8 @@ namespace LoginInformation
             }
             else
             {
-                bool ss = importantInformationBll.UpdateNotificaTionIsRead(id, textBlockCtl.Id);
-                if (ss)
+                bool marked = importantInformationBll.UpdateNotificaTionIsRead(id, textBlockCtl.Id);
+                if (marked)
                 {
                     load();
                 }
@@ -460,7 +458,7 @@ namespace LoginInformation
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void lb_MouseLeftButtonDown1(object sender, MouseButtonEventArgs e)
+        private void messageLink_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             TextBlockCtl textBlockCtl = (TextBlockCtl)sender;            //记录用户行为
             DataCollection.Instance.GetClientUserBehaviorData(_user.UserName ?? String.Empty, OperationType.Click, BusinessType.ShortMessage, textBlockCtl.Id, new[] { textBlockCtl.Text });
@@ -474,8 +472,8 @@ namespace LoginInformation
             {
                 if (textBlockCtl.Type.Equals("短消息"))
                 {
-                    bool ss = instantMsgBLL.UpdateInstantMsgIsRead(id);
-                    if (ss)
+                    bool marked = instantMsgBLL.UpdateInstantMsgIsRead(id);
+                    if (marked)
                     {
                         textBlockCtl.Text = "短消息  ";
                         load();
@@ -483,8 +481,8 @@ namespace LoginInformation
                 }
                 else
                 {
-                    bool ss = instantMsgBLL.UpdateInstantMsgIsRead(id, textBlockCtl.Id);
-                    if (ss)
+                    bool marked = instantMsgBLL.UpdateInstantMsgIsRead(id, textBlockCtl.Id);
+                    if (marked)
                     {
                         load();
                     }
