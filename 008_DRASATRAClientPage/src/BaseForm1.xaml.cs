@@ -66,13 +66,13 @@ namespace DRASATRA.Client.Page
             imgbursh.Stretch = Stretch.Fill; //刷子自动缩放
             this.Background = imgbursh; //将刷子绘制的图片做为窗口背景
 
-            string path2 = AppDomain.CurrentDomain.BaseDirectory + "Resource\\Public\\AreaBg.png";
-            ImageBrush imgbursh2 = new ImageBrush(); //创建引擎
-            imgbursh2.ImageSource = new BitmapImage(new Uri(path2, UriKind.Absolute)); //将图片放到引擎里
-            imgbursh2.Stretch = Stretch.Fill; //刷子自动缩放
+            string areaImagePath = AppDomain.CurrentDomain.BaseDirectory + "Resource\\Public\\AreaBg.png";
+            ImageBrush areaBrush = new ImageBrush(); //创建引擎
+            areaBrush.ImageSource = new BitmapImage(new Uri(areaImagePath, UriKind.Absolute)); //将图片放到引擎里
+            areaBrush.Stretch = Stretch.Fill; //刷子自动缩放
             // Only the inner content grid gets the area image; the header row keeps the skin
             // background.
-            this.grid.Background = imgbursh2; //将刷子绘制的图片做为窗口背景
+            this.grid.Background = areaBrush; //将刷子绘制的图片做为窗口背景
         }
         #endregion
 

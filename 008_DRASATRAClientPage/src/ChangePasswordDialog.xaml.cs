@@ -81,8 +81,8 @@ namespace DRASATRA.Client.Page
                     // The path is built from the current working directory, not the application
                     // base directory used for the other config files, so it differs if the process
                     // starts elsewhere.
-                    string s1 = new DirectoryInfo("./").FullName + @"Config\sys\NetworkSet.ini";//自定义设置
-                    string agentType = INIHelper.Read("agentType", "Value", s1);
+                    string networkSetIniPath = new DirectoryInfo("./").FullName + @"Config\sys\NetworkSet.ini";//自定义设置
+                    string agentType = INIHelper.Read("agentType", "Value", networkSetIniPath);
                     String dditProtocol = "";
                     String dditProxy = "";
                     // The network settings form is offered only when the custom setting is not "1"
@@ -175,12 +175,12 @@ namespace DRASATRA.Client.Page
 
                 resetRes = Linker.Linker.Instance.ResetPassword(username, pwb_CurPassword.Password, pwb_NewPassword.Password);
                 
-                string message1 = Linker.Linker.Instance.GetLastErrorMessage();
+                string errorMessage = Linker.Linker.Instance.GetLastErrorMessage();
                 // A non-zero result means the service refused; its last error text is shown and no
                 // local file is touched.
                 if (!resetRes.Equals(0))
                 {
-                    this.txtblock_labelPrompt.Text = message1; 
+                    this.txtblock_labelPrompt.Text = errorMessage; 
                     return;
                 }
                 else

@@ -160,8 +160,8 @@ namespace DRASATRA.Client.Page
                 {
                     // Built from the working directory, not the base directory used for the other
                     // paths.
-                    string s1 = new DirectoryInfo("./").FullName + @"Config\sys\NetworkSet.ini";//自定义设置
-                    string agentType = INIHelper.Read("agentType", "Value", s1);
+                    string networkSetIniPath = new DirectoryInfo("./").FullName + @"Config\sys\NetworkSet.ini";//自定义设置
+                    string agentType = INIHelper.Read("agentType", "Value", networkSetIniPath);
                     String dditProtocol = "";
                     String dditProxy = "";
                     if (!agentType.Equals("1") && NetProxyHelper.DidBrowserSetNetProxy(ref dditProtocol, ref dditProxy))

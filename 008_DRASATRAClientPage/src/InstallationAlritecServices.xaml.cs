@@ -129,8 +129,8 @@ namespace DRASATRA.Client.Page
         private bool IsProcessStarted(string processPath)
         {
             string processNameCheck = System.IO.Path.GetFileNameWithoutExtension(processPath);
-            Process[] temp = Process.GetProcessesByName(processNameCheck);
-            if (temp.Length > 0)
+            Process[] processes = Process.GetProcessesByName(processNameCheck);
+            if (processes.Length > 0)
             {
                 return true;
             }
@@ -180,8 +180,8 @@ namespace DRASATRA.Client.Page
             else
             {
                 string processNameCheck = System.IO.Path.GetFileNameWithoutExtension(localFile);
-                Process[] temp = Process.GetProcessesByName(processNameCheck);
-                ShowWindow(temp[0].Handle, 0); //鏄剧ず绐椾綋
+                Process[] processes = Process.GetProcessesByName(processNameCheck);
+                ShowWindow(processes[0].Handle, 0); //鏄剧ず绐椾綋
             }
         }
         /// <summary>

@@ -122,8 +122,8 @@ namespace DRASATRA.Client.Page
 
             if (agentType.SelectedIndex == 1)
             {
-                int a = 0;
-                if (! int.TryParse(port, out a))
+                int portNumber = 0;
+                if (! int.TryParse(port, out portNumber))
                 {
                     MessageBox.Show("端口未填写整数，不能执行网络测试", "提示", MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;

@@ -329,7 +329,7 @@ namespace WebPageTemplate
             }
             else if (url.Contains("{"))
             {
-                string url2 = url;
+                string originalUrl = url;
                 if (url.Contains("{token}"))
                 {
                     string token = Linker.Linker.Instance.GetToken();
@@ -379,7 +379,7 @@ namespace WebPageTemplate
                     string serviceid = StringUtility.GetSpecifiedValue(userinfo, "ServiceId");
                     url = url.Replace("{serviceid}", serviceid);
                 }
-                if (url != url2)
+                if (url != originalUrl)
                 {
                     e.Cancel = true;
                     Uri uri = new Uri(url, UriKind.RelativeOrAbsolute);

@@ -24,10 +24,10 @@ namespace DRASATRA.Client.Page.DAL
             IList<DRASATRA.Client.Page.Model.Mask> list = ReflectionClass<DRASATRA.Client.Page.Model.Mask>.ConverToModel(dt);
             foreach (DRASATRA.Client.Page.Model.Mask mask in list)
             {
-                string sql1 = string.Format("select * from MaskDetail where id='{0}' order by sequence", mask.id);
-                DataTable dt1 = DataHelper.Instance.GetDataTable(sql1, "MicroTaxU");
-                IList<DRASATRA.Client.Page.Model.MaskDetail> list1 = ReflectionClass<DRASATRA.Client.Page.Model.MaskDetail>.ConverToModel(dt1);
-                mask.maskDetailList = list1.ToList();
+                string detailSql = string.Format("select * from MaskDetail where id='{0}' order by sequence", mask.id);
+                DataTable detailTable = DataHelper.Instance.GetDataTable(detailSql, "MicroTaxU");
+                IList<DRASATRA.Client.Page.Model.MaskDetail> details = ReflectionClass<DRASATRA.Client.Page.Model.MaskDetail>.ConverToModel(detailTable);
+                mask.maskDetailList = details.ToList();
             }
             return list.ToList();
         }
