@@ -27,7 +27,6 @@ namespace Utilities
         public string filePath;
         public IniFile(string path)
         {
-            this.filePath = "";
             this.filePath = path;
         }
         public void WriteValue(string section, string key, string value)
@@ -55,17 +54,13 @@ namespace Utilities
     {
         public string Encode(string text)
         {
-            string encoded = "";
             var bytes = System.Text.Encoding.Default.GetBytes(text);
-            encoded = Convert.ToBase64String(bytes);
-            return encoded;
+            return Convert.ToBase64String(bytes);
         }
         public string Decode(string text)
         {
-            string decoded = "";
             byte[] bytes = Convert.FromBase64String(text);
-            decoded = System.Text.Encoding.Default.GetString(bytes);
-            return decoded;
+            return System.Text.Encoding.Default.GetString(bytes);
         }
     }
 }

@@ -58,8 +58,7 @@ namespace DRASATRA.Client.Page
             {
                 parentGrid = parentGrid.Parent as Grid;
             }
-            Window parentForm = parentGrid.Parent as Window;
-            return parentForm;
+            return parentGrid.Parent as Window;
         }
 
         /// <summary>

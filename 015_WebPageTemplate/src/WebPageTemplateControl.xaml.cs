@@ -428,8 +428,7 @@ namespace WebPageTemplate
             {
                 if (s.StartsWith(key + "=", StringComparison.OrdinalIgnoreCase))
                 {
-                    string commodityId = s.Substring(s.IndexOf("=") + 1);
-                    return commodityId;
+                    return s.Substring(s.IndexOf("=") + 1);
                 }
             }
             return null;

@@ -14,21 +14,19 @@ namespace MainForm
         public StreamWriter CreateLogFile()
         {
             string logpath = System.IO.Directory.GetCurrentDirectory();
-            string logFile = @"" + DateTime.Now.ToString("yyyy-MM-dd");
+            string logFile = DateTime.Now.ToString("yyyy-MM-dd");
 
             //创建一个文件流,用以写入或者读取一个文件
             //将信息写入日志文件  
             FileStream FStream = new FileStream(logpath + "\\log\\" + logFile + ".txt", FileMode.OpenOrCreate, FileAccess.ReadWrite);
             //定义写入流的变量、方法
-            StreamWriter mySreamWriter = new System.IO.StreamWriter(FStream, System.Text.Encoding.Default);
-            return mySreamWriter;
+            return new System.IO.StreamWriter(FStream, System.Text.Encoding.Default);
         }
         public void WriteLogFile(string log)
         {
-            string logText = log;
             using (StreamWriter writer = CreateLogFile())
             {
-                writer.Write(logText);
+                writer.Write(log);
                 writer.Flush();
             }
         }        

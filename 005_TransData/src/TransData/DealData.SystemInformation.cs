@@ -63,10 +63,9 @@ namespace TransData
         private string GetDataDateRange(string filePath)
         {
             string strDescribe = "";
-            string tbPath = filePath;
             string strNewTime = "adddate('0000-1-1', interval ? day)";
             string strOldTime = "adddate('0000-1-1', interval ? day)";
-            string strConn = StringTable.Get(584) + tbPath + StringTable.Get(678);
+            string strConn = StringTable.Get(584) + filePath + StringTable.Get(678);
             strConn += StringTable.Get(748);
             DataTable dtNewTime = GetListDataFromParadoxTable(strNewTime, strConn);
             DataTable dtOldTime = GetListDataFromParadoxTable(strOldTime, strConn);

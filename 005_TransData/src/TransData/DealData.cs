@@ -131,8 +131,7 @@ namespace TransData
         [MethodImpl(MethodImplOptions.NoInlining)]
         public bool WriteInvoiceLineInformation()
         {
-            bool returnResult = false;
-            return returnResult;
+            return false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -31,15 +31,13 @@ namespace TransData
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static UserControl GetTransDataWindow()
         {
-            MainForm.FormerYearsInvoiceManagement window = new MainForm.FormerYearsInvoiceManagement();
-            return window;
+            return new MainForm.FormerYearsInvoiceManagement();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static UserControl GetSendingOutWindow()
         {
-            MainForm.InvoiceSendingDataOut window = new MainForm.InvoiceSendingDataOut();
-            return window;
+            return new MainForm.InvoiceSendingDataOut();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -89,8 +89,7 @@ namespace DRASATRA.Client.Page.DAL
         public bool updateMaskCount(string userId, int maskId, int showCount)
         {
             string sql2 = string.Format("update Mask set showCount = {2}  where userId='{0}' and id={1}", SqlText(userId), maskId, showCount);
-            bool result = DataHelper.Instance.Update(sql2, "MicroTaxU");
-            return result;
+            return DataHelper.Instance.Update(sql2, "MicroTaxU");
         }
 
         /// <summary>

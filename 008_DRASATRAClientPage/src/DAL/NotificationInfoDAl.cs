@@ -86,8 +86,7 @@ namespace DRASATRA.Client.Page.DAL
         public bool UpdateNotificaTionIsRead(string userId, int id)
         {
             string sqlUpdate = string.Format("update NOTIFICATION set isRead = 1 where userId ='{0}' and id= {1}", SqlText(userId), id);
-            bool isSuccessfulUpdate = DataHelper.Instance.Update(sqlUpdate, "MicroTaxU");
-            return isSuccessfulUpdate;
+            return DataHelper.Instance.Update(sqlUpdate, "MicroTaxU");
         }
 
 
@@ -99,8 +98,7 @@ namespace DRASATRA.Client.Page.DAL
         public bool UpdateNotificaTionIsRead(string userId)
         {
             string sqlUpdate = string.Format("update NOTIFICATION set isRead = 1 where userId ='{0}'", SqlText(userId));
-            bool isSuccessfulUpdate = DataHelper.Instance.Update(sqlUpdate, "MicroTaxU");
-            return isSuccessfulUpdate;
+            return DataHelper.Instance.Update(sqlUpdate, "MicroTaxU");
         }
 
         /// <summary>
