@@ -14,80 +14,80 @@ namespace InvoiceExport
     internal partial class DataSyncer
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public bool ExportInvoices(SBInvoice e, bool n, bool o, string u)
+        public bool ExportInvoices(SBInvoice invoice, bool checkMode, bool fromFile, string filePath)
         {
-            bool flag = true;
-            bool flag2 = false;
+            bool success = true;
+            bool skipCheck = false;
             InvoiceLogWriter invoiceLogWriter = new InvoiceLogWriter();
             DealINI dealINI = new DealINI(ConstDefinition.configdateINIDirectory);
-            if (o)
+            if (fromFile)
             {
-                e.XMLFilePath = u;
-                if (!this.CheckTaxCode(e, u, flag2))
+                invoice.XMLFilePath = filePath;
+                if (!this.CheckTaxCode(invoice, filePath, skipCheck))
                 {
                     return false;
                 }
             }
-            SQLiteConnection sQLiteConnection = new SQLiteConnection(StringTable.GetString(28926) + ConstDefinition.dbName);
-            sQLiteConnection.SetPassword(ConstDefinition.dbPassword);
-            if (sQLiteConnection.State == ConnectionState.Closed)
+            SQLiteConnection connection = new SQLiteConnection(StringTable.GetString(28926) + ConstDefinition.dbName);
+            connection.SetPassword(ConstDefinition.dbPassword);
+            if (connection.State == ConnectionState.Closed)
             {
-                sQLiteConnection.Open();
+                connection.Open();
             }
-            using (SQLiteTransaction sQLiteTransaction = sQLiteConnection.BeginTransaction())
+            using (SQLiteTransaction transaction = connection.BeginTransaction())
             {
-                using (SQLiteCommand sQLiteCommand = sQLiteConnection.CreateCommand())
+                using (SQLiteCommand command = connection.CreateCommand())
                 {
                     try
                     {
-                        string text = invoiceLogWriter.ReadSettingsSummary();
-                        string text2 = InvoiceLogWriter.BuildIniPath(dealINI);
-                        short num = Convert.ToInt16(text.Substring(0, 4));
-                        short num2 = Convert.ToInt16(text2.Substring(0, 4));
-                        if (text2.Equals(StringTable.GetString(29034)))
+                        string startDate = invoiceLogWriter.ReadSettingsSummary();
+                        string endDate = InvoiceLogWriter.BuildIniPath(dealINI);
+                        short startYear = Convert.ToInt16(startDate.Substring(0, 4));
+                        short endYear = Convert.ToInt16(endDate.Substring(0, 4));
+                        if (endDate.Equals(StringTable.GetString(29034)))
                         {
-                            text2 = e.CardTime;
-                            num2 = Convert.ToInt16(e.CardTime.Substring(0, 4));
+                            endDate = invoice.CardTime;
+                            endYear = Convert.ToInt16(invoice.CardTime.Substring(0, 4));
                         }
-                        if (text.Equals(StringTable.GetString(28984)))
+                        if (startDate.Equals(StringTable.GetString(28984)))
                         {
-                            text = e.CardTime.Substring(0, 4) + StringTable.GetString(43104);
-                            num = Convert.ToInt16(e.CardTime.Substring(0, 4));
+                            startDate = invoice.CardTime.Substring(0, 4) + StringTable.GetString(43104);
+                            startYear = Convert.ToInt16(invoice.CardTime.Substring(0, 4));
                         }
-                        short num3 = 11;
-                        string text3 = invoiceLogWriter.FormatExpiryDate(num2, Convert.ToInt16(text2.Substring(4, 2)), Convert.ToInt16(text2.Substring(6, 2)), true);
-                        string[] array = InvoiceLogWriter.SplitDateRange(text, text3);
-                        if (!o)
+                        short invoiceKind = 11;
+                        string periodEnd = invoiceLogWriter.FormatExpiryDate(endYear, Convert.ToInt16(endDate.Substring(4, 2)), Convert.ToInt16(endDate.Substring(6, 2)), true);
+                        string[] array = InvoiceLogWriter.SplitDateRange(startDate, periodEnd);
+                        if (!fromFile)
                         {
-                            InvoiceLogWriter.RunPeriodQueries(num3, sQLiteCommand, text, text3, e.CardTime);
-                            InvoiceLogWriter.RunCleanupScript(num3, sQLiteConnection, sQLiteCommand, array[1]);
+                            InvoiceLogWriter.RunPeriodQueries(invoiceKind, command, startDate, periodEnd, invoice.CardTime);
+                            InvoiceLogWriter.RunCleanupScript(invoiceKind, connection, command, array[1]);
                         }
-                        InvoiceLogWriter.SetTotalCount(this.SumInvoiceCounts(e, text, text2, invoiceLogWriter, n, o, u, num3));
+                        InvoiceLogWriter.SetTotalCount(this.SumInvoiceCounts(invoice, startDate, endDate, invoiceLogWriter, checkMode, fromFile, filePath, invoiceKind));
                         InvoiceLogWriter.LastAmount = 0.0;
-                        InvoiceLogWriter.PageSize = num3;
-                        e.InvKind = (int)num3;
-                        for (short num4 = num; num4 <= num2; num4 += 1)
+                        InvoiceLogWriter.PageSize = invoiceKind;
+                        invoice.InvKind = invoiceKind;
+                        for (short year = startYear; year <= endYear; year += 1)
                         {
-                            e.Year = (int)num4;
-                            for (short num5 = 1; num5 <= 12; num5 += 1)
+                            invoice.Year = year;
+                            for (short month = 1; month <= 12; month += 1)
                             {
-                                e.Month = (int)num5;
-                                InvoiceLogWriter.SelectedYear = num5;
-                                int count = e.Count;
-                                if (o || (num4 != num || num5 >= Convert.ToInt16(text.Substring(4, 2))) && (num4 != num2 || num5 <= Convert.ToInt16(text2.Substring(4, 2))))
+                                invoice.Month = month;
+                                InvoiceLogWriter.SelectedYear = month;
+                                int count = invoice.Count;
+                                if (fromFile || (year != startYear || month >= Convert.ToInt16(startDate.Substring(4, 2))) && (year != endYear || month <= Convert.ToInt16(endDate.Substring(4, 2))))
                                 {
-                                    this.WriteTypedLog(num4, num5, o, 11, count);
+                                    this.WriteTypedLog(year, month, fromFile, 11, count);
                                     if (count != 0)
                                     {
-                                        this.WriteResultLog(num5, num4, n, o, u);
+                                        this.WriteResultLog(month, year, checkMode, fromFile, filePath);
                                         for (int i = 1; i <= count; i++)
                                         {
-                                            string text4 = "";
-                                            e.MoveToPos(i);
+                                            string insertSql = "";
+                                            invoice.MoveToPos(i);
                                             InvoiceLogWriter.fileSizeLimit += 1L;
                                             InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1.0;
-                                            InvoiceLogWriter.WriteLog(StringTable.GetString(33266) + e.TypeCode + StringTable.GetString(22874) + e.InvNo);
-                                            if (!o && ((e.InvDate.Month == Convert.ToInt32(e.CardTime.Substring(4, 2)) && e.InvDate.Year == Convert.ToInt32(e.CardTime.Substring(0, 4)) && e.InvDate < Convert.ToDateTime(array[0]) && e.Zfbz.ToString() == StringTable.GetString(1106)) || ((e.InvDate.Month != Convert.ToInt32(e.CardTime.Substring(4, 2)) && e.InvDate < Convert.ToDateTime(array[0])) || e.InvDate > Convert.ToDateTime(text3))))
+                                            InvoiceLogWriter.WriteLog(StringTable.GetString(33266) + invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo);
+                                            if (!fromFile && ((invoice.InvDate.Month == Convert.ToInt32(invoice.CardTime.Substring(4, 2)) && invoice.InvDate.Year == Convert.ToInt32(invoice.CardTime.Substring(0, 4)) && invoice.InvDate < Convert.ToDateTime(array[0]) && invoice.Zfbz.ToString() == StringTable.GetString(1106)) || ((invoice.InvDate.Month != Convert.ToInt32(invoice.CardTime.Substring(4, 2)) && invoice.InvDate < Convert.ToDateTime(array[0])) || invoice.InvDate > Convert.ToDateTime(periodEnd))))
                                             {
                                                 InvoiceLogWriter.fileSizeLimit -= 1L;
                                                 InvoiceLogWriter.WriteLog(StringTable.GetString(30298));
@@ -96,9 +96,9 @@ namespace InvoiceExport
                                             {
                                                 try
                                                 {
-                                                    text4 = this.BuildInvoiceText(e, num3, num4.ToString(), num5, i, n, o, dealINI, u);
-                                                    sQLiteCommand.CommandText = text4;
-                                                    sQLiteCommand.ExecuteNonQuery();
+                                                    insertSql = this.BuildInvoiceText(invoice, invoiceKind, year.ToString(), month, i, checkMode, fromFile, dealINI, filePath);
+                                                    command.CommandText = insertSql;
+                                                    command.ExecuteNonQuery();
                                                     if (dealINI.INIReadValue(StringTable.GetString(5268), StringTable.GetString(5282)) == StringTable.GetString(23050) || dealINI.INIReadValue(StringTable.GetString(5268), StringTable.GetString(5282)) == StringTable.GetString(23058))
                                                     {
                                                         InvoiceLogWriter.WriteLog(StringTable.GetString(30312));
@@ -106,33 +106,33 @@ namespace InvoiceExport
                                                 }
                                                 catch (Exception ex)
                                                 {
-                                                    flag = false;
+                                                    success = false;
                                                     InvoiceLogWriter.failureCount += 1L;
                                                     InvoiceLogWriter.fileSizeLimit -= 1L;
-                                                    string text5 = StringTable.GetString(30326) + e.TypeCode + StringTable.GetString(22874) + e.InvNo + StringTable.GetString(22874) + ex.Message;
-                                                    MessageBox.Show(text5);
-                                                    InvoiceLogWriter.WriteLog(text5 + StringTable.GetString(26470) + text4);
+                                                    string errorMessage = StringTable.GetString(30326) + invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex.Message;
+                                                    MessageBox.Show(errorMessage);
+                                                    InvoiceLogWriter.WriteLog(errorMessage + StringTable.GetString(26470) + insertSql);
                                                     continue;
                                                 }
-                                                int detailCount = e.DetailCount;
+                                                int detailCount = invoice.DetailCount;
                                                 for (int j = 1; j <= detailCount; j++)
                                                 {
-                                                    e.GetDetails(j);
-                                                    string text6 = j.ToString();
+                                                    invoice.GetDetails(j);
+                                                    string lineNo = j.ToString();
                                                     string itemTaxCode = "";
-                                                    string itemName = e.ItemName;
+                                                    string itemName = invoice.ItemName;
                                                     string itemKind = "";
-                                                    string text7 = (Convert.ToDouble(this.TaxRate) / 100.0).ToString();
-                                                    string text8 = e.ItemPrice.ToString();
-                                                    string text9 = (e.ItemPrice * (Convert.ToDouble(this.TaxRate) / 100.0)).ToString();
+                                                    string taxRate = (Convert.ToDouble(this.TaxRate) / 100.0).ToString();
+                                                    string price = invoice.ItemPrice.ToString();
+                                                    string tax = (invoice.ItemPrice * (Convert.ToDouble(this.TaxRate) / 100.0)).ToString();
                                                     if (itemTaxCode != StringTable.GetString(30352))
                                                     {
-                                                        e.Wares_Price.ToString();
+                                                        invoice.Wares_Price.ToString();
                                                     }
                                                     try
                                                     {
-                                                        sQLiteCommand.CommandText = invoiceLogWriter.BuildInvoiceRecordText(StringTable.GetString(30598), e.TypeCode, e.InvNo, text6, itemTaxCode, itemName, text8, text7, text9, itemKind, e.InvDate, i, j);
-                                                        sQLiteCommand.ExecuteNonQuery();
+                                                        command.CommandText = invoiceLogWriter.BuildInvoiceRecordText(StringTable.GetString(30598), invoice.TypeCode, invoice.InvNo, lineNo, itemTaxCode, itemName, price, taxRate, tax, itemKind, invoice.InvDate, i, j);
+                                                        command.ExecuteNonQuery();
                                                         if (dealINI.INIReadValue(StringTable.GetString(5268), StringTable.GetString(5282)) == StringTable.GetString(23050) || dealINI.INIReadValue(StringTable.GetString(5268), StringTable.GetString(5282)) == StringTable.GetString(23058))
                                                         {
                                                             InvoiceLogWriter.WriteLog(StringTable.GetString(33274));
@@ -140,10 +140,10 @@ namespace InvoiceExport
                                                     }
                                                     catch (Exception ex2)
                                                     {
-                                                        flag = false;
-                                                        string text10 = StringTable.GetString(33296) + e.TypeCode + StringTable.GetString(22874) + e.InvNo + StringTable.GetString(22874) + ex2.Message;
-                                                        MessageBox.Show(text10);
-                                                        InvoiceLogWriter.WriteLog(text10);
+                                                        success = false;
+                                                        string errorMessage = StringTable.GetString(33296) + invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex2.Message;
+                                                        MessageBox.Show(errorMessage);
+                                                        InvoiceLogWriter.WriteLog(errorMessage);
                                                     }
                                                 }
                                             }
@@ -152,25 +152,25 @@ namespace InvoiceExport
                                 }
                             }
                         }
-                        sQLiteTransaction.Commit();
+                        transaction.Commit();
                     }
                     catch (Exception ex3)
                     {
-                        flag = false;
-                        string text11 = e.TypeCode + StringTable.GetString(22874) + e.InvNo + StringTable.GetString(22874) + ex3.Message;
-                        MessageBox.Show(text11);
-                        InvoiceLogWriter.WriteLog(text11);
+                        success = false;
+                        string errorMessage = invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex3.Message;
+                        MessageBox.Show(errorMessage);
+                        InvoiceLogWriter.WriteLog(errorMessage);
                         InvoiceLogWriter.fileSizeLimit = 0L;
                         InvoiceLogWriter.failureCount = 0L;
-                        sQLiteTransaction.Rollback();
+                        transaction.Rollback();
                     }
                 }
             }
-            if (sQLiteConnection.State != ConnectionState.Closed)
+            if (connection.State != ConnectionState.Closed)
             {
-                sQLiteConnection.Close();
+                connection.Close();
             }
-            return flag;
+            return success;
         }
     }
 }
