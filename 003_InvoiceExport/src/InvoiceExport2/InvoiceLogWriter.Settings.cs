@@ -20,31 +20,31 @@ namespace InvoiceExport2
 			}
 			// Both folders hang off the application base directory; only the first one depends on
 			// directoryName.
-			string str = AppDomain.CurrentDomain.BaseDirectory + StringTable.P2jajGuC7a(4390) + directoryName + StringTable.P2jajGuC7a(5536);
-			string str2 = AppDomain.CurrentDomain.BaseDirectory + StringTable.P2jajGuC7a(5542);
-			if (!Directory.Exists(str))
+			string configFolder = AppDomain.CurrentDomain.BaseDirectory + StringTable.P2jajGuC7a(4390) + directoryName + StringTable.P2jajGuC7a(5536);
+			string secondFolder = AppDomain.CurrentDomain.BaseDirectory + StringTable.P2jajGuC7a(5542);
+			if (!Directory.Exists(configFolder))
 			{
-				Directory.CreateDirectory(str);
+				Directory.CreateDirectory(configFolder);
 			}
-			if (!Directory.Exists(str2))
+			if (!Directory.Exists(secondFolder))
 			{
-				Directory.CreateDirectory(str2);
+				Directory.CreateDirectory(secondFolder);
 			}
-			string str3 = StringTable.P2jajGuC7a(5626);
-			string str4 = StringTable.P2jajGuC7a(5650);
+			string configFileName = StringTable.P2jajGuC7a(5626);
+			string dateFileName = StringTable.P2jajGuC7a(5650);
 			// These static paths are set before any file exists. The other methods read them, so
 			// they see no settings until this has run. An early return above leaves them as they
 			// were.
-			ConstDefinition.configINIDirectory = str + str3;
-			ConstDefinition.configdateINIDirectory = str + str4;
+			ConstDefinition.configINIDirectory = configFolder + configFileName;
+			ConstDefinition.configdateINIDirectory = configFolder + dateFileName;
 			DealINI dealINI = new DealINI(ConstDefinition.configdateINIDirectory);
 			// Failures are only shown in a message box, never rethrown, so setup goes on to the
 			// date file either way.
-			if (!File.Exists(str + str3))
+			if (!File.Exists(configFolder + configFileName))
 			{
 				try
 				{
-					if (!WriteInitialSettings(str + str3))
+					if (!WriteInitialSettings(configFolder + configFileName))
 					{
 						MessageBox.Show(StringTable.P2jajGuC7a(5682));
 					}
@@ -56,11 +56,11 @@ namespace InvoiceExport2
 			}
 			// A newly written date file skips the else block, so the repair and the copied values
 			// below only apply on later runs.
-			if (!File.Exists(str + str4))
+			if (!File.Exists(configFolder + dateFileName))
 			{
 				try
 				{
-					if (!WriteSettingsFile(str + str4, code, directoryName))
+					if (!WriteSettingsFile(configFolder + dateFileName, code, directoryName))
 					{
 						MessageBox.Show(StringTable.P2jajGuC7a(5716));
 					}
@@ -102,42 +102,42 @@ namespace InvoiceExport2
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public string FormatInvoiceNumber(string value)
+		public string TrimDateZeros(string value)
 		{
 			// Positions are fixed. The first four characters are kept, index 4 is skipped, and the
 			// next two characters are checked for the marker. Inputs shorter than 9 or 10
 			// characters throw ArgumentOutOfRangeException.
-			string text = value.Substring(0, 4);
-			string text2 = value.Substring(5, 2);
-			string text3 = "";
+			string year = value.Substring(0, 4);
+			string month = value.Substring(5, 2);
+			string day = "";
 			// If the marker sits in the two-character slot, the middle part is one character wide.
 			// The last part then starts at index 7 instead of 8.
-			if (text2.IndexOf(StringTable.P2jajGuC7a(5758)) > -1)
+			if (month.IndexOf(StringTable.P2jajGuC7a(5758)) > -1)
 			{
-				text2 = text2.Substring(0, 1);
-				text3 = value.Substring(7, 2);
+				month = month.Substring(0, 1);
+				day = value.Substring(7, 2);
 			}
 			else
 			{
-				text3 = value.Substring(8, 2);
+				day = value.Substring(8, 2);
 			}
-			if (text3.IndexOf(StringTable.P2jajGuC7a(5764)) > -1)
+			if (day.IndexOf(StringTable.P2jajGuC7a(5764)) > -1)
 			{
-				text3 = text3.Substring(0, 1);
+				day = day.Substring(0, 1);
 			}
-			value = text + StringTable.P2jajGuC7a(5770) + text2 + StringTable.P2jajGuC7a(5770) + text3;
+			value = year + StringTable.P2jajGuC7a(5770) + month + StringTable.P2jajGuC7a(5770) + day;
 			return value;
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		public string RearrangeInvoiceNumber(string value)
+		public string ToMonthDayYear(string value)
 		{
-			string str = value.Substring(0, 4);
-			string str2 = value.Substring(5, 2);
-			string str3 = value.Substring(8, 2);
+			string year = value.Substring(0, 4);
+			string month = value.Substring(5, 2);
+			string day = value.Substring(8, 2);
 			// This needs at least 10 characters in the fixed layout: characters 0-3, 5-6 and 8-9.
 			// The first four are moved to the end.
-			value = str2 + StringTable.P2jajGuC7a(5758) + str3 + StringTable.P2jajGuC7a(5758) + str;
+			value = month + StringTable.P2jajGuC7a(5758) + day + StringTable.P2jajGuC7a(5758) + year;
 			return value;
 		}
 
