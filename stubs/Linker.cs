@@ -1,8 +1,8 @@
 // Stand-in for the client's link to the maker's servers (Linker), which can't be had. Accounts and
-// the server data of the logged-in user go through 012's CRUD classes (DRASATRA.DAL) on MariaDB;
-// the session (user, token, encrypted password) is kept in this class. What 012 does not serve
-// (masks, recommended goods, news, app icons, advert pages, customer service, service contacts, app
-// tokens, the default cache, the buy address) is what LinkerData.json beside the program holds (empty
+// the server data of the logged-in user go through the CRUD classes of DRASATRA.DAL on MariaDB;
+// the session (user, token, encrypted password) is kept in this class. What DRASATRA.DAL does not
+// serve (masks, recommended goods, news, app icons, advert pages, customer service, service contacts,
+// app tokens, the default cache, the buy address) is what LinkerData.json beside the program holds (empty
 // lists as shipped; the buy address points at this machine). Networked (SaaS) apps answer "not
 // ready", the licence error is never empty and a commodity is not purchased and offers no trial,
 // unless a test's own call sets them.

@@ -9,7 +9,7 @@ using DRASATRA.Common.Model;
 using DRASATRA.DAL;
 using Xunit;
 
-// 012 against MariaDB (DRASATRA_MYSQL; .ci/run starts the server and loads 012_DRASATRADAL/schema.sql).
+// DRASATRA.DAL against MariaDB (DRASATRA_MYSQL; .ci/run starts the server and loads DRASATRA.DAL/schema.sql).
 // Each run uses its own branch ids and names, so runs do not see each other's rows.
 public class DalTests
 {

@@ -6,7 +6,7 @@ using RepInterFace;
 using TransData;
 using Xunit;
 
-// The invoice transfer tool (004 + 005): DealData as the launcher and the former-years window call
+// The invoice transfer tool (LoginQueryStartUp + TransData): DealData as the launcher and the former-years window call
 // it, with the tax card stand-in. A method that names a WPF type (MessageBox) does not load here, so
 // these tests stop before the database writes and isFirstTimeEnterSystem.
 public class InvoiceTransferTests

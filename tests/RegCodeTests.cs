@@ -7,7 +7,7 @@ using DRASATRA.Common.Model;
 using DRASATRA.RegCodeClassLibrary;
 using Xunit;
 
-// 013 RegCodeClass. Its paths are Windows paths (it splits on '\'); here a "folder\name" path is a
+// RegCodeClass. Its paths are Windows paths (it splits on '\'); here a "folder\name" path is a
 // file of that name, which keeps every read and write consistent. Settings: tests/app.config.
 public class RegCodeTests
 {

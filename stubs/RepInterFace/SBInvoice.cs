@@ -1,6 +1,6 @@
 // Stands in for the tax card's invoice interface (RepInterFace.SBInvoice, the COM interface of the
 // invoicing software's interface service, which can't be had here). Declared with the members that
-// 004 and 005 use; the real interface's IID is not known, so a real COM object does not cast to it.
+// LoginQueryStartUp and TransData use; the real interface's IID is not known, so a real COM object does not cast to it.
 using System;
 
 namespace RepInterFace

@@ -11,7 +11,7 @@ using TemplateDAL = TemplatePlugin.DAL;
 namespace Tests.ClientPage
 {
     /// <summary>
-    /// The template channel's (014) and the home desktop's (010) local data as their pages use it.
+    /// The template channel's (TemplatePlugin) and the home desktop's (NewDesktop) local data as their pages use it.
     /// </summary>
     [Collection("DataHelper")]
     public class TemplateDesktopTests : DataHelperTest

@@ -1,4 +1,4 @@
-// Named only in usings of 008's dialogs and MaskBLL; none of their types is used.
+// Named only in usings of the client page's dialogs and MaskBLL; none of their types is used.
 namespace DRASATRA.Client.Page.ViewModel
 {
 }

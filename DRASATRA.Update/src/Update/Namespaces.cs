@@ -1,4 +1,4 @@
-// Namespaces that 009's files name only in using lines; their types belong to the updater,
+// Namespaces that the updater contracts' files name only in using lines; their types belong to the updater,
 // which is not part of this repository.
 namespace DRASATRA.Toolkit
 {

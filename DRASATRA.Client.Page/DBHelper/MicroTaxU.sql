@@ -18,7 +18,7 @@ CREATE TABLE MaskDetail (id INTEGER, sequence INTEGER, url TEXT, showClose INTEG
 CREATE TABLE Commodity (UserId TEXT, id INTEGER, materialId INTEGER, isSupportTrial INTEGER, isPurchased INTEGER, useOutStartDate DATETIME, useOutEndDate DATETIME, overdueDay INTEGER);
 CREATE TABLE BuyContactInformation (UserId TEXT, id INTEGER, address TEXT, email TEXT, linkman TEXT, mobile TEXT, otherWay TEXT, qq TEXT, tel TEXT, weChat TEXT);
 CREATE TABLE User (id TEXT, UserName TEXT, Password TEXT, CompanyFullName TEXT, CompanyShortName TEXT, TaxCode TEXT);
--- The general adverts (user "0") of the side panel's two places, which it shows without a check; 007 ships their pictures.
+-- The general adverts (user "0") of the side panel's two places, which it shows without a check; LoginInformation ships their pictures.
 INSERT INTO Advertisement VALUES ('0', 1, NULL, NULL, NULL, 'AD_A_001.gif', 1, '2000-01-01 00:00:00', 1);
 INSERT INTO Advertisement VALUES ('0', 2, NULL, NULL, NULL, 'AD_B_001.gif', 1, '2000-01-01 00:00:00', 2);
 -- The home page (channel 1) of a user who has not logged in: the main window's only tab until a login.

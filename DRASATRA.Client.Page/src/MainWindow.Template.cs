@@ -6,7 +6,7 @@ using GalneRia.Common;
 namespace DRASATRA.Client.Page
 {
     /// <summary>
-    /// 主窗体：首页（010）与模板频道（014）
+    /// 主窗体：首页（NewDesktop）与模板频道（TemplatePlugin）
     /// </summary>
     public partial class MainWindow
     {

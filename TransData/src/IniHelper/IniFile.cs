@@ -1,4 +1,4 @@
-// The ini readers that 005 names, joined to 004's Utilities.IniFile under the names their callers use.
+// The ini readers that TransData names, joined to LoginQueryStartUp's Utilities.IniFile under the names their callers use.
 namespace IniHelper
 {
     class IniFile : Utilities.IniFile

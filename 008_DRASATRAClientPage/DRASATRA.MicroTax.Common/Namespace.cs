@@ -1,4 +1,0 @@
-// Named only in a using of 008's DesktopCategoryBLL; none of its types is used.
-namespace DRASATRA.MicroTax.Common
-{
-}
