@@ -64,6 +64,17 @@ public class InvoiceTransferTests
     }
 
     [Fact]
+    public void CurrentYearSyncSkipsTheMonthsBeforeTheLastSyncAndCountsThemWritten()
+    {
+        SBInvoice card = Card("<Device RetCode='1'><Invoice InvKind='0' Month='0'/><Invoice InvKind='11' Month='0'/><Invoice InvKind='12' Month='0'/></Device>");
+        DealData dealData = new DealData();
+        dealData.RecordNowDateToINI();
+        Assert.True(dealData.WriteSpecialCommonInvoiceData(card, false, false, ""));
+        Assert.True(dealData.WriteFreightInvoiceData(card, false, false, ""));
+        Assert.True(dealData.WriteMotorVehicleInvoiceData(card, false, false, ""));
+    }
+
+    [Fact]
     public void FormerYearsImportNeedsAFolderAndPointsTheCardAtIt()
     {
         SBInvoice card = Card("<Device RetCode='1'/>");
