@@ -494,7 +494,7 @@ namespace DRASATRA.Client.Page
         {
             if (loginInformationPage._user.IstaxCard != 1 && new MISDA.InvoiceSystem.GoldTax.GoldTaxDisk().GetInfo())
             {
-                loginInformationPage.isoutoLogin();
+                loginInformationPage.AutoLogin();
             }
             return loginInformationPage._user.IstaxCard == 1;
         }

@@ -269,12 +269,12 @@ namespace DRASATRA.Client.Page.Common
                 s = sp.GetSocket(proxyIP, proxyPort);
                 sp.ConnectProxyServer("www.ip138.com", 80, s);
                 // Each line ends with a trailing space after CRLF, which is sent as written.
-                this.SSend("GET / HTTP/1.1\r\n ", s);
-                this.SSend("Connection:close\r\n ", s);
-                this.SSend("Host:\r\n ", s);
-                this.SSend("User-agent:Mozilla/4.0\r\n ", s);
-                this.SSend("Accept-language:zh-cn\r\n ", s);
-                this.SSend("\r\n ", s);
+                this.SendText("GET / HTTP/1.1\r\n ", s);
+                this.SendText("Connection:close\r\n ", s);
+                this.SendText("Host:\r\n ", s);
+                this.SendText("User-agent:Mozilla/4.0\r\n ", s);
+                this.SendText("Accept-language:zh-cn\r\n ", s);
+                this.SendText("\r\n ", s);
 
                 byte[] bytes = new byte[1024];
                 int i = s.Receive(bytes);
@@ -293,10 +293,10 @@ namespace DRASATRA.Client.Page.Common
                 System.Windows.MessageBox.Show(ex.Message);
             }
         }
-        private void SSend(string str, Socket sRH)
+        private void SendText(string text, Socket socket)
         {
-            byte[] bs = System.Text.Encoding.Default.GetBytes(str);
-            sRH.Send(bs);
+            byte[] bs = System.Text.Encoding.Default.GetBytes(text);
+            socket.Send(bs);
         }
 
 

@@ -357,7 +357,7 @@ namespace LoginInformation
             // The panels are filled for the anonymous user first, then auto-login runs and
             // refreshes them if it succeeds.
             load();
-            isoutoLogin();
+            AutoLogin();
         }
 
         /// <summary>
@@ -673,7 +673,7 @@ namespace LoginInformation
         /// <summary>
         /// 系统登陆判断
         /// </summary>
-        internal void isoutoLogin()
+        internal void AutoLogin()
         {
             string ForgotPassword = INIHelper.Read("ForgotPassword", "Value", sysConfigpath);
             string incoming = INIHelper.Read("IsAutoLogin", "Value", sysConfigpath);
