@@ -68,7 +68,7 @@ namespace InvoiceExport {
             DataTable dtList = QueryTable(sqlGoldTaxList, SQLTaxMode);
 
             InvoiceLogWriter.SetTotalCount(dtHead.Rows.Count);
-            InvoiceLogWriter.LastAmount = 0d;
+            InvoiceLogWriter.ProgressCount = 0d;
             InvoiceLogWriter.PageSize = 1;
             InvoiceLogWriter.WriteLog(StringTable.Get(41996) + dtHead.Rows.Count.ToString() + StringTable.Get(43918));
 
@@ -88,12 +88,12 @@ namespace InvoiceExport {
 
                         for (int i = 0; i < dtHead.Rows.Count; i++)
                         {
-                            InvoiceLogWriter.fileSizeLimit++;
+                            InvoiceLogWriter.pendingRowCount++;
                             if (FormerYearsInvoiceManagement.ProgressWindow.StopTransmission == true)
                             {
                                 try
                                 {
-                                    InvoiceLogWriter.fileSizeLimit--;
+                                    InvoiceLogWriter.pendingRowCount--;
                                     Transaction.Commit();
                                 }
                                 catch (Exception ex)
@@ -102,7 +102,7 @@ namespace InvoiceExport {
                                     bSuccess = false;
                                     MessageBox.Show(sMessage);
                                     InvoiceLogWriter.WriteLog(sMessage);
-                                    InvoiceLogWriter.fileSizeLimit = 0;
+                                    InvoiceLogWriter.pendingRowCount = 0;
                                     InvoiceLogWriter.failureCount = 0;
                                     Transaction.Rollback();
                                 }
@@ -115,7 +115,7 @@ namespace InvoiceExport {
                                 return bSuccess;
                             }
 
-                            InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1d;
+                            InvoiceLogWriter.ProgressCount = InvoiceLogWriter.ProgressCount + 1d;
                             Application.DoEvents();
 
                             GPS_PrikFp_Dm = dtHead.Rows[i][0].ToString();
@@ -202,7 +202,7 @@ namespace InvoiceExport {
                             {
                                 bSuccess = false;
                                 InvoiceLogWriter.failureCount++;
-                                InvoiceLogWriter.fileSizeLimit--;
+                                InvoiceLogWriter.pendingRowCount--;
                                 MessageBox.Show(StringTable.Get(30326) + FP_Dm + StringTable.Get(22874) + FP_Hm + StringTable.Get(22874) + ex.Message);
                                 InvoiceLogWriter.WriteLog(StringTable.Get(30326) + FP_Dm + StringTable.Get(22874) + FP_Hm + StringTable.Get(22874) + ex.Message + StringTable.Get(26470) + SQL);
                             }
@@ -217,7 +217,7 @@ namespace InvoiceExport {
                         string sMessage = FP_Dm + StringTable.Get(22874) + FP_Hm + StringTable.Get(22874) + ex.Message;
                         MessageBox.Show(sMessage);
                         InvoiceLogWriter.WriteLog(sMessage);
-                        InvoiceLogWriter.fileSizeLimit = 0;
+                        InvoiceLogWriter.pendingRowCount = 0;
                         InvoiceLogWriter.failureCount = 0;
                         Transaction.Rollback();
                     }

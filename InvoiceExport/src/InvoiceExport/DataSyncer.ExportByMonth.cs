@@ -63,7 +63,7 @@ namespace InvoiceExport
                             InvoiceLogWriter.RunCleanupScript(invoiceKind, connection, command, array[1]);
                         }
                         InvoiceLogWriter.SetTotalCount(this.SumInvoiceCounts(invoice, startDate, endDate, invoiceLogWriter, checkMode, fromFile, filePath, invoiceKind));
-                        InvoiceLogWriter.LastAmount = 0.0;
+                        InvoiceLogWriter.ProgressCount = 0.0;
                         InvoiceLogWriter.PageSize = invoiceKind;
                         invoice.InvKind = invoiceKind;
                         for (short year = startYear; year <= endYear; year += 1)
@@ -72,7 +72,7 @@ namespace InvoiceExport
                             for (short month = 1; month <= 12; month += 1)
                             {
                                 invoice.Month = month;
-                                InvoiceLogWriter.SelectedYear = month;
+                                InvoiceLogWriter.CurrentMonth = month;
                                 int count = invoice.Count;
                                 if (fromFile || (year != startYear || month >= Convert.ToInt16(startDate.Substring(4, 2))) && (year != endYear || month <= Convert.ToInt16(endDate.Substring(4, 2))))
                                 {
@@ -84,12 +84,12 @@ namespace InvoiceExport
                                         {
                                             string insertSql = "";
                                             invoice.MoveToPos(i);
-                                            InvoiceLogWriter.fileSizeLimit += 1L;
-                                            InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1.0;
+                                            InvoiceLogWriter.pendingRowCount += 1L;
+                                            InvoiceLogWriter.ProgressCount = InvoiceLogWriter.ProgressCount + 1.0;
                                             InvoiceLogWriter.WriteLog(StringTable.GetString(33266) + invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo);
                                             if (!fromFile && ((invoice.InvDate.Month == Convert.ToInt32(invoice.CardTime.Substring(4, 2)) && invoice.InvDate.Year == Convert.ToInt32(invoice.CardTime.Substring(0, 4)) && invoice.InvDate < Convert.ToDateTime(array[0]) && invoice.Zfbz.ToString() == StringTable.GetString(1106)) || ((invoice.InvDate.Month != Convert.ToInt32(invoice.CardTime.Substring(4, 2)) && invoice.InvDate < Convert.ToDateTime(array[0])) || invoice.InvDate > Convert.ToDateTime(periodEnd))))
                                             {
-                                                InvoiceLogWriter.fileSizeLimit -= 1L;
+                                                InvoiceLogWriter.pendingRowCount -= 1L;
                                                 InvoiceLogWriter.WriteLog(StringTable.GetString(30298));
                                             }
                                             else
@@ -108,7 +108,7 @@ namespace InvoiceExport
                                                 {
                                                     success = false;
                                                     InvoiceLogWriter.failureCount += 1L;
-                                                    InvoiceLogWriter.fileSizeLimit -= 1L;
+                                                    InvoiceLogWriter.pendingRowCount -= 1L;
                                                     string errorMessage = StringTable.GetString(30326) + invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex.Message;
                                                     MessageBox.Show(errorMessage);
                                                     InvoiceLogWriter.WriteLog(errorMessage + StringTable.GetString(26470) + insertSql);
@@ -160,7 +160,7 @@ namespace InvoiceExport
                         string errorMessage = invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex3.Message;
                         MessageBox.Show(errorMessage);
                         InvoiceLogWriter.WriteLog(errorMessage);
-                        InvoiceLogWriter.fileSizeLimit = 0L;
+                        InvoiceLogWriter.pendingRowCount = 0L;
                         InvoiceLogWriter.failureCount = 0L;
                         transaction.Rollback();
                     }

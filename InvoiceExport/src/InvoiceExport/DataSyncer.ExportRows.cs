@@ -65,7 +65,7 @@ namespace InvoiceExport
 			string column24="";
 			DataTable dt = sqlAdo(selectSql, whereClause);
             InvoiceLogWriter.SetProgressMaximum(dt.Rows.Count);
-            InvoiceLogWriter.LastAmount = 0d;
+            InvoiceLogWriter.ProgressCount = 0d;
             InvoiceLogWriter.PageSize = 2;
             InvoiceLogWriter.WriteLog(@"本次共发起传输" + dt.Rows.Count.ToString() + "张发票");
 
@@ -89,14 +89,14 @@ namespace InvoiceExport
                             // Counts this row as transferred up front; the stop path and the
                             // insert-failure path take it back, so after the loop it holds the
                             // number of rows actually written.
-                            InvoiceLogWriter.fileSizeLimit++;
+                            InvoiceLogWriter.pendingRowCount++;
 
                             // On a stop request, rows written so far are committed and the method
                             // returns true, even when that commit fails and is rolled back.
                             if (ProgressWindow.StopTransmission)
                             {
 								try{
-                                InvoiceLogWriter.fileSizeLimit--;
+                                InvoiceLogWriter.pendingRowCount--;
                                 tr.Commit();
 								}catch (Exception E ) {
 									string Msg = dt.Rows[i][1] + "-" + dt.Rows[i][2] + "-" + E.Message;
@@ -105,7 +105,7 @@ namespace InvoiceExport
                                     InvoiceLogWriter.WriteLog(Msg);
                                     // Both counters are reset because the rollback discards every
                                     // row they counted.
-                                    InvoiceLogWriter.fileSizeLimit = 0;
+                                    InvoiceLogWriter.pendingRowCount = 0;
                                     InvoiceLogWriter.failureCount = 0;
                                     tr.Rollback();
 
@@ -115,7 +115,7 @@ namespace InvoiceExport
                                 InvoiceLogWriter.WriteLog("用户中断发票："+dt.Rows[i][1].ToString()+"-"+dt.Rows[i][2].ToString()+" 传输！");
                                 return success;
                             }
-                            InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1d;
+                            InvoiceLogWriter.ProgressCount = InvoiceLogWriter.ProgressCount + 1d;
                             // Lets the UI handle pending input, so a stop request can be seen by
                             // the check at the top of the next row.
                             Application.DoEvents();
@@ -242,7 +242,7 @@ namespace InvoiceExport
                                 success = false;
 
                                 InvoiceLogWriter.failureCount++;
-                                InvoiceLogWriter.fileSizeLimit--;
+                                InvoiceLogWriter.pendingRowCount--;
 
                                 string Msg = "传输失败：" + invoiceNum + "-" + taxCode + "-" + E.Message;
                                 MessageBox.Show(Msg);
@@ -260,7 +260,7 @@ namespace InvoiceExport
                         string Msg = invoiceNum + "-" + taxCode + "-" + E.Message;
                         MessageBox.Show(Msg);
                         InvoiceLogWriter.WriteLog(Msg);
-                        InvoiceLogWriter.fileSizeLimit = 0;
+                        InvoiceLogWriter.pendingRowCount = 0;
                         InvoiceLogWriter.failureCount = 0;
                         tr.Rollback();
                     }

@@ -48,14 +48,14 @@ namespace InvoiceExport {
             string field19 = "";
             string field23 = "";
             string field26 = "";
-            // Resets the run counters. fileSizeLimit then counts rows taken into the transaction
+            // Resets the run counters. pendingRowCount then counts rows taken into the transaction
             // and goes down again for a row that is skipped or fails.
-            global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit = 0L;
+            global::InvoiceExport2.InvoiceLogWriter.pendingRowCount = 0L;
             DataTable mainTable = QueryTable(mainQuery, mainConnection);
             DataTable detailTable = QueryTable(detailQuery, detailConnection);
             DataTable listTable = QueryTable(listQuery, listConnection);
             global::InvoiceExport2.InvoiceLogWriter.SetTotalCount(mainTable.Rows.Count);
-            global::InvoiceExport2.InvoiceLogWriter.LastAmount = 0d;
+            global::InvoiceExport2.InvoiceLogWriter.ProgressCount = 0d;
             global::InvoiceExport2.InvoiceLogWriter.PageSize = 0;
             global::InvoiceExport2.InvoiceLogWriter.WriteLog(ResourceStrings.StringTable.GetString(41996) + mainTable.Rows.Count.ToString() + ResourceStrings.StringTable.GetString(42008));
             SQLiteConnection connection = new SQLiteConnection(ResourceStrings.StringTable.GetString(28926) + global::FormerYearsInvoiceManagement.ConstDefinition.dbName);
@@ -72,12 +72,12 @@ namespace InvoiceExport {
                 try {
                     try {
                         for (int i = 0; i < mainTable.Rows.Count; i++) {
-                            global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit++;
+                            global::InvoiceExport2.InvoiceLogWriter.pendingRowCount++;
                             // The stop check runs before row i is touched. The commit keeps rows 0
                             // to i-1, which is why row i is taken back out of the counter first.
                             if (global::FormerYearsInvoiceManagement.ProgressWindow.StopTransmission) {
                                 try {
-                                    global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit--;
+                                    global::InvoiceExport2.InvoiceLogWriter.pendingRowCount--;
                                     transaction.Commit();
                                 } catch (Exception commitError) {
                                     // Row i is named here even though it was never imported,
@@ -86,7 +86,7 @@ namespace InvoiceExport {
                                     success = false;
                                     System.Windows.Forms.MessageBox.Show(message);
                                     global::InvoiceExport2.InvoiceLogWriter.WriteLog(message);
-                                    global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit = 0L;
+                                    global::InvoiceExport2.InvoiceLogWriter.pendingRowCount = 0L;
                                     global::InvoiceExport2.InvoiceLogWriter.failureCount = 0L;
                                     transaction.Rollback();
                                 }
@@ -102,7 +102,7 @@ namespace InvoiceExport {
                                 return success;
                             }
                             // This counts rows attempted, including any whose insert later fails.
-                            global::InvoiceExport2.InvoiceLogWriter.LastAmount = global::InvoiceExport2.InvoiceLogWriter.LastAmount + 1d;
+                            global::InvoiceExport2.InvoiceLogWriter.ProgressCount = global::InvoiceExport2.InvoiceLogWriter.ProgressCount + 1d;
                             // Pumping messages keeps the progress window responsive and lets
                             // StopTransmission change between rows.
                             System.Windows.Forms.Application.DoEvents();
@@ -189,7 +189,7 @@ namespace InvoiceExport {
                                 // The failed row is removed from the processed count and added to
                                 // the failure count.
                                 global::InvoiceExport2.InvoiceLogWriter.failureCount++;
-                                global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit--;
+                                global::InvoiceExport2.InvoiceLogWriter.pendingRowCount--;
                                 string errorMessage = ResourceStrings.StringTable.GetString(30326) + invoiceCode + ResourceStrings.StringTable.GetString(22874) + invoiceNumber + ResourceStrings.StringTable.GetString(22874) + insertError.Message;
                                 System.Windows.Forms.MessageBox.Show(errorMessage);
                                 global::InvoiceExport2.InvoiceLogWriter.WriteLog(errorMessage + ResourceStrings.StringTable.GetString(26470) + sql);
@@ -210,7 +210,7 @@ namespace InvoiceExport {
                         System.Windows.Forms.MessageBox.Show(failMessage);
                         global::InvoiceExport2.InvoiceLogWriter.WriteLog(failMessage);
                         // Both counters go back to zero because the rollback leaves nothing saved.
-                        global::InvoiceExport2.InvoiceLogWriter.fileSizeLimit = 0L;
+                        global::InvoiceExport2.InvoiceLogWriter.pendingRowCount = 0L;
                         global::InvoiceExport2.InvoiceLogWriter.failureCount = 0L;
                         transaction.Rollback();
                     }

@@ -410,7 +410,7 @@ namespace InvoiceExport
         private void ApplyPageSettings(int total, short pageSize)
         {
             InvoiceExport2.InvoiceLogWriter.progress_complete = total;
-            InvoiceExport2.InvoiceLogWriter.LastAmount = 0;
+            InvoiceExport2.InvoiceLogWriter.ProgressCount = 0;
             InvoiceExport2.InvoiceLogWriter.PageSize = pageSize;
         }
 

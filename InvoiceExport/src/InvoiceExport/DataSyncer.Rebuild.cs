@@ -74,7 +74,7 @@ namespace InvoiceExport
                                                          dateRange[1]);
                         }
                         InvoiceLogWriter.TotalCount = SumInvoiceCounts(invoice, startDate, endDate, logWriter, isExport, fromFile, filePath, invKind);
-                        InvoiceLogWriter.LastAmount = 0;
+                        InvoiceLogWriter.ProgressCount = 0;
                         InvoiceLogWriter.PageSize = invKind;
                         invoice.InvKind = invKind;
                         for (year = startYear; year <= endYear; year++)
@@ -84,7 +84,7 @@ namespace InvoiceExport
                             for (month = 1; month <= 12; month++)
                             {
                                 invoice.Month = month;
-                                InvoiceLogWriter.SelectedYear = month;
+                                InvoiceLogWriter.CurrentMonth = month;
                                 int count = invoice.Count;
                                 if (fromFile ||
                                     ((!(year == startYear && month < Convert.ToInt16(startDate.Substring(4, 2))) &&
@@ -99,9 +99,9 @@ namespace InvoiceExport
                                         {
                                             string sql = "";
                                             invoice.MoveToPos(index);
-                                            InvoiceLogWriter.fileSizeLimit++;
+                                            InvoiceLogWriter.pendingRowCount++;
                                             _ = ProgressWindow.StopTransmission;
-                                            InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1;
+                                            InvoiceLogWriter.ProgressCount = InvoiceLogWriter.ProgressCount + 1;
                                             InvoiceLogWriter.WriteLog(StringTable.GetString(36082) + invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo);
                                             if (!fromFile && ((invoice.InvDate.Month == Convert.ToInt32(invoice.CardTime.Substring(4, 2)) &&
                                                invoice.InvDate.Year == Convert.ToInt32(invoice.CardTime.Substring(0, 4)) &&
@@ -111,7 +111,7 @@ namespace InvoiceExport
                                     invoice.InvDate < Convert.ToDateTime(dateRange[0])) ||
                                      invoice.InvDate > Convert.ToDateTime(expiryDate)))
                                             {
-                                                InvoiceLogWriter.fileSizeLimit--;
+                                                InvoiceLogWriter.pendingRowCount--;
                                                 InvoiceLogWriter.WriteLog(StringTable.GetString(30298));
                                                 continue;
                                             }
@@ -131,7 +131,7 @@ namespace InvoiceExport
                                             {
                                                 success = false;
                                                 InvoiceLogWriter.failureCount++;
-                                                InvoiceLogWriter.fileSizeLimit--;
+                                                InvoiceLogWriter.pendingRowCount--;
                                                 string message = StringTable.GetString(30326) +
                                                     invoice.TypeCode +
                                                     StringTable.GetString(22874) +
@@ -154,7 +154,7 @@ namespace InvoiceExport
                         string message = invoice.TypeCode + StringTable.GetString(22874) + invoice.InvNo + StringTable.GetString(22874) + ex.Message;
                         MessageBox.Show(message);
                         InvoiceLogWriter.WriteLog(message);
-                        InvoiceLogWriter.fileSizeLimit = 0L;
+                        InvoiceLogWriter.pendingRowCount = 0L;
                         InvoiceLogWriter.failureCount = 0L;
                         transaction.Rollback();
                     }

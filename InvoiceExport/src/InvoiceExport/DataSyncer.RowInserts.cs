@@ -255,7 +255,7 @@ namespace InvoiceExport
                 // Both counters move once for each failed row. The MessageBox is modal, so the
                 // import waits on each failure until the user dismisses it.
                 InvoiceExport2.InvoiceLogWriter.failureCount++;
-                InvoiceExport2.InvoiceLogWriter.fileSizeLimit--;
+                InvoiceExport2.InvoiceLogWriter.pendingRowCount--;
                 InvoiceExport2.InvoiceLogWriter.WriteLog(string.Format("当前往SQLite中插入发票数据：执行失败-----{0}||{1}发票，{2}--->详细信息：{3}。", invoiceNo, invoiceState, ex.Message, sql));
                 MessageBox.Show(string.Format("当前往SQLite中插入发票数据：执行失败-----{0}||{1}发票，{2}。", invoiceNo, invoiceState, ex.Message));
             }

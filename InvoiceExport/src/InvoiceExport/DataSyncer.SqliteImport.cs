@@ -235,13 +235,13 @@ namespace InvoiceExport
                                         {
                                             billDate = GetDate(tables[groupIndex], row, invoiceType, 0);
                                         }
-                                        InvoiceLogWriter.fileSizeLimit++;
+                                        InvoiceLogWriter.pendingRowCount++;
                                         if (FormerYearsInvoiceManagement.ProgressWindow.StopTransmission)
                                         {
                                             logWriter.FinishTransaction(transaction, connection, command, invoiceCode, invoiceNumber);
                                             return true;
                                         }
-                                        InvoiceLogWriter.LastAmount = InvoiceLogWriter.LastAmount + 1;
+                                        InvoiceLogWriter.ProgressCount = InvoiceLogWriter.ProgressCount + 1;
                                         Application.DoEvents();
                                         if (!FormerYearsInvoiceManagement.Global.IsNewVer)
                                         {
@@ -274,7 +274,7 @@ namespace InvoiceExport
                     result = false;
                     MessageBox.Show(ex.Message);
                     InvoiceLogWriter.WriteLog(ex.Message);
-                    InvoiceLogWriter.fileSizeLimit = 0;
+                    InvoiceLogWriter.pendingRowCount = 0;
                     InvoiceLogWriter.failureCount = 0;
                     transaction.Rollback();
                 }
@@ -505,7 +505,7 @@ namespace InvoiceExport
             {
                 result = false;
                 InvoiceLogWriter.failureCount++;
-                InvoiceLogWriter.fileSizeLimit--;
+                InvoiceLogWriter.pendingRowCount--;
                 InvoiceLogWriter.WriteLog(string.Format(ResourceStrings.StringTable.GetString(73568), invoiceCode, invoiceNumber, ex.Message, ResourceStrings.StringTable.GetString(26470), sql));
                 MessageBox.Show(string.Format(ResourceStrings.StringTable.GetString(73616), invoiceCode, invoiceNumber, ex.Message));
             }

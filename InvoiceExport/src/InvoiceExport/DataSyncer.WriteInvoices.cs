@@ -52,7 +52,7 @@ namespace InvoiceExport {
 									InvoiceExport2.InvoiceLogWriter.RunCleanupScript(kind,connection,command,invoice.CardTime);
 								}
 								InvoiceExport2.InvoiceLogWriter.SetTotalCount(SumInvoiceCounts(invoice,startDate,endDate,logWriter,checkMode,fromFile,filePath,kind));
-								InvoiceExport2.InvoiceLogWriter.LastAmount=0.0;
+								InvoiceExport2.InvoiceLogWriter.ProgressCount=0.0;
 								InvoiceExport2.InvoiceLogWriter.PageSize=kind;
 								invoice.InvKind=kind;
 								System.Int16 year;
@@ -61,7 +61,7 @@ namespace InvoiceExport {
 									System.Int16 month;
 									for (month=1;month<=12;month+=1) {
 										invoice.Month=month;
-										InvoiceExport2.InvoiceLogWriter.SelectedYear=month;
+										InvoiceExport2.InvoiceLogWriter.CurrentMonth=month;
 										System.Int32 invoiceCount=invoice.Count;
 										if ((fromFile==true)||((year!=startYear)||(month>=System.Convert.ToInt16(startDate.Substring(4,2))))&&((year!=endYear)||(month<=System.Convert.ToInt16(endDate.Substring(4,2))))) {
 											WriteTypedLog(year,month,fromFile,kind,invoiceCount);
@@ -71,12 +71,12 @@ namespace InvoiceExport {
 												for (index=1;index<=invoiceCount;index+=1) {
 													string invoiceSql=("");
 													invoice.MoveToPos(index);
-													InvoiceExport2.InvoiceLogWriter.fileSizeLimit+=1L;
+													InvoiceExport2.InvoiceLogWriter.pendingRowCount+=1L;
 
 													//★在插入数据过程中按取消按钮
 													if (FormerYearsInvoiceManagement.ProgressWindow.StopTransmission) {
 														try {
-															InvoiceExport2.InvoiceLogWriter.fileSizeLimit-=1L;
+															InvoiceExport2.InvoiceLogWriter.pendingRowCount-=1L;
 															transaction.Commit();
 														}
 														catch (System.Exception commitError) {
@@ -84,7 +84,7 @@ namespace InvoiceExport {
 															success=false;
 															System.Windows.Forms.MessageBox.Show(commitMessage);
 															InvoiceExport2.InvoiceLogWriter.WriteLog(commitMessage);
-															InvoiceExport2.InvoiceLogWriter.fileSizeLimit=0;
+															InvoiceExport2.InvoiceLogWriter.pendingRowCount=0;
 															InvoiceExport2.InvoiceLogWriter.failureCount=0;
 															transaction.Rollback();
 														}
@@ -95,7 +95,7 @@ namespace InvoiceExport {
 														InvoiceExport2.InvoiceLogWriter.WriteLog(ResourceStrings.StringTable.GetString(26478)+invoice.TypeCode+ResourceStrings.StringTable.GetString(22874)+invoice.InvNo+ResourceStrings.StringTable.GetString(26500));
 														return success;
 													}
-													InvoiceExport2.InvoiceLogWriter.LastAmount=InvoiceExport2.InvoiceLogWriter.LastAmount+1;
+													InvoiceExport2.InvoiceLogWriter.ProgressCount=InvoiceExport2.InvoiceLogWriter.ProgressCount+1;
 													System.Windows.Forms.Application.DoEvents();
 													//输出INSERT
 													if (kind==0) {
@@ -106,7 +106,7 @@ namespace InvoiceExport {
 													}
 													if (fromFile==false) {
 														if (((((invoice.InvDate.Month==System.Convert.ToInt32(invoice.CardTime.Substring(4,2)))&&(invoice.InvDate.Year==System.Convert.ToInt32(invoice.CardTime.Substring(0,4))))&&(invoice.InvDate<System.Convert.ToDateTime(dateRange[0])))&&(invoice.Zfbz.ToString().Equals(ResourceStrings.StringTable.GetString(1106))))||(((invoice.InvDate.Month!=System.Convert.ToInt32(invoice.CardTime.Substring(4,2)))&&(invoice.InvDate<System.Convert.ToDateTime(dateRange[0])))||(invoice.InvDate>=System.Convert.ToDateTime(expiryDate)))) {
-															InvoiceExport2.InvoiceLogWriter.fileSizeLimit-=1L;
+															InvoiceExport2.InvoiceLogWriter.pendingRowCount-=1L;
 															InvoiceExport2.InvoiceLogWriter.WriteLog(ResourceStrings.StringTable.GetString(30298));
 															continue;
 														}
@@ -123,7 +123,7 @@ namespace InvoiceExport {
 														success=false;
 														InvoiceExport2.InvoiceLogWriter.failureCount+=1L;
 
-														InvoiceExport2.InvoiceLogWriter.fileSizeLimit-=1L;
+														InvoiceExport2.InvoiceLogWriter.pendingRowCount-=1L;
 
 														string insertMessage=ResourceStrings.StringTable.GetString(30326)+invoice.TypeCode+ResourceStrings.StringTable.GetString(22874)+invoice.InvNo+ResourceStrings.StringTable.GetString(22874)+insertError.Message;
 														System.Windows.Forms.MessageBox.Show(insertMessage);
@@ -223,7 +223,7 @@ namespace InvoiceExport {
 						string message=invoice.TypeCode+ResourceStrings.StringTable.GetString(22874)+invoice.InvNo+ResourceStrings.StringTable.GetString(22874)+error.Message;
 						System.Windows.Forms.MessageBox.Show(message);
 						InvoiceExport2.InvoiceLogWriter.WriteLog(message);
-						InvoiceExport2.InvoiceLogWriter.fileSizeLimit=0;
+						InvoiceExport2.InvoiceLogWriter.pendingRowCount=0;
 						InvoiceExport2.InvoiceLogWriter.failureCount=0;
 						transaction.Rollback();
 					}

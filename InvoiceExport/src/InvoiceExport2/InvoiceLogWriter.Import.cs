@@ -86,7 +86,7 @@ namespace InvoiceExport2
 			{
 				flag = false;
 				InvoiceLogWriter.failureCount += 1L;
-				InvoiceLogWriter.fileSizeLimit -= 1L;
+				InvoiceLogWriter.pendingRowCount -= 1L;
 				string text3 = StringTable.P2jajGuC7a(26444) + invoice.TypeCode + StringTable.P2jajGuC7a(22874) + invoice.InvNo + StringTable.P2jajGuC7a(22874) + ex.Message;
 				MessageBox.Show(text3);
 				WriteLog(text3 + StringTable.P2jajGuC7a(26470) + sql);
@@ -99,8 +99,8 @@ namespace InvoiceExport2
 		{
 			try
 			{
-				InvoiceLogWriter.fileSizeLimit -= 1L;
-				LastAmount = 0.0;
+				InvoiceLogWriter.pendingRowCount -= 1L;
+				ProgressCount = 0.0;
 				transaction.Commit();
 			}
 			catch (Exception ex)
@@ -108,9 +108,9 @@ namespace InvoiceExport2
 				string text3 = typeCode + StringTable.P2jajGuC7a(22874) + invoiceNumber + StringTable.P2jajGuC7a(22874) + ex.Message;
 				MessageBox.Show(text3);
 				WriteLog(text3);
-				LastAmount = 0.0;
+				ProgressCount = 0.0;
 				InvoiceLogWriter.failureCount = 0L;
-				InvoiceLogWriter.fileSizeLimit = 0L;
+				InvoiceLogWriter.pendingRowCount = 0L;
 				transaction.Rollback();
 			}
 			command.Dispose();
@@ -127,7 +127,7 @@ namespace InvoiceExport2
 			bool flag = true;
 			DealDataOld dealDataOld = new DealDataOld();
 			ProgressWindow progressWindow = new ProgressWindow();
-			InvoiceLogWriter.fileSizeLimit = 0L;
+			InvoiceLogWriter.pendingRowCount = 0L;
 			InvoiceLogWriter.failureCount = 0L;
 			progressWindow.Show();
 			try
@@ -158,7 +158,7 @@ namespace InvoiceExport2
 			DataSyncer dataSyncer = new DataSyncer();
 			ProgressWindow progressWindow = new ProgressWindow();
 			new DealINI(ConstDefinition.configdateINIDirectory);
-			InvoiceLogWriter.fileSizeLimit = 0L;
+			InvoiceLogWriter.pendingRowCount = 0L;
 			InvoiceLogWriter.failureCount = 0L;
 			progressWindow.Show();
 			Application.DoEvents();
@@ -295,7 +295,7 @@ namespace InvoiceExport2
 				{
 					flag2 = true;
 				}
-				InvoiceLogWriter.fileSizeLimit = 0L;
+				InvoiceLogWriter.pendingRowCount = 0L;
 				InvoiceLogWriter.failureCount = 0L;
 				progressWindow.Show();
 				Application.DoEvents();

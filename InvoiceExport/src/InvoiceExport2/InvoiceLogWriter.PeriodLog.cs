@@ -29,7 +29,7 @@ namespace InvoiceExport2
                         // Example: an end of "2020-01-01" displays as the short-date form of
                         // 2019-12-31. A bound Convert.ToDateTime cannot parse throws
                         // FormatException.
-                        return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”或“{3}”的税控信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), Convert.ToDateTime(dateRange[1]).AddDays(-1.0).ToShortDateString(), taxCode, get_DatabaseFolder());
+                        return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”或“{3}”的税控信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), Convert.ToDateTime(dateRange[1]).AddDays(-1.0).ToShortDateString(), taxCode, DatabaseFolder);
                     }
                     // Only the first two authorised tax codes are named; any further entries are
                     // left out of the text. In the new version with no entries the method returns
@@ -127,7 +127,7 @@ namespace InvoiceExport2
                 {
                     if (!FormerYearsInvoiceManagement.Global.IsNewVer)
                     {
-                        return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”或“{3}”的段红信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), Convert.ToDateTime(dateRange[1]).AddDays(-1.0).ToShortDateString(), taxCode, get_DatabaseFolder());
+                        return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”或“{3}”的段红信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), Convert.ToDateTime(dateRange[1]).AddDays(-1.0).ToShortDateString(), taxCode, DatabaseFolder);
                     }
                     if (FormerYearsInvoiceManagement.StartForm.DataImportTaxCode.Count >= 2)
                     {
@@ -171,7 +171,7 @@ namespace InvoiceExport2
             {
                 if (!FormerYearsInvoiceManagement.Global.IsNewVer)
                 {
-                    return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”或“{3}”的发票领用信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), Convert.ToDateTime(dateRange[1]).AddDays(-1.0).ToShortDateString(), taxCode, get_DatabaseFolder());
+                    return string.Format("将删除“{0}-{1}”下查询日期范围内不属于“{2}”或“{3}”的发票领用信息！", Convert.ToDateTime(dateRange[0]).ToShortDateString(), Convert.ToDateTime(dateRange[1]).AddDays(-1.0).ToShortDateString(), taxCode, DatabaseFolder);
                 }
                 if (FormerYearsInvoiceManagement.StartForm.DataImportTaxCode.Count >= 2)
                 {

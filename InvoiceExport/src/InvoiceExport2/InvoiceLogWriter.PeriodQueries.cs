@@ -355,7 +355,7 @@ namespace InvoiceExport2
                     if (!Global.IsNewVer)
                     {
                         text = string.Format(ResourceStrings.StringTable.GetString(0x20D0), Convert.ToDateTime(sTime[0]).ToShortDateString(), Convert.ToDateTime(sTime[1]).AddDays(-1.0).ToShortDateString(),
-                            batchNumber, get_DatabaseFolder());
+                            batchNumber, DatabaseFolder);
                     }
                     else if (StartForm.DataImportTaxCode.Count >= 2)
                     {
@@ -403,7 +403,7 @@ namespace InvoiceExport2
                 if (!Global.IsNewVer)
                 {
                     text = string.Format(ResourceStrings.StringTable.GetString(0x296E), Convert.ToDateTime(sTime[0]).ToShortDateString(), Convert.ToDateTime(sTime[1]).AddDays(-1.0).ToShortDateString(),
-                        batchNumber, get_DatabaseFolder());
+                        batchNumber, DatabaseFolder);
                 }
                 else if (StartForm.DataImportTaxCode.Count >= 2)
                 {
@@ -446,7 +446,7 @@ namespace InvoiceExport2
                 if (!Global.IsNewVer)
                 {
                     text = string.Format(ResourceStrings.StringTable.GetString(0x30EE), Convert.ToDateTime(sTime[0]).ToShortDateString(), Convert.ToDateTime(sTime[1]).AddDays(-1.0).ToShortDateString(),
-                        batchNumber, get_DatabaseFolder());
+                        batchNumber, DatabaseFolder);
                 }
                 else if (StartForm.DataImportTaxCode.Count >= 2)
                 {

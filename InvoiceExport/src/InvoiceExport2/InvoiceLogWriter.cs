@@ -18,112 +18,58 @@ namespace InvoiceExport2
         [System.Runtime.InteropServices.DllImport("msvcr120.dll", EntryPoint = "_controlfp", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]
         public static extern int _controlfp(int newControl, int mask);
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static string get_PrimaryPath()
+        public static string PrimaryPath
         {
-            return InvoiceLogWriter.primaryPath;
+            get { return InvoiceLogWriter.primaryPath; }
+            set { InvoiceLogWriter.primaryPath = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_PrimaryPath(string value)
+        public static string SecondaryPath
         {
-            InvoiceLogWriter.primaryPath = value;
+            get { return InvoiceLogWriter.secondaryPath; }
+            set { InvoiceLogWriter.secondaryPath = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static string get_SecondaryPath()
+        public static string DatabaseFolder
         {
-            return InvoiceLogWriter.secondaryPath;
+            get { return InvoiceLogWriter.databaseFolder; }
+            set { InvoiceLogWriter.databaseFolder = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_SecondaryPath(string value)
+        public static FormerYearsInvoiceManagement.ProgressWindow ActiveProgressWindow
         {
-            InvoiceLogWriter.secondaryPath = value;
+            get { return InvoiceLogWriter.activeProgressWindow; }
+            set { InvoiceLogWriter.activeProgressWindow = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static string get_DatabaseFolder()
+        public static double ProgressCount
         {
-            return InvoiceLogWriter.databaseFolder;
+            get { return InvoiceLogWriter.progressCount; }
+            set { InvoiceLogWriter.progressCount = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_DatabaseFolder(string value)
+        public static short PageSize
         {
-            InvoiceLogWriter.databaseFolder = value;
+            get { return InvoiceLogWriter.pageSize; }
+            set { InvoiceLogWriter.pageSize = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static FormerYearsInvoiceManagement.ProgressWindow get_ActiveProgressWindow()
+        public static int CurrentMonth
         {
-            return InvoiceLogWriter.activeProgressWindow;
+            get { return InvoiceLogWriter.currentMonth; }
+            set { InvoiceLogWriter.currentMonth = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_ActiveProgressWindow(FormerYearsInvoiceManagement.ProgressWindow value)
+        public static double TaxTotal
         {
-            InvoiceLogWriter.activeProgressWindow = value;
+            get { return InvoiceLogWriter.taxTotal; }
+            set { InvoiceLogWriter.taxTotal = value; }
         }
 
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static double get_LastAmount()
+        public static bool IsLoggingEnabled
         {
-            return InvoiceLogWriter.lastAmount;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_LastAmount(double value)
-        {
-            InvoiceLogWriter.lastAmount = value;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static short get_PageSize()
-        {
-            return InvoiceLogWriter.pageSize;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_PageSize(short value)
-        {
-            InvoiceLogWriter.pageSize = value;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static int get_SelectedYear()
-        {
-            return InvoiceLogWriter.processedCount;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_SelectedYear(int value)
-        {
-            InvoiceLogWriter.processedCount = value;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static double get_TaxTotal()
-        {
-            return InvoiceLogWriter.taxTotal;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_TaxTotal(double value)
-        {
-            InvoiceLogWriter.taxTotal = value;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static bool get_IsLoggingEnabled()
-        {
-            return InvoiceLogWriter.isLoggingEnabled;
-        }
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining), System.Runtime.CompilerServices.SpecialName]
-        public static void set_IsLoggingEnabled(bool value)
-        {
-            InvoiceLogWriter.isLoggingEnabled = value;
+            get { return InvoiceLogWriter.isLoggingEnabled; }
+            set { InvoiceLogWriter.isLoggingEnabled = value; }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -185,7 +131,7 @@ namespace InvoiceExport2
                 baseDirectory,
                 StringTable.GetString(4160),
                 InvoiceLogWriter.ReadXmlValue(str, StringTable.GetString(4214), StringTable.GetString(4230)),
-                InvoiceLogWriter.get_DatabaseFolder(),
+                InvoiceLogWriter.DatabaseFolder,
                 StringTable.GetString(4250)
             });
             if (string.IsNullOrEmpty(FormerYearsInvoiceManagement.ConstDefinition.dbName))
@@ -441,11 +387,11 @@ namespace InvoiceExport2
 
         public static System.IO.StreamWriter LogWriter;
 
-        private static double lastAmount;
+        private static double progressCount;
 
         private static short pageSize;
 
-        private static int processedCount;
+        private static int currentMonth;
 
         private static double taxTotal;
 
@@ -459,7 +405,7 @@ namespace InvoiceExport2
 
         private static string secondaryPath;
 
-        public static long fileSizeLimit;
+        public static long pendingRowCount;
 
         public static long failureCount;
 
