@@ -31,21 +31,21 @@ namespace TransData
             string TransportType = "";
             string MemMO2 = "";
 
-            TypeCode = (piSBInvoice.TypeCode ?? "").Replace("'", "''");
-            InvNo = (piSBInvoice.InvNo ?? "").Replace("'", "''");
-            Buyer = (piSBInvoice.Buyer ?? "").Replace("'", "''");
-            BuyerTaxCode = (piSBInvoice.BuyTaxCode ?? "").Replace("'", "''");
-            BuyerAddress = (piSBInvoice.BuyerAddress ?? "").Replace("'", "''");
-            BuyerBankAccounts = (piSBInvoice.BuyerAccounts ?? "").Replace("'", "''");
-            Seller = (piSBInvoice.Seller ?? "").Replace("'", "''");
-            SellerTaxCode = (piSBInvoice.SellerTaxCode ?? "").Replace("'", "''");
-            SellerAddress = (piSBInvoice.SellerAddress ?? "").Replace("'", "''");
-            SellerBankAccounts = (piSBInvoice.SellerAccounts ?? "").Replace("'", "''");
+            TypeCode = EscapeSqlValue(piSBInvoice.TypeCode);
+            InvNo = EscapeSqlValue(piSBInvoice.InvNo);
+            Buyer = EscapeSqlValue(piSBInvoice.Buyer);
+            BuyerTaxCode = EscapeSqlValue(piSBInvoice.BuyTaxCode);
+            BuyerAddress = EscapeSqlValue(piSBInvoice.BuyerAddress);
+            BuyerBankAccounts = EscapeSqlValue(piSBInvoice.BuyerAccounts);
+            Seller = EscapeSqlValue(piSBInvoice.Seller);
+            SellerTaxCode = EscapeSqlValue(piSBInvoice.SellerTaxCode);
+            SellerAddress = EscapeSqlValue(piSBInvoice.SellerAddress);
+            SellerBankAccounts = EscapeSqlValue(piSBInvoice.SellerAccounts);
             myBillDate = piSBInvoice.InvDate;
             cAmount = piSBInvoice.Amount.ToString();
             cTaxRate = piSBInvoice.TaxRate.ToString();
             cTax = piSBInvoice.Tax.ToString();
-            TransportType = (piSBInvoice.Memo ?? "").Replace("'", "''");
+            TransportType = EscapeSqlValue(piSBInvoice.Memo);
             MemMO2 = piSBInvoice.MemoText.ToString();
             if (MemMO2 == "")
             {

@@ -21,24 +21,24 @@ namespace TransData
 
 
             int iTypeString = mySBInvoice.InvKind;
-            typeString = (mySBInvoice.TypeCode ?? "").Replace("'", "''");
-            invNoString = (mySBInvoice.InvNo ?? "").Replace("'", "''");
+            typeString = EscapeSqlValue(mySBInvoice.TypeCode);
+            invNoString = EscapeSqlValue(mySBInvoice.InvNo);
 
-            string buyer = (mySBInvoice.Buyer ?? "").Replace("'", "''");
-            string buyerTaxCode = (mySBInvoice.BuyTaxCode ?? "").Replace("'", "''");
-            string buyerAddress = (mySBInvoice.BuyerAddress ?? "").Replace("'", "''");
-            string buyerAccounts = (mySBInvoice.BuyerAccounts ?? "").Replace("'", "''");
+            string buyer = EscapeSqlValue(mySBInvoice.Buyer);
+            string buyerTaxCode = EscapeSqlValue(mySBInvoice.BuyTaxCode);
+            string buyerAddress = EscapeSqlValue(mySBInvoice.BuyerAddress);
+            string buyerAccounts = EscapeSqlValue(mySBInvoice.BuyerAccounts);
 
             string seller = mySBInvoice.Seller;
             string sellerTaxCode = mySBInvoice.SellerTaxCode;
-            string sellerAddress = (mySBInvoice.SellerAddress ?? "").Replace("'", "''");
-            string sellerAccounts = (mySBInvoice.SellerAccounts ?? "").Replace("'", "''");
+            string sellerAddress = EscapeSqlValue(mySBInvoice.SellerAddress);
+            string sellerAccounts = EscapeSqlValue(mySBInvoice.SellerAccounts);
 
             DateTime dateTime = mySBInvoice.InvDate;
             string amount = mySBInvoice.Amount.ToString();
             string taxRate = mySBInvoice.TaxRate.ToString();
             string tax = mySBInvoice.Tax.ToString();
-            string memo = (mySBInvoice.Memo ?? "").Replace("'", "''");
+            string memo = EscapeSqlValue(mySBInvoice.Memo);
             string memoText = mySBInvoice.MemoText.ToString();
             if (memoText == "")
             {
