@@ -15,7 +15,7 @@ namespace InvoiceExport
             string insertSql = "";
             string negateSql = "";
             string pendingSql = "";
-            DataRow[] rows = invoiceTable.Select("发票种类 = '" + invoiceKind.Replace("'", "''") + "' and 税务登记编码 = '" + taxCode.Replace("'", "''") + "' and 发票号码 = '" + invoiceNumber.Replace("'", "''") + "'");
+            DataRow[] rows = invoiceTable.Select("发票种类 = '" + EscapeSqlText(invoiceKind) + "' and 税务登记编码 = '" + EscapeSqlText(taxCode) + "' and 发票号码 = '" + EscapeSqlText(invoiceNumber) + "'");
             string scanFlag = "";
             string lastTaxCode = "";
             string lastInvoiceNumber = "";
@@ -59,7 +59,7 @@ namespace InvoiceExport
                         lineNumber++;
                         try
                         {
-                            DataRow[] firstCardRows = cardTable.Select("联名卡代码 = '" + taxCode.Replace("'", "''") + "' and 发票号码 = '" + invoiceNumber.Replace("'", "''") + "'");
+                            DataRow[] firstCardRows = cardTable.Select("联名卡代码 = '" + EscapeSqlText(taxCode) + "' and 发票号码 = '" + EscapeSqlText(invoiceNumber) + "'");
                             if (invoiceKind == "1")
                             {
                                 if (!firstCardRows[0][21].ToString().Equals(string.Empty))
@@ -93,7 +93,7 @@ namespace InvoiceExport
                             lineNumber = 1;
                             try
                             {
-                                DataRow[] cardRows = cardTable.Select("联名卡代码 = '" + taxCode.Replace("'", "''") + "' and 发票号码 = '" + invoiceNumber.Replace("'", "''") + "'");
+                                DataRow[] cardRows = cardTable.Select("联名卡代码 = '" + EscapeSqlText(taxCode) + "' and 发票号码 = '" + EscapeSqlText(invoiceNumber) + "'");
                                 if (invoiceKind == "1")
                                 {
                                     if (!cardRows[0][21].ToString().Equals(string.Empty))
@@ -189,9 +189,9 @@ namespace InvoiceExport
                             savedVoidFlag = voidFlag;
                             savedCancelFlag = cancelFlag;
 
-                            pendingSql = "insert into abc_commdb select  " + scanFlag + ",'" + taxCode.Replace("'", "''") + "','" + invoiceNumber.Replace("'", "''") + "'" +
-                                                 "," + lineNumber.ToString() + ",'" + invoiceTypeName.Replace("'", "''") + "','" + invoiceCode + "','" + issueDate.Replace("'", "''") + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag
-                                                 + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + issuer.Replace("'", "''") + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                            pendingSql = "insert into abc_commdb select  " + scanFlag + ",'" + EscapeSqlText(taxCode) + "','" + EscapeSqlText(invoiceNumber) + "'" +
+                                                 "," + lineNumber.ToString() + ",'" + EscapeSqlText(invoiceTypeName) + "','" + invoiceCode + "','" + EscapeSqlText(issueDate) + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag
+                                                 + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + EscapeSqlText(issuer) + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
                             if (writeLog)
                             {
                                 InvoiceExport2.InvoiceLogWriter.WriteLog("insert into abc_commdb select  " + scanFlag + "," + taxCode + "," + invoiceNumber +
@@ -213,18 +213,18 @@ namespace InvoiceExport
                         if (pendingInsert)
                         {
                             // 插入启用扫描
-                            insertSql = "insert into abc_commdb select  " + scanFlag + ",'" + taxCode.Replace("'", "''") + "','" + invoiceNumber.Replace("'", "''") + "'" +
-                                                 "," + entryCounter.ToString() + ",'" + invoiceTypeName.Replace("'", "''") + "','" + invoiceCode + "','" + issueDate.Replace("'", "''") + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag
-                                                 + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + issuer.Replace("'", "''") + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                            insertSql = "insert into abc_commdb select  " + scanFlag + ",'" + EscapeSqlText(taxCode) + "','" + EscapeSqlText(invoiceNumber) + "'" +
+                                                 "," + entryCounter.ToString() + ",'" + EscapeSqlText(invoiceTypeName) + "','" + invoiceCode + "','" + EscapeSqlText(issueDate) + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag
+                                                 + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + EscapeSqlText(issuer) + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
                             if (writeLog)
                             {
                                 InvoiceExport2.InvoiceLogWriter.WriteLog("insert into abc_commdb select  " + scanFlag + "," + taxCode + "," + invoiceNumber +
                                                  "," + entryCounter.ToString() + "," + invoiceTypeName + "," + invoiceCode + "," + issueDate + "," + taxPeriod + "," + voidFlag + "," + reissueFlag
                                                  + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + "," + issuer + "," + cardDate.ToString("yyyy-MM-dd HH:mm:ss"));
                             }
-                            negateSql = "insert into negate_invoice_glps select  " + scanFlag + ",'" + taxCode.Replace("'", "''") + "','" + invoiceNumber.Replace("'", "''") + "'" +
-                                                " ," + entryCounter.ToString() + ",'" + invoiceCode + "','" + issueDate.Replace("'", "''") + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag + "," + cancelFlag
-                                                + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + issuer.Replace("'", "''") + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                            negateSql = "insert into negate_invoice_glps select  " + scanFlag + ",'" + EscapeSqlText(taxCode) + "','" + EscapeSqlText(invoiceNumber) + "'" +
+                                                " ," + entryCounter.ToString() + ",'" + invoiceCode + "','" + EscapeSqlText(issueDate) + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag + "," + cancelFlag
+                                                + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + EscapeSqlText(issuer) + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
                             if (writeLog)
                             {
                                 InvoiceExport2.InvoiceLogWriter.WriteLog("insert into negate_invoice_glps select  " + scanFlag + "," + taxCode + "," + invoiceNumber +
@@ -306,18 +306,18 @@ namespace InvoiceExport
                         }
                         else
                         {
-                            insertSql = "insert into abc_commdb select  " + scanFlag + ",'" + taxCode.Replace("'", "''") + "','" + invoiceNumber.Replace("'", "''") + "'" +
-                                                 "," + lineNumber.ToString() + ",'" + invoiceTypeName.Replace("'", "''") + "','" + invoiceCode + "','" + issueDate.Replace("'", "''") + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag
-                                                 + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + issuer.Replace("'", "''") + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                            insertSql = "insert into abc_commdb select  " + scanFlag + ",'" + EscapeSqlText(taxCode) + "','" + EscapeSqlText(invoiceNumber) + "'" +
+                                                 "," + lineNumber.ToString() + ",'" + EscapeSqlText(invoiceTypeName) + "','" + invoiceCode + "','" + EscapeSqlText(issueDate) + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag
+                                                 + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + EscapeSqlText(issuer) + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
                             if (writeLog)
                             {
                                 InvoiceExport2.InvoiceLogWriter.WriteLog("insert into abc_commdb select  " + scanFlag + "," + taxCode + "," + invoiceNumber +
                                                  "," + lineNumber.ToString() + "," + invoiceTypeName + "," + invoiceCode + "," + issueDate + "," + taxPeriod + "," + voidFlag + "," + reissueFlag
                                                  + "," + cancelFlag + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + "," + issuer + "," + cardDate.ToString("yyyy-MM-dd HH:mm:ss"));
                             }
-                            negateSql = "insert into negate_invoice_glps select  " + scanFlag + ",'" + taxCode.Replace("'", "''") + "','" + invoiceNumber.Replace("'", "''") + "'" +
-                                                " ," + lineNumber.ToString() + ",'" + invoiceCode + "','" + issueDate.Replace("'", "''") + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag + "," + cancelFlag
-                                                + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + issuer.Replace("'", "''") + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
+                            negateSql = "insert into negate_invoice_glps select  " + scanFlag + ",'" + EscapeSqlText(taxCode) + "','" + EscapeSqlText(invoiceNumber) + "'" +
+                                                " ," + lineNumber.ToString() + ",'" + invoiceCode + "','" + EscapeSqlText(issueDate) + "'," + taxPeriod + "," + voidFlag + "," + reissueFlag + "," + cancelFlag
+                                                + "," + adminFlag + "," + invoiceStatus + "," + negativeFlag + ",'" + EscapeSqlText(issuer) + "','" + cardDate.ToString("yyyy-MM-dd HH:mm:ss") + "'";
                             if (writeLog)
                             {
                                 InvoiceExport2.InvoiceLogWriter.WriteLog("insert into negate_invoice_glps select  " + scanFlag + "," + taxCode + "," + invoiceNumber +
