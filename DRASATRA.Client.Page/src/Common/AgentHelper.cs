@@ -137,6 +137,8 @@ namespace DRASATRA.Client.Page.Common
                 sProxyServer.Send(bProxyCmd, 3, SocketFlags.None);
                 byte[] recData = new byte[0x0A];
                 int reclen = sProxyServer.Receive(recData, recData.Length, SocketFlags.None);
+                // The greeting's reply carries version 5, the sub-negotiation's reply version 1.
+                byte replyVersion = 0x05;
 
                 //判断服务器是否要求身份验证
                 if (recData[1] == 0x02 && RequireAuthorize == false)
@@ -147,12 +149,12 @@ namespace DRASATRA.Client.Page.Common
                 {
                     byte[] user = System.Text.Encoding.Default.GetBytes(Username);
                     byte[] pass = System.Text.Encoding.Default.GetBytes(Password);
-                    // Username/password sub-negotiation: version, name length, name, password
+                    // Username/password sub-negotiation: version 1, name length, name, password
                     // length, password. Each length is cast to a byte, so it must be at most 255
                     // bytes; e.g. 5-byte name and 8-byte password make 3+5+8 = 16 bytes.
                     int iPackLen = 0x03 + user.Length + pass.Length;
                     bProxyCmd = new byte[iPackLen];
-                    bProxyCmd[0] = 0x05;
+                    bProxyCmd[0] = 0x01;
                     bProxyCmd[1] = (byte)user.Length;
                     Array.Copy(user, 0, bProxyCmd, 2, user.Length);
                     bProxyCmd[(2 + user.Length)] = (byte)pass.Length;
@@ -161,6 +163,7 @@ namespace DRASATRA.Client.Page.Common
 
                     recData = new byte[0x64];
                     reclen = sProxyServer.Receive(recData, recData.Length, SocketFlags.None);
+                    replyVersion = 0x01;
                 }
                 // A reply shorter than two bytes cannot hold version and status.
                 if (reclen < 0x02)
@@ -168,7 +171,7 @@ namespace DRASATRA.Client.Page.Common
                     sProxyServer.Close();
                     throw new Exception("不能获得代理服务器正确响应。");
                 }
-                if (recData[0] != 0x05 || (recData[1] != 0x00 && recData[1] != 0x02))
+                if (recData[0] != replyVersion || (recData[1] != 0x00 && recData[1] != 0x02))
                 {
                     sProxyServer.Close();
                     throw new Exception("代理服务其返回的响应错误。");
