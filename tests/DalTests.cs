@@ -88,10 +88,13 @@ public class DalTests
     {
         Sql($"insert into p_advertisement (id,serviceId,type,description,updateTime) values (1,{S},1,'old','2024-01-01'),(2,{S},1,'new','2024-06-01')");
         var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("zh-CN");   // the time goes into the SQL as text in the client's culture
         try
         {
-            Assert.Equal(new object[] { "new" }, Table(AdvertisementCRUD.GetAdvertisement(S, new DateTime(2024, 3, 1))).Rows.Cast<DataRow>().Select(r => r["description"]));
+            foreach (string name in new[] { "zh-CN", "en-US" })   // the client's culture does not change the time in the SQL
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                Assert.Equal(new object[] { "new" }, Table(AdvertisementCRUD.GetAdvertisement(S, new DateTime(2024, 3, 1))).Rows.Cast<DataRow>().Select(r => r["description"]));
+            }
         }
         finally
         {

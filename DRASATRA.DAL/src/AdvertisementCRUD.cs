@@ -23,10 +23,9 @@ namespace DRASATRA.DAL
             RetMeg rm = new RetMeg();
             try
             {
-                // The time is put into the SQL as text using the current culture's DateTime
-                // format, so the comparison only works if MySQL can read that format.
+                // The time is put into the SQL as text in MySQL's own format, whatever the culture.
                 string sql = string.Format(@"select * from p_advertisement
-                                        where updateTime > '{0}' and serviceId={1}", sendTime, serviceId);
+                                        where updateTime > '{0}' and serviceId={1}", sendTime.ToString("yyyy-MM-dd HH:mm:ss"), serviceId);
                 DataTable dt = MysqlHelper.Query(sql);
                 Helper.ResultDispatcher(dt, ref rm);
             }
