@@ -75,6 +75,17 @@ public class InvoiceTransferTests
     }
 
     [Fact]
+    public void SystemLogKeepsTheDaysEarlierEntries()
+    {
+        string file = Directory.GetCurrentDirectory() + "\\log\\" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";
+        File.Delete(file);
+        new MainForm.SystemLog().WriteLogFile("first;");
+        new MainForm.SystemLog().WriteLogFile("second;");
+        Assert.Equal("first;second;", File.ReadAllText(file));
+        File.Delete(file);
+    }
+
+    [Fact]
     public void FormerYearsImportNeedsAFolderAndPointsTheCardAtIt()
     {
         SBInvoice card = Card("<Device RetCode='1'/>");

@@ -8,8 +8,8 @@ namespace MainForm
     {
         /// <summary>
         /// Creates one file per day at log\yyyy-MM-dd.txt under the current directory. The log
-        /// folder must already exist. OpenOrCreate does not seek, so writing starts at the
-        /// beginning of an existing file. The caller owns the returned writer.
+        /// folder must already exist. Writing goes on at the end of an existing file. The caller
+        /// owns the returned writer.
         /// </summary>
         public StreamWriter CreateLogFile()
         {
@@ -18,7 +18,7 @@ namespace MainForm
 
             //创建一个文件流,用以写入或者读取一个文件
             //将信息写入日志文件  
-            FileStream FStream = new FileStream(logpath + "\\log\\" + logFile + ".txt", FileMode.OpenOrCreate, FileAccess.ReadWrite);
+            FileStream FStream = new FileStream(logpath + "\\log\\" + logFile + ".txt", FileMode.Append, FileAccess.Write);
             //定义写入流的变量、方法
             return new System.IO.StreamWriter(FStream, System.Text.Encoding.Default);
         }
