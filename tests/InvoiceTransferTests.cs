@@ -75,6 +75,13 @@ public class InvoiceTransferTests
     }
 
     [Fact]
+    public void MonthQueryRangeRunsFromTheFirstDaysStartToTheLastDaysEnd()
+    {
+        MethodInfo range = typeof(DealData).GetMethod("GetQueryTimeRange", BindingFlags.NonPublic | BindingFlags.Instance);
+        Assert.Equal("2024-3-01','2024-3-31  23:59:59.997", range.Invoke(new DealData(), new object[] { (short)3, "2024", true, false }));
+    }
+
+    [Fact]
     public void SystemLogKeepsTheDaysEarlierEntries()
     {
         string file = Directory.GetCurrentDirectory() + "\\log\\" + DateTime.Now.ToString("yyyy-MM-dd") + ".txt";

@@ -8,8 +8,8 @@ namespace TransData
     public partial class DealData
     {
         /// <summary>
-        /// Returns "start  23:59:59.997','end" with no outer quotes, so the caller must wrap it in
-        /// quotes. When isCustom is true, both dates stay empty and only the suffix and separator
+        /// Returns "start','end  23:59:59.997" with no outer quotes, so the caller must wrap it in
+        /// quotes. When isCustom is true, both dates stay empty and only the separator and suffix
         /// come back.
         /// </summary>
         private string GetQueryTimeRange(short periodType, string year, bool byMonth, bool isCustom)
@@ -146,9 +146,10 @@ namespace TransData
                     }
                 }
             }
-            // The time suffix is attached to the start date, and "','" closes one quoted value and
-            // opens the next.
-            result = startTime + "  23:59:59.997" + "','" + endTime;
+            // "','" closes one quoted value and opens the next. The end of the day goes on the end
+            // date, so the range takes in its first and last days; a season's end already has
+            // the current time.
+            result = startTime + "','" + endTime + (endTime.Contains(":") ? "" : "  23:59:59.997");
             return result;
 
         }
