@@ -35,7 +35,7 @@ namespace App.Backup
         public static extern bool Alritec_WriteDataToHidden(string strName, string strCont);
 
         [DllImport(@"AlritecJsbDll.dll")]
-        public static extern bool Alritec_ReadDataFromHidden(string strName, string pReadBuf);
+        public static extern bool Alritec_ReadDataFromHidden(string strName, System.Text.StringBuilder pReadBuf);
 
         [DllImport(@"AlritecJsbDll.dll")]
         public static extern bool Alritec_DeleteDataInHidden(string strName);
