@@ -139,7 +139,7 @@ namespace DRASATRA.Client.Page.BLL
             //控制条件(1触发事件,2触发事件的参数)
             if (triggerParam != null)
             {
-                maskData = maskData.Where(o => o.triggerParam.Equals(triggerParam)).ToList();
+                maskData = maskData.Where(o => triggerParam.Equals(o.triggerParam)).ToList();
             }
             //去掉已经提示了的蒙版
             maskData = maskData.Where(o => o.showCount != -1).ToList();
@@ -346,6 +346,12 @@ namespace DRASATRA.Client.Page.BLL
         //打开浏览器
         private void OpenUrl(string url,string forceIE)
         {
+            // Only a web address is opened; a local path or program in the mask's parameter is not.
+            Uri address;
+            if (!Uri.TryCreate(url, UriKind.Absolute, out address) || (address.Scheme != Uri.UriSchemeHttp && address.Scheme != Uri.UriSchemeHttps))
+            {
+                return;
+            }
             if (forceIE == "1")
             {
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("iexplore.exe", url) { UseShellExecute = true });
