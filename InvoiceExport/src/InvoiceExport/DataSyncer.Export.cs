@@ -125,9 +125,9 @@ namespace InvoiceExport {
 
                             if (RecordExists(dtHead, FP_Dm, FP_Hm, StringTable.Get(43934), connCache, Command))
                             {
-                                Command.CommandText = StringTable.Get(43964) + FP_Dm + StringTable.Get(25598) + FP_Hm + StringTable.Get(3966);
+                                Command.CommandText = StringTable.Get(43964) + EscapeSqlText(FP_Dm) + StringTable.Get(25598) + EscapeSqlText(FP_Hm) + StringTable.Get(3966);
                                 Command.ExecuteNonQuery();
-                                Command.CommandText = StringTable.Get(44064) + FP_Dm + StringTable.Get(25598) + FP_Hm + StringTable.Get(3966);
+                                Command.CommandText = StringTable.Get(44064) + EscapeSqlText(FP_Dm) + StringTable.Get(25598) + EscapeSqlText(FP_Hm) + StringTable.Get(3966);
                                 Command.ExecuteNonQuery();
                             }
 
@@ -183,7 +183,7 @@ namespace InvoiceExport {
                             PCHM = dtHead.Rows[i][31].ToString();
 
                             SQL = StringTable.Get(37174);
-                            SQL = SQL + StringTable.Get(3966) + GPS_PrikFp_Dm + StringTable.Get(23592) + FP_Dm + StringTable.Get(23592) + FP_Hm + StringTable.Get(23592) + FP_Date + StringTable.Get(23592) + SQD_BZ + StringTable.Get(23592) + GF_Mc + StringTable.Get(23592) + GF_Sbh + StringTable.Get(23592) + GF_Cz_Dh + StringTable.Get(23592) + GF_Yh_Zh + StringTable.Get(23592) + GF_Address + StringTable.Get(23592) + GF_WazLx + StringTable.Get(23592) + FP_Fp_Lx_Dm + StringTable.Get(23592) + XF_Cz_Dh + StringTable.Get(23592) + XF_Yh_Zh + StringTable.Get(23592) + XF_Mc + StringTable.Get(23592) + Drawer + StringTable.Get(23592) + Payee + StringTable.Get(23592) + Checker + StringTable.Get(23592) + Jhr + StringTable.Get(23592) + Skr + StringTable.Get(23592) + Czy + StringTable.Get(23592) + FP_Beizhu + StringTable.Get(23592) + Kprq.ToString(StringTable.Get(22752)) + StringTable.Get(23592) + FP_Hcbz + StringTable.Get(23592) + FP_Kp_Zt + StringTable.Get(23592) + Fpzt + StringTable.Get(23592) + KPFS + StringTable.Get(23592) + Qdbs + StringTable.Get(23592) + Kcce + StringTable.Get(23592) + IsXPFP + StringTable.Get(23592) + sKPLX + StringTable.Get(23592) + PCHM + StringTable.Get(23602);
+                            SQL = SQL + StringTable.Get(3966) + EscapeSqlText(GPS_PrikFp_Dm) + StringTable.Get(23592) + EscapeSqlText(FP_Dm) + StringTable.Get(23592) + EscapeSqlText(FP_Hm) + StringTable.Get(23592) + EscapeSqlText(FP_Date) + StringTable.Get(23592) + SQD_BZ + StringTable.Get(23592) + GF_Mc + StringTable.Get(23592) + GF_Sbh + StringTable.Get(23592) + EscapeSqlText(GF_Cz_Dh) + StringTable.Get(23592) + EscapeSqlText(GF_Yh_Zh) + StringTable.Get(23592) + EscapeSqlText(GF_Address) + StringTable.Get(23592) + EscapeSqlText(GF_WazLx) + StringTable.Get(23592) + EscapeSqlText(FP_Fp_Lx_Dm) + StringTable.Get(23592) + EscapeSqlText(XF_Cz_Dh) + StringTable.Get(23592) + EscapeSqlText(XF_Yh_Zh) + StringTable.Get(23592) + EscapeSqlText(XF_Mc) + StringTable.Get(23592) + EscapeSqlText(Drawer) + StringTable.Get(23592) + Payee + StringTable.Get(23592) + EscapeSqlText(Checker) + StringTable.Get(23592) + EscapeSqlText(Jhr) + StringTable.Get(23592) + EscapeSqlText(Skr) + StringTable.Get(23592) + EscapeSqlText(Czy) + StringTable.Get(23592) + FP_Beizhu + StringTable.Get(23592) + Kprq.ToString(StringTable.Get(22752)) + StringTable.Get(23592) + EscapeSqlText(FP_Hcbz) + StringTable.Get(23592) + EscapeSqlText(FP_Kp_Zt) + StringTable.Get(23592) + EscapeSqlText(Fpzt) + StringTable.Get(23592) + EscapeSqlText(KPFS) + StringTable.Get(23592) + EscapeSqlText(Qdbs) + StringTable.Get(23592) + EscapeSqlText(Kcce) + StringTable.Get(23592) + EscapeSqlText(IsXPFP) + StringTable.Get(23592) + EscapeSqlText(sKPLX) + StringTable.Get(23592) + EscapeSqlText(PCHM) + StringTable.Get(23602);
 
                             if (debugMode == true)
                             {

@@ -170,11 +170,11 @@ namespace InvoiceExport
                             AmountIncTemp = AmountInc;
                             TaxInPriceTemp=TaxInPrice;
                             queryUnpaid = ResourceStrings.StringTable.GetString(23122);
-                            queryUnpaid += ResourceStrings.StringTable.GetString(3966) + InvoiceNo + ResourceStrings.StringTable.GetString(23592) + customerCode + ResourceStrings.StringTable.GetString(23592) + documentNo
-                                + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + LineAccountCode + ResourceStrings.StringTable.GetString(23592) + LineAccountName
-                                + ResourceStrings.StringTable.GetString(23592) + TaxCode + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + AmountInc
-                                + ResourceStrings.StringTable.GetString(23592) + InvoiceAmountDiscounted + ResourceStrings.StringTable.GetString(23592) + TaxInPrice + ResourceStrings.StringTable.GetString(23592) + exchangerate
-                                + ResourceStrings.StringTable.GetString(23592) + Discount + ResourceStrings.StringTable.GetString(23592) + AmountExe + ResourceStrings.StringTable.GetString(23592) + LineAmount
+                            queryUnpaid += ResourceStrings.StringTable.GetString(3966) + EscapeSqlText(InvoiceNo) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(customerCode) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(documentNo)
+                                + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAccountCode) + ResourceStrings.StringTable.GetString(23592) + LineAccountName
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxCode) + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountInc)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(InvoiceAmountDiscounted) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxInPrice) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(exchangerate)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(Discount) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountExe) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAmount)
                                 + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)) + ResourceStrings.StringTable.GetString(23602);
                             if (logEnabled)
                             {
@@ -196,11 +196,11 @@ namespace InvoiceExport
                         if (taxcheck)
                         {
                             query = ResourceStrings.StringTable.GetString(23122);
-                            query += ResourceStrings.StringTable.GetString(3966) + InvoiceNo + ResourceStrings.StringTable.GetString(23592) + customerCode + ResourceStrings.StringTable.GetString(23592) + documentNo
-                                + ResourceStrings.StringTable.GetString(23592) + entryCounter + ResourceStrings.StringTable.GetString(23592) + LineAccountCode + ResourceStrings.StringTable.GetString(23592) + LineAccountName
-                                + ResourceStrings.StringTable.GetString(23592) + TaxCode + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + AmountInc
-                                + ResourceStrings.StringTable.GetString(23592) + InvoiceAmountDiscounted + ResourceStrings.StringTable.GetString(23592) + TaxInPrice + ResourceStrings.StringTable.GetString(23592) + exchangerate
-                                + ResourceStrings.StringTable.GetString(23592) + Discount + ResourceStrings.StringTable.GetString(23592) + AmountExe + ResourceStrings.StringTable.GetString(23592) + LineAmount
+                            query += ResourceStrings.StringTable.GetString(3966) + EscapeSqlText(InvoiceNo) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(customerCode) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(documentNo)
+                                + ResourceStrings.StringTable.GetString(23592) + entryCounter + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAccountCode) + ResourceStrings.StringTable.GetString(23592) + LineAccountName
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxCode) + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountInc)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(InvoiceAmountDiscounted) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxInPrice) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(exchangerate)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(Discount) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountExe) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAmount)
                                 + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)) + ResourceStrings.StringTable.GetString(23602);
                             if (logEnabled)
                             {
@@ -211,11 +211,11 @@ namespace InvoiceExport
                                     + ResourceStrings.StringTable.GetString(23114) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)));
                             }
                             queryAllocation = ResourceStrings.StringTable.GetString(42534);
-                            queryAllocation += ResourceStrings.StringTable.GetString(3966) + InvoiceNo + ResourceStrings.StringTable.GetString(23592) + customerCode + ResourceStrings.StringTable.GetString(23592) + documentNo
+                            queryAllocation += ResourceStrings.StringTable.GetString(3966) + EscapeSqlText(InvoiceNo) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(customerCode) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(documentNo)
                                 + ResourceStrings.StringTable.GetString(23592) + entryCounter + ResourceStrings.StringTable.GetString(23592) + LineAccountName
-                                + ResourceStrings.StringTable.GetString(23592) + TaxCode + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + AmountInc
-                                + ResourceStrings.StringTable.GetString(23592) + InvoiceAmountDiscounted + ResourceStrings.StringTable.GetString(23592) + TaxInPrice + ResourceStrings.StringTable.GetString(23592) + exchangerate
-                                + ResourceStrings.StringTable.GetString(23592) + Discount + ResourceStrings.StringTable.GetString(23592) + AmountExe + ResourceStrings.StringTable.GetString(23592) + LineAmount
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxCode) + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountInc)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(InvoiceAmountDiscounted) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxInPrice) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(exchangerate)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(Discount) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountExe) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAmount)
                                 + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)) + ResourceStrings.StringTable.GetString(23602);
 
                             if (logEnabled)
@@ -287,10 +287,10 @@ namespace InvoiceExport
                         if (InvoiceNo == ResourceStrings.StringTable.GetString(30598))
                         {
                             query = ResourceStrings.StringTable.GetString(24438);
-                            query += ResourceStrings.StringTable.GetString(3966) + InvoiceNo + ResourceStrings.StringTable.GetString(23592) + customerCode + ResourceStrings.StringTable.GetString(23592) + documentNo
-                                + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + LineAccountCode + ResourceStrings.StringTable.GetString(23592) + LineAccountName
-                                + ResourceStrings.StringTable.GetString(23592) + AmountInc + ResourceStrings.StringTable.GetString(23592) + InvoiceAmountDiscounted + ResourceStrings.StringTable.GetString(23592) + TaxInPrice
-                                + ResourceStrings.StringTable.GetString(23592) + LineAmount + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(23610)) + ResourceStrings.StringTable.GetString(23602);
+                            query += ResourceStrings.StringTable.GetString(3966) + EscapeSqlText(InvoiceNo) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(customerCode) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(documentNo)
+                                + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAccountCode) + ResourceStrings.StringTable.GetString(23592) + LineAccountName
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountInc) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(InvoiceAmountDiscounted) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxInPrice)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAmount) + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(23610)) + ResourceStrings.StringTable.GetString(23602);
 
                             if (logEnabled)
                             {
@@ -302,11 +302,11 @@ namespace InvoiceExport
                         }
                         else {
                             query = ResourceStrings.StringTable.GetString(23122);
-                            query += ResourceStrings.StringTable.GetString(3966) + InvoiceNo + ResourceStrings.StringTable.GetString(23592) + customerCode + ResourceStrings.StringTable.GetString(23592) + documentNo
-                                + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + LineAccountCode + ResourceStrings.StringTable.GetString(23592) + LineAccountName
-                                + ResourceStrings.StringTable.GetString(23592) + TaxCode + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + AmountInc
-                                + ResourceStrings.StringTable.GetString(23592) + InvoiceAmountDiscounted + ResourceStrings.StringTable.GetString(23592) + TaxInPrice + ResourceStrings.StringTable.GetString(23592) + exchangerate
-                                + ResourceStrings.StringTable.GetString(23592) + Discount + ResourceStrings.StringTable.GetString(23592) + AmountExe + ResourceStrings.StringTable.GetString(23592) + LineAmount
+                            query += ResourceStrings.StringTable.GetString(3966) + EscapeSqlText(InvoiceNo) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(customerCode) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(documentNo)
+                                + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAccountCode) + ResourceStrings.StringTable.GetString(23592) + LineAccountName
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxCode) + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountInc)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(InvoiceAmountDiscounted) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxInPrice) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(exchangerate)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(Discount) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountExe) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAmount)
                                 + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)) + ResourceStrings.StringTable.GetString(23602);
 
                             if (logEnabled)
@@ -318,11 +318,11 @@ namespace InvoiceExport
                                     + ResourceStrings.StringTable.GetString(23114) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)));
                             }
                             queryAllocation = ResourceStrings.StringTable.GetString(42534);
-                            queryAllocation += ResourceStrings.StringTable.GetString(3966) + InvoiceNo + ResourceStrings.StringTable.GetString(23592) + customerCode + ResourceStrings.StringTable.GetString(23592) + documentNo
+                            queryAllocation += ResourceStrings.StringTable.GetString(3966) + EscapeSqlText(InvoiceNo) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(customerCode) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(documentNo)
                                 + ResourceStrings.StringTable.GetString(23592) + ItemLineNo + ResourceStrings.StringTable.GetString(23592) + LineAccountName
-                                + ResourceStrings.StringTable.GetString(23592) + TaxCode + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + AmountInc
-                                + ResourceStrings.StringTable.GetString(23592) + InvoiceAmountDiscounted + ResourceStrings.StringTable.GetString(23592) + TaxInPrice + ResourceStrings.StringTable.GetString(23592) + exchangerate
-                                + ResourceStrings.StringTable.GetString(23592) + Discount + ResourceStrings.StringTable.GetString(23592) + AmountExe + ResourceStrings.StringTable.GetString(23592) + LineAmount
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxCode) + ResourceStrings.StringTable.GetString(23592) + TAXAmount + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountInc)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(InvoiceAmountDiscounted) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(TaxInPrice) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(exchangerate)
+                                + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(Discount) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(AmountExe) + ResourceStrings.StringTable.GetString(23592) + EscapeSqlText(LineAmount)
                                 + ResourceStrings.StringTable.GetString(23592) + refDate.ToString(ResourceStrings.StringTable.GetString(22752)) + ResourceStrings.StringTable.GetString(23602);
 
                             if (logEnabled)
