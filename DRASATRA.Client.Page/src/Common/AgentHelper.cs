@@ -271,13 +271,12 @@ namespace DRASATRA.Client.Page.Common
             {
                 s = sp.GetSocket(proxyIP, proxyPort);
                 sp.ConnectProxyServer("www.ip138.com", 80, s);
-                // Each line ends with a trailing space after CRLF, which is sent as written.
-                this.SendText("GET / HTTP/1.1\r\n ", s);
-                this.SendText("Connection:close\r\n ", s);
-                this.SendText("Host:\r\n ", s);
-                this.SendText("User-agent:Mozilla/4.0\r\n ", s);
-                this.SendText("Accept-language:zh-cn\r\n ", s);
-                this.SendText("\r\n ", s);
+                this.SendText("GET / HTTP/1.1\r\n", s);
+                this.SendText("Connection:close\r\n", s);
+                this.SendText("Host:www.ip138.com\r\n", s);
+                this.SendText("User-agent:Mozilla/4.0\r\n", s);
+                this.SendText("Accept-language:zh-cn\r\n", s);
+                this.SendText("\r\n", s);
 
                 byte[] bytes = new byte[1024];
                 int i = s.Receive(bytes);
